@@ -1,0 +1,44 @@
+using GALNOTIA.DataFeed;
+using GALNOTIA.DispBook;
+using GALNOTIA.GlobalMarketBook;
+using GALNOTIA.Helpers;
+using GALNOTIA.MessageBook;
+using GALNOTIA.PriceTextbox;
+using GALNOTIA.Properties;
+using GALNOTIA.Trading;
+using GALNOTIA.Utilities;
+using Microsoft.CSharp.RuntimeBinder;
+using Modulus.Trader;
+using GALNOTIA.Member;
+using Nevron.UI.WinForm.Controls;
+using Nevron.UI.WinForm.Layout;
+using Obbetro.Data;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Lifetime;
+using System.Windows.Forms;
+using TradeScript.Lib;
+namespace GALNOTIA.Forms
+{
+	public partial class frmOrder : NForm
+	{
+
+
+		/// <summary>
+		/// Order kinds this window tells apart when placing orders; it is private, so only frmOrder
+		/// can use it.
+		/// </summary>
+		private enum LorberelOrderType
+		{
+			/// <summary>
+			/// Each value is set explicitly, so reordering the members keeps every kind's number
+			/// unchanged.
+			/// </summary>
+			NormalOrder = 0,
+			CoverOrder = 1,
+			BracketOrder = 2,
+			TwoLegOrder = 3,
+			ThreeLegOrder = 4,
+			AmoOrder = 5
+		}
+	}
+}

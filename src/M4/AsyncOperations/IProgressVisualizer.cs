@@ -1,0 +1,23 @@
+namespace M4.AsyncOperations
+{
+	/// <summary>
+	/// Workers must poll CancelReqested, since nothing here pushes a cancellation to them.
+	/// </summary>
+	public interface IProgressVisualizer
+	{
+		bool CancelReqested
+		{
+			get;
+		}
+
+		void SetProgressTitle(string text);
+
+		void SetProgressAction(string text);
+
+		void InitProgress(int min, int max);
+
+		void ReportProgress(int current);
+
+		void Complete();
+	}
+}
