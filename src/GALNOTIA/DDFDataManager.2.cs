@@ -7,10 +7,9 @@ using ad = Modulus.Evo2.Util.AssemblyDictionary;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using Microsoft.Office.Interop.Excel;
-using GALNOTIA.DataBackup;
 using System.Timers;
 
-namespace GALNOTIA
+namespace M4
 {
 	public partial class DDFDataManager : DataManager
 	{

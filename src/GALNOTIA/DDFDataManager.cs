@@ -2,21 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ddfplus;
-using m4;
-using GALNOTIA.DataFeed;
-using GALNOTIA.DataFeed.MicroLib;
-using GALNOTIA.Helpers;
 using Obbetro;
 using WatchList = m4.WatchList;
 using Timer = System.Windows.Forms.Timer;
 using System.Linq;
-using GALNOTIA.Models.Instruments;
-using GALNOTIA.Models.MicroLibModels;
-using NTrader;
-using TradeBlazer;
 
 
-namespace GALNOTIA
+namespace M4
 {
     public partial class DDFDataManager:DataManager
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
 
-namespace GALNOTIA
+namespace M4
 {
 	internal class ExpertAdvisorFormatException : System.Exception
 	{

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.IO;
-using GALNOTIA.modulusfe.platform;
 
-namespace GALNOTIA
+namespace M4
 {
 	internal class ExpertAdvisorIOException : System.Exception
 	{

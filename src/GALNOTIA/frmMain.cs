@@ -1,9 +1,4 @@
-using GALNOTIA.Zeta;
-using Modulus.License;
-using Nevron.Gfx;
 using Nevron.UI.WinForm.Controls;
-using Nevron.UI.WinForm.Controls.Docking;
-using Nevron.UI.WinForm.Controls.TabbedMdi;
 using Nevron.UI.WinForm.Docking;
 using System;
 using System.Collections.Generic;
@@ -15,7 +10,7 @@ using System.Web;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-namespace GALNOTIA
+namespace M4
 {
 	public partial class frmMain : Nevron.UI.WinForm.Controls.NForm
 	{

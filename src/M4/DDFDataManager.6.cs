@@ -2,7 +2,6 @@ namespace M4
 {
     using M4.DataFeed;
     using Microsoft.Win32;
-    using Modulus.Evo2;
     using Newtonsoft.Json;
     using System;
     using System.Data;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Obbetro;
-using Obbetro.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,17 +1,8 @@
-using Historical;
-using Intelligence;
-using InteractiveChart;
 using M4.DataFeed;
 using M4.Properties;
-using Modulus.ExtendedFeatures.ChartIQ;
-using Modulus.ExtendedFeatures.Controls;
-using Modulus.ExtendedFeatures.WorkSpace;
-using Modulus.ExtendedFeatures.WorkSpace.Entity;
-using Modulus.Indices;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using Nevron.UI.WinForm.Editors;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -27,7 +18,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using TradeScriptLib;
 
 namespace M4
 {

@@ -1,5 +1,4 @@
 using System;
-using DataManager;
 
 namespace M4
 {

@@ -38,7 +38,7 @@ namespace M4
         private const int NumberOfOrdersPerSecond = 10;
 
         private readonly frmMain _oMain;
-        private readonly ctlData _mCtlData;
+        private readonly DDFDataManager _mCtlData;
         static Cirbuffer _buffer;
 
         //--------------------------------------
@@ -246,7 +246,7 @@ namespace M4
         // Construction and Handlers
         //--------------------------------------
         static Bridge _instance;
-        public static Bridge GetInstance(frmMain main, ctlData mctlData)
+        public static Bridge GetInstance(frmMain main, DDFDataManager mctlData)
         {
             if (_instance == null)
             {
@@ -256,7 +256,7 @@ namespace M4
         }
 
         int strategyCounter = 1;
-        private Bridge(frmMain main, ctlData mctlData)
+        private Bridge(frmMain main, DDFDataManager mctlData)
         {
             _oMain = main;
             _mCtlData = mctlData;

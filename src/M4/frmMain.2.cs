@@ -1,14 +1,11 @@
 using ddfplus;
 using M4.Forms;
 using M4.jalvador.platform;
-using Modulus.TradeScript;
-using Nevron.Presentation;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Obbetro;
-using PiUtil;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -264,7 +261,7 @@ namespace M4
 
                 if (length <= 0)
                 {
-                    m_ctlData = new M4.ctlData(this) { Dock = DockStyle.Fill };
+                    m_ctlData = new M4.DDFDataManager(this) { Dock = DockStyle.Fill };
                     m_ctlData.symPanel.Enabled = false;
                     NUIDocument doc = new NUIDocument("Default MW", -1, m_ctlData);
                     m_ctlData.isdefaultmw = true;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlServerCe;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -12,9 +11,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using M4.Forms;
-using M4.Module;
 using M4.User_Controls;
-using Modulus.TradeScript;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
@@ -22,7 +19,6 @@ using Obbetro;
 using Color = System.Drawing.Color;
 using M4.jalvador.platform;
 using M4.DataFeed;
-using M4.DataFilter;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -420,7 +420,7 @@ namespace M4
                 // document title. If no title matches, nothing is opened.
                 m_ctlData = null;
 
-                foreach (KeyValuePair<string, ctlData> item in _ddfUserMktWtchDictionary)
+                foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
                 {
                     if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                     {
@@ -486,7 +486,7 @@ namespace M4
             {
                 m_ctlData = null;
 
-                foreach (KeyValuePair<string, ctlData> item in _ddfUserMktWtchDictionary)
+                foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
                 {
                     if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                     {
@@ -559,7 +559,7 @@ namespace M4
             {
                 m_ctlData = null;
 
-                foreach (KeyValuePair<string, ctlData> item in _ddfUserMktWtchDictionary)
+                foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
                 {
                     if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                     {
@@ -631,7 +631,7 @@ namespace M4
             {
                 m_ctlData = null;
 
-                foreach (KeyValuePair<string, ctlData> item in _ddfUserMktWtchDictionary)
+                foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
                 {
                     if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                     {
@@ -669,7 +669,7 @@ namespace M4
         {
             m_ctlData = null;
             // This loop has no break, so if several keys match the title, the last one wins.
-            foreach (KeyValuePair<string, ctlData> item in _ddfUserMktWtchDictionary)
+            foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
             {
                 if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                 {
@@ -706,7 +706,7 @@ namespace M4
         {
             m_ctlData = null;
 
-            foreach (KeyValuePair<string, ctlData> item in _ddfUserMktWtchDictionary)
+            foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
             {
                 if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                 {

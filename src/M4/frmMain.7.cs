@@ -1,10 +1,8 @@
 extern alias ddffeed;
 using Nevron;
-using Nevron.Chart.WinForm.TradingExtensions;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using Nevron.UI.WinForm.Editors;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -14,16 +12,9 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
-using Alert;
 using M4.DataFeed;
 using M4.Forms;
 using Microsoft.Win32;
-using Nevron.Chart;
-using Nevron.Data.TradingExtensions;
-using Nevron.Examples.Chart.WinForm;
-using Nevron.UI.WinForm.Graphics;
-using Obbetro.FeedCollection;
-using SocketFeed;
 
 namespace M4
 {
@@ -573,7 +564,7 @@ namespace M4
 			ChartSelection selection = new ChartSelection();
 			if (ColumnClickChart == false)
 			{
-				ctlData dc = null;
+				DDFDataManager dc = null;
 				foreach (var e in _ddfUserMktWtchDictionary)
 				{
 					// Finds the market-watch data control whose document title is its key followed

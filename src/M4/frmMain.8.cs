@@ -9,24 +9,11 @@ using System.Security;
 using System.Threading;
 using System.Windows.Forms;
 using M4.User_Controls;
-using M4.DAL;
-using modulusfe.iris;
-using Modulus.Foundation.Metadata;
 using M4.Forms;
-using Nevron.UI.WinForm.Graph.Gauges;
 using Newtonsoft.Json;
-using Obbetro.EventArgs;
 using System.ComponentModel;
-using MetaData;
 using Nevron.UI.WinForm.Docking;
 using Nevron.UI.WinForm.Controls;
-using Nevron.Chart;
-using M4.CommonUtils;
-using M4.Class_s;
-using Productivity.Class_s;
-using M4.Common_Functions;
-using M4.jalvador.iris;
-using Modulus.Evo2;
 using Timer = System.Threading.Timer;
 
 namespace M4
@@ -44,7 +31,7 @@ namespace M4
             {
                 // The first market watch whose trimmed key plus " MW" equals the active document
                 // name becomes m_ctlData. If none matches, m_ctlData keeps its earlier value.
-                foreach (KeyValuePair<string, ctlData> item in _ddfUserMktWtchDictionary.Where(item => item.Key.Trim() + " MW" == m_ActiveDocumentName))
+                foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary.Where(item => item.Key.Trim() + " MW" == m_ActiveDocumentName))
                 {
                     m_ctlData = item.Value;
                     break;
@@ -52,7 +39,7 @@ namespace M4
             }
             else
             {
-                foreach (KeyValuePair<string, ctlData> item in _ddfUserMktWtchDictionary.Where(item => item.Key.Trim() + " MW" == m_ActiveDocument.Text))
+                foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary.Where(item => item.Key.Trim() + " MW" == m_ActiveDocument.Text))
                 {
                     m_ctlData = item.Value;
                     break;
@@ -74,7 +61,7 @@ namespace M4
         public void SaveWorkspace()
         {
             var newDefaultworkspacelist = new List<string>();
-            foreach (KeyValuePair<string, ctlData> item in _ddfUserMktWtchDictionary)
+            foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
             {
                 m_ctlData = item.Value;
                 // One null entry in the dictionary stops the whole save, including the old file
@@ -249,10 +236,10 @@ namespace M4
         /// </summary>
         public void SaveWorkspaceDialog()
         {
-            ctlData tempctlData = null;
+            DDFDataManager tempctlData = null;
             // If several market watches match the active document, the last match wins.
             foreach (
-                KeyValuePair<string, ctlData> item in
+                KeyValuePair<string, DDFDataManager> item in
                     _ddfUserMktWtchDictionary.Select(item => new {item, name = item.Key + " MW"})
                         .Where(a => a.name == m_ActiveDocument.Text)
                         .Select(a => a.item))

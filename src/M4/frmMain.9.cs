@@ -1,31 +1,16 @@
 #region
 
-using PriraTra.My;
 using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using ModulusFE;
-using M4.Commands;
-using M4.Helpers;
-using ModulusFE.SymbolLookup;
-using M4.Permissions;
-using M4.Settings;
 using M4.User_Controls;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using Modulus.License.Restriction;
-using Nevron.UI.WinForm.Command;
-using Modulus.Apr;
-using ModulusFE.Commands;
-using ModulusFE.Display;
-using ModulusFE.Display.ChartObjects;
 using M4.Forms;
-using Obbetro.Doms;
 using Obbetro;
-using Obbetro.PubSub;
 
 #endregion
 

@@ -1,15 +1,10 @@
-using M4.Charts;
-using M4.CustomControls;
 using M4.DataFeed;
 using M4.Forms;
-using M4.IPO;
-using M4.md;
 using M4.User_Controls;
 
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 
-using PiDatafeed;
 
 using Obbetro;
 
@@ -51,7 +46,7 @@ namespace M4
         public Dictionary<string, ExpertAdvisor> m_ExpertAdvisors;
         private M4.Forms.frmSettings m_frmSettings;
         public ctlChart m_ActiveChart;
-        public ctlData m_ActiveCtlData;
+        public DDFDataManager m_ActiveCtlData;
         private frmColor m_Color;
         public bool LoadComplete;
 
@@ -70,7 +65,7 @@ namespace M4
         /// <summary>
         /// Created together with the form, so it is never null before the constructor body runs.
         /// </summary>
-        internal ctlData m_ctlData = new ctlData();
+        internal DDFDataManager m_ctlData = new DDFDataManager();
         private NDockingFrameworkState _dockingFrameworkState;
 
         #region Form Controls
@@ -225,7 +220,7 @@ namespace M4
         /// Keyed by string. Each value is a ctlData control instance, which is owned and disposed
         /// together with this form.
         /// </summary>
-        internal Dictionary<string, ctlData> _ddfUserMktWtchDictionary = new Dictionary<string, ctlData>();
+        internal Dictionary<string, DDFDataManager> _ddfUserMktWtchDictionary = new Dictionary<string, DDFDataManager>();
 
         /// <summary>
         /// readonly only fixes the dictionary reference. Entries can still be added, replaced and

@@ -5,7 +5,7 @@ using System.Linq;
 using Obbetro;
 using System.Windows.Forms;
 
-namespace GALNOTIA.DataFeed
+namespace M4.DataFeed
 {
     ///
     /// Covers Apis for Interactive and MarketData related communication

@@ -1,23 +1,9 @@
-using GALNOTIA.DataFeed;
-using GALNOTIA.DispBook;
-using GALNOTIA.GlobalMarketBook;
-using GALNOTIA.Helpers;
-using GALNOTIA.MessageBook;
-using GALNOTIA.PriceTextbox;
-using GALNOTIA.Properties;
-using GALNOTIA.Trading;
-using GALNOTIA.Utilities;
 using Microsoft.CSharp.RuntimeBinder;
-using Modulus.Trader;
-using GALNOTIA.Member;
 using Nevron.UI.WinForm.Controls;
-using Nevron.UI.WinForm.Layout;
-using Obbetro.Data;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Lifetime;
 using System.Windows.Forms;
-using TradeScript.Lib;
-namespace GALNOTIA.Forms
+namespace M4.Forms
 {
 	public partial class frmOrder : NForm
 	{

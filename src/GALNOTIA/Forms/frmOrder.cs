@@ -6,14 +6,9 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Modulus.CommonBase;
-using Modulus.CommonBase.Form;
-using GALNOTIA.DataFeed;
 using Obbetro;
-using GALNOTIA.Core;
 using Nevron.UI.WinForm.Controls;
-using Modulus.CommonBase.FeedsUtilities;
-namespace GALNOTIA.Forms
+namespace M4.Forms
 {
     public partial class frmOrder : NForm
     {

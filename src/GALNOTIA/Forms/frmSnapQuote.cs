@@ -1,16 +1,13 @@
 using System;
-using System.Data.SqlServerCe;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using GALNOTIA.Factory;
-using GALNOTIA.DataFeed;
 using Nevron.UI.WinForm.Controls;
 using System.Globalization;
 
 
 
-namespace GALNOTIA.Forms
+namespace M4.Forms
 {
     public partial class frmSnapQuote : NForm
     {

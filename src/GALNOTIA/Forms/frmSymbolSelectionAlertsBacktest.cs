@@ -7,11 +7,10 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using GALNOTIA.DataFeed;
 using Nevron.UI.WinForm.Controls;
 using PiCHARTLib;
 
-namespace GALNOTIA.Forms
+namespace M4.Forms
 {
     /// <summary>
     /// Dialog that picks one tradable contract by narrowing through cascading combos: exchange,

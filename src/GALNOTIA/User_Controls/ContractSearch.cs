@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using GALNOTIA.DataFeed;
 using Obbetro;
-namespace GALNOTIA.User_Controls
+namespace M4.User_Controls
 {
     public class ContractSearch : System.Windows.Forms.UserControl 
     {

@@ -2,15 +2,11 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using GALNOTIA.Forms;
 using System.Drawing;
-using GALNOTIA.User_Controls;
 using System.Text.RegularExpressions;
 using Nevron.UI.WinForm.Controls;
-using Nevron.GraphicsCore;
-using GALNOTIA.Models;
 
-namespace GALNOTIA.User_Controls
+namespace M4.User_Controls
 {
     public partial class OrderBook : UserControl
     {

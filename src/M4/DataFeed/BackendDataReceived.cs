@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DataManager;
 
 namespace M4.DataFeed
 {

@@ -1,5 +1,4 @@
-using DDFDataManager;
-
+using static M4.DDFDataManager;
 namespace M4.DataFeed
 {
 	/// <summary>

@@ -2,14 +2,12 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
-using M4.Controllers;
 using M4.User_Controls;
 using Nevron.UI.WinForm.Controls;
 using static M4.Controllers.Enums;
 using System.Drawing;
 using System.Globalization;
 using Newtonsoft.Json;
-using M4.Utilities;
 
 namespace M4.Forms
 {

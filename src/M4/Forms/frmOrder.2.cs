@@ -13,15 +13,12 @@ using System.Globalization;
 using Nevron.UI;
 
 using static M4.DataFeed.Constants;
-using M4.API.Common;
 
 using APIManager = M4.API.Common.APIManager;
 
-using ODINCommLibrary.ODINOmsCommLink;
 using M4;
 
 using static Obbetro.ObbetroApi;
-using M4.Data;
 using static M4.Data.DatafeedAPI;
 using M4.DataFeed;
 

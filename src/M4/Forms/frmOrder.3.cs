@@ -4,15 +4,12 @@ using System.Windows.Forms;
 using System.Linq;
 using Obbetro;
 using M4.DataFeed;
-using static DDFDataManager;
-using Modulus.Evo2;
+using static M4.DDFDataManager;
 using Nevron.UI;
 using Nevron.UI.WinForm;
 using Nevron.UI.WinForm.Controls;
-using Nevron.Draw;
 using System.Globalization;
 using System.Net.Sockets;
-using M4.Utils;
 
 namespace M4.Forms
 {

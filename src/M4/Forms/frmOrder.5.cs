@@ -7,7 +7,6 @@ using Nevron.UI.WinForm.Controls;
 using Newtonsoft.Json;
 using System.Linq;
 using M4.User_Controls;
-using Rui;
 
 
 namespace M4.Forms

@@ -14,11 +14,7 @@ using Obbetro;
 using Nevron.UI.WinForm.Controls;
 using M4.DataFeed;
 using System.Xml.Serialization;
-using Modulus.TradeScript;
 using Order = M4.DataFeed.Order;
-using M4.Classes;
-using FinTrader.Favourites_Assets;
-using FinTrader;
 
 
 namespace M4.Forms
@@ -26,7 +22,7 @@ namespace M4.Forms
     public partial class frmOrder : NForm
     {
         private static frmOrder _instance;
-        private ctlData m_ctlData;
+        private DDFDataManager m_ctlData;
         private static frmMain main;
         List<string> _tradingSymbolList;
         string _strategyname;
@@ -193,7 +189,7 @@ namespace M4.Forms
         /// every call, but ctlData is used only on the first call, so later calls keep the original
         /// data control.
         /// </summary>
-        public static frmOrder GetInstance(ctlData ctlData, frmMain m_frmMain)
+        public static frmOrder GetInstance(DDFDataManager ctlData, frmMain m_frmMain)
         {
             main = m_frmMain;
             if (_instance == null)
@@ -208,7 +204,7 @@ namespace M4.Forms
         /// Private so that windows are obtained only through GetInstance. The constructor reads
         /// main.ContractDictionary, so main must be set before it runs, which GetInstance does.
         /// </summary>
-        private frmOrder(ctlData ctlData)
+        private frmOrder(DDFDataManager ctlData)
         {
             var executionType = DataFeed.ExecutionType.REGULAR;
             ExecType = executionType.ToString();

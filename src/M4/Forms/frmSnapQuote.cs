@@ -6,13 +6,8 @@ using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using System.Threading;
-using DotNet;
-using ModulusTradingExchangeApplication.MTExchange_API_Service;
-using ModulusTradingExchangeApplication.Clasess;
 using Obbetro;
-using Modulus.CTCL.Services;
 using Nevron.UI.WinForm.Controls;
-using Okane.Controls.DataGrid;
 using System.Linq;
 using System.Web.Services.Description;
 
@@ -21,7 +16,7 @@ namespace M4.Forms
 {
     public partial class frmSnapQuote : NForm
     {
-        private readonly ctlData _mCtlData;
+        private readonly DDFDataManager _mCtlData;
         public M4.DataFeed.Contract ContractData
         {
             get; set;
@@ -154,7 +149,7 @@ namespace M4.Forms
         /// shown code never detaches them, so the feed keeps this form reachable and keeps calling
         /// it after it is closed.
         /// </summary>
-        public frmSnapQuote(ctlData ctlData, M4.DataFeed.Contract contract, frmMain main)
+        public frmSnapQuote(DDFDataManager ctlData, M4.DataFeed.Contract contract, frmMain main)
         {
             _instance = this;
             _mCtlData = ctlData;

@@ -3,7 +3,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using M4.Objects;
 using Nevron.UI.WinForm.Controls;
 
 #endregion

@@ -2,11 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using FinTrader.Classes;
-using M4.Classes;
 using M4.DataFeed;
 // ReSharper disable once RedundantUsingDirective
-using M4.Interface;
 using Newtonsoft.Json;
 
 namespace M4.User_Controls

@@ -1,10 +1,4 @@
 using M4.DataFeed;
-using M4.FmlMullOptmz;
-using M4.Models;
-using M4.ModulusFE;
-using M4.ViewModels;
-using M4.ViewModels.OptionChain;
-using McxData;
 using Newtonsoft.Json;
 using Obbetro;
 using System;

@@ -9,9 +9,7 @@ using System.Windows.Forms;
 using M4.DataFeed;
 using M4.ExpandableDataGridView;
 using M4.Forms;
-using M4.Utilities;
 using Nevron.UI.WinForm.Controls;
-using M4.Global;
 
 namespace M4.User_Controls
 {
@@ -23,7 +21,7 @@ namespace M4.User_Controls
         private readonly Dictionary<string, TreeGridNode> _pendingDataGridViewRows = new Dictionary<string, TreeGridNode>();
         public readonly Dictionary<string, Order> _completeOrders = new Dictionary<string, Order>();
         private readonly Dictionary<string, TreeGridNode> _completeDataGridViewRows = new Dictionary<string, TreeGridNode>();
-        private ctlData _ctlData;
+        private DDFDataManager _ctlData;
         private int _buyQty;
         private int _sellQty;
         private double _buyVal;
@@ -128,7 +126,7 @@ namespace M4.User_Controls
         #endregion
 
         #region Constructor
-        private OrderBook(frmMain main, ctlData ctlData)
+        private OrderBook(frmMain main, DDFDataManager ctlData)
         {
             _ctlData = ctlData;
             _main = main;

@@ -44,7 +44,7 @@ namespace M4.User_Controls
         private int _localSellQty;
         private double _buyVal;
         private double _sellVal;
-        private ctlData _ctlData;
+        private DDFDataManager _ctlData;
         private DataGridView _dataGrid;
         private string[] _columnVisible;    // Columns Visiblity
         DataTable datatable = new DataTable();
@@ -54,7 +54,7 @@ namespace M4.User_Controls
         internal Control cntObject;
         internal Control PreviousControl;
 
-        private TradeBook(frmMain main,ctlData ctlData)
+        private TradeBook(frmMain main,DDFDataManager ctlData)
         {
             _ctlData = ctlData;
             _main = main;
@@ -264,7 +264,7 @@ namespace M4.User_Controls
         }
 
 
-        public static TradeBook GetInstance(frmMain main, ctlData ctlData)
+        public static TradeBook GetInstance(frmMain main, DDFDataManager ctlData)
         {
             // Single shared instance. Arguments passed after the first call are ignored.
             return _instance ?? (_instance = new TradeBook(main,ctlData));

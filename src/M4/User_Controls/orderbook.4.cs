@@ -19,7 +19,7 @@ namespace M4.User_Controls
         /// <param name="main"></param>
         /// <param name="ctlData"></param>
         /// <returns></returns>
-        public static OrderBook GetInstance(frmMain main, ctlData ctlData)
+        public static OrderBook GetInstance(frmMain main, DDFDataManager ctlData)
         {
             // Lazy singleton: only the first call's main and ctlData are kept; later calls return
             // the same panel whatever arguments they pass. Not synchronized, so the first call is

@@ -8,12 +8,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.UI;
 using System.Windows.Forms;
-using Modulus.IndicesCPPInterface;
-using FinTrader;
-using M4.Indices;
 using Nevron.UI.WinForm.Controls;
 using M4.Forms;
-using Modulus.License;
 
 namespace M4.Zenberix
 {
