@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Windows.Forms;
-using ad = Modulus.Evo2.Util.AssemblyDictionary;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using Microsoft.Office.Interop.Excel;

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ddfplus;
+using M4.DataFeed;
 using Obbetro;
-using WatchList = m4.WatchList;
 using Timer = System.Windows.Forms.Timer;
 using System.Linq;
 
@@ -123,8 +123,7 @@ namespace M4
 
         /// <summary>
         /// Same steps as the other ZenberixRemove, but rows are matched by "Exchange_Token" and rows
-        /// with no Exchange value are skipped; the last step calls RemoveSymbol rather than
-        /// RemoveSymbolBasedOnExngToken.
+        /// with no Exchange value are skipped.
         /// </summary>
         internal bool ZenberixRemove(string ExngToken, string exchange)
         {
@@ -169,7 +168,7 @@ namespace M4
                 }
             }
 
-            RemoveSymbol(ExngToken);
+            RemoveSymbolBasedOnExngToken(ExngToken);
             return true;
 
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.IO;
+using M4.jalvador.platform;
 
 namespace M4
 {
@@ -107,6 +108,36 @@ namespace M4
 			}
 
 			return ret;
+		}
+
+		/// <summary>Fetch the scripts of an expert advisor listed by LoadExpertAdvisors</summary>
+		/// <param name="ea">Expert advisor; filled in place and marked Loaded</param>
+		public ExpertAdvisor LoadExpertAdvisor(ExpertAdvisor ea)
+		{
+			if (ea == null || ea.Loaded)
+				return ea;
+			string data;
+			try
+			{
+				data = ea.License == "Public"
+					? svc.GetPublicData("Expert Advisor: " + ea.Name)
+					: svc.GetUserData(frmMain.ClientID, frmMain.ClientPassword, frmMain.LicenseKey, "Expert Advisor: " + ea.Name);
+			}
+			catch (Exception ex)
+			{
+				throw new ExpertAdvisorIOException(ex.Message);
+			}
+			if (string.IsNullOrEmpty(data))
+				throw new ExpertAdvisorIOException("The '" + ea.Name + "' expert advisor has no data");
+			ExpertAdvisor saved = (ExpertAdvisor)new XmlSerializer(typeof(ExpertAdvisor)).Deserialize(new StringReader(data));
+			ea.Description = saved.Description ?? "";
+			ea.BuyScript = saved.BuyScript;
+			ea.SellScript = saved.SellScript;
+			ea.Message = saved.Message;
+			ea.License = saved.License;
+			ea.IsPublic = saved.IsPublic;
+			ea.Loaded = true;
+			return ea;
 		}
 
 		/// <summary>Save expert advisor</summary>

@@ -46,7 +46,7 @@ namespace M4
 			{
 				style = "DarkTheme";
 			}
-			lock (this._objectDatagridWrite)
+			lock (_objectDatagridWrite)
 			{
 				// Insert position: the last row index (plus DefaultworkIndex) while a workspace is
 				// loading, otherwise the index of the last row in the selection enumeration. With
@@ -111,22 +111,22 @@ namespace M4
 							}
 							dataGridViewTickChartCell.MaxRecordsOnChart = 50;
 							this.dgvPrices.Rows[count].Cells["TradingSymbol"].Value = pu.TradingSymbol;
-							this.dgvPrices.Rows[count].Cells["Chart"] = dataGridViewTickChartCell;
+							SetCell(this.dgvPrices.Rows[count], "Chart", dataGridViewTickChartCell);
 							// Last, Bid and Ask get colour cells so price changes can be tinted.
 							// Prices arrive scaled: for example, Price 245050 with Divisor 100 and
 							// Precision 2 shows as 2450.50 through DivFormat.
-							this.dgvPrices.Rows[count].Cells["Last"] = new DataGridViewTextBoxColorCell()
+							SetCell(this.dgvPrices.Rows[count], "Last", new DataGridViewTextBoxColorCell()
 							{
 								Value = string.Format(pu.DivFormat, Math.Round(pu.Price / pu.Divisor, pu.Precision))
-							};
-							this.dgvPrices.Rows[count].Cells["Bid"] = new DataGridViewTextBoxColorCell()
+							});
+							SetCell(this.dgvPrices.Rows[count], "Bid", new DataGridViewTextBoxColorCell()
 							{
 								Value = string.Format(pu.DivFormat, Math.Round(pu.Bid / pu.Divisor, pu.Precision))
-							};
-							this.dgvPrices.Rows[count].Cells["Ask"] = new DataGridViewTextBoxColorCell()
+							});
+							SetCell(this.dgvPrices.Rows[count], "Ask", new DataGridViewTextBoxColorCell()
 							{
 								Value = string.Format(pu.DivFormat, Math.Round(pu.Ask / pu.Divisor, pu.Precision))
-							};
+							});
 							this.dgvPrices.Rows[count].Cells["BidSize"].Value = (int)pu.BidSize;
 							this.dgvPrices.Rows[count].Cells["AskSize"].Value = (int)pu.AskSize;
 							this.dgvPrices.Rows[count].Cells["Volume"].Value = (int)pu.Volume;
@@ -229,9 +229,9 @@ namespace M4
 					}
 					// The prices stay empty here, but Last, Bid and Ask get colour cells now so
 					// later updates can colour them.
-					this.dgvPrices.Rows[index].Cells["Last"] = new DataGridViewTextBoxColorCell();
-					this.dgvPrices.Rows[index].Cells["Bid"] = new DataGridViewTextBoxColorCell();
-					this.dgvPrices.Rows[index].Cells["Ask"] = new DataGridViewTextBoxColorCell();
+					SetCell(this.dgvPrices.Rows[index], "Last", new DataGridViewTextBoxColorCell());
+					SetCell(this.dgvPrices.Rows[index], "Bid", new DataGridViewTextBoxColorCell());
+					SetCell(this.dgvPrices.Rows[index], "Ask", new DataGridViewTextBoxColorCell());
 					
 				}
 			}
@@ -381,15 +381,11 @@ namespace M4
 					this.cboExng.Items.Add(exch);
 				}
 			}
-			// Contracts are downloaded here only when the splash screen did not already load them.
+			// Contracts are read from the cache, or downloaded, only when the splash screen did
+			// not already load them.
 			if (!this.m_frmMain.SplashscreenLoad)
 			{		
-					DownloadContracts();
-					foreach (string str in UserProfile.Exchanges)
-					{
-						DownloadingContractExchangeWise(str);
-					}
-					ContractToBeDownloadedDecider();
+					Initialize();
 			}
 		}
 
@@ -452,9 +448,9 @@ namespace M4
 			this.ResizeMe();
 			// The splitter is placed once, on the first resize, leaving the output window its
 			// height plus a 15 px margin; a form too small for that keeps the default.
-			if (!this.init)
+			if (!init)
 			{
-				this.init = true;
+				init = true;
 				if (base.Height - this.OutputWindow1.Height - 15 > 0)
 				{
 					this.SplitContainer1.SplitterDistance = base.Height - this.OutputWindow1.Height - 15;

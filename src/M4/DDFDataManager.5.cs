@@ -459,17 +459,13 @@ namespace M4
                             }
                             sOutput.Close();
                         }
-                        sInput.Close();
                     }
 
-                    Type shellAppType = Type.GetTypeFromProgID("Shell.Application");
-                    dynamic shell = Activator.CreateInstance(shellAppType);
-                    dynamic destination = shell.NameSpace(Application.StartupPath);
-                    dynamic source = shell.NameSpace(strLocation);
-
-                    // Flags 4 and 16 tell the Windows shell copy to show no progress dialog and to
-                    // answer yes to any prompt. Files extracted earlier are overwritten.
-                    destination.CopyHere(source.Items(), 20);
+                    // Every file of the zip is extracted into the startup folder. Files extracted
+                    // earlier are overwritten.
+                    using (var archive = System.IO.Compression.ZipFile.OpenRead(strLocation))
+                        foreach (var entry in archive.Entries)
+                            System.IO.Compression.ZipFileExtensions.ExtractToFile(entry, Path.Combine(Application.StartupPath, entry.FullName), true);
                     // The zip is deleted before parsing, so only the extracted csv is left on
                     // disk.
                     new FileInfo(strLocation).Delete();

@@ -1,6 +1,7 @@
 namespace M4
 {
     using M4.DataFeed;
+    using M4.Forms;
     using Microsoft.Win32;
     using Newtonsoft.Json;
     using System;

@@ -201,12 +201,12 @@ namespace M4
                         // instrument type does. If neither case applies, strInstName stays null
                         // and the contract adds nothing below.
                         if (kvp.Value.StrSeries.Trim() != " " && kvp.Value.StrSeries.Trim() != "XX" &&
-                            (exchange == Exchange.NSE.ToString() || exchange == Exchange.CDS.ToString()))
+                            (exchange == Obbetro.Exchange.NSE.ToString() || exchange == Obbetro.Exchange.CDS.ToString()))
                         {
                             strInstName = kvp.Value.StrSeries;
                         }
-                        else if (!string.IsNullOrEmpty(kvp.Value.StrInstType) && exchange != Exchange.NSE.ToString()
-                             && exchange != Exchange.CDS.ToString())
+                        else if (!string.IsNullOrEmpty(kvp.Value.StrInstType) && exchange != Obbetro.Exchange.NSE.ToString()
+                             && exchange != Obbetro.Exchange.CDS.ToString())
                         {
                             strInstName = kvp.Value.StrInstType;
                         }
@@ -218,7 +218,7 @@ namespace M4
                             // never reached.
                             if (!m_frmMain.NormOrSpread.ContainsKey(exchange))
                             {
-                                if (exchange == Exchange.BSE.ToString())
+                                if (exchange == Obbetro.Exchange.BSE.ToString())
                                 {
                                     m_frmMain.NormOrSpread[exchange] = new List<string>() { "NORMAL" };
                                     strNormalOrSpread = "NORMAL";
@@ -231,7 +231,7 @@ namespace M4
                             }
                             else
                             {
-                                if (exchange != Exchange.BSE.ToString())
+                                if (exchange != Obbetro.Exchange.BSE.ToString())
                                 {
                                     strNormalOrSpread = "NORMAL";
 
@@ -287,7 +287,7 @@ namespace M4
                             {
                                 string strExpiryDate;
 
-                                if (exchange != Exchange.BSE.ToString())
+                                if (exchange != Obbetro.Exchange.BSE.ToString())
                                 {
                                     // Expiry is stored as seconds from an epoch. BSE counts from
                                     // the Unix epoch, and other exchanges count from the NSE base
@@ -306,7 +306,7 @@ namespace M4
                                 int iPrec = kvp.Value.LPrecision > 1 ? kvp.Value.LPrecision : 2;
 
                                 string strStrikePrice;
-                                if (exchange == Exchange.BSE.ToString())
+                                if (exchange == Obbetro.Exchange.BSE.ToString())
                                 {
                                     strStrikePrice = kvp.Value.StrikePrice;
                                 }
@@ -401,7 +401,7 @@ namespace M4
                                 else
                                     if (strInstName.Contains("FUT") && strNormalOrSpread == "SPREAD")
                                 {
-                                    if (exchange != Exchange.BSE.ToString())
+                                    if (exchange != Obbetro.Exchange.BSE.ToString())
                                     {
                                         string spreadToken = Convert.ToInt32(kvp.Value.Token).ToString();
                                         string eRS = exchange + "_" + strNormalOrSpread + "_" + strInstName + "_" + kvp.Value.StrSymbolName;
@@ -420,7 +420,7 @@ namespace M4
                                 int iPrec = kvp.Value.LPrecision > 1 ? kvp.Value.LPrecision : 2;
 
                                 string strStrikePrice;
-                                if (exchange == Exchange.BSE.ToString() && kvp.Value.StrInstType.StartsWith("OPT"))
+                                if (exchange == Obbetro.Exchange.BSE.ToString() && kvp.Value.StrInstType.StartsWith("OPT"))
                                 {
                                     strStrikePrice = kvp.Value.StrikePrice;
                                 }

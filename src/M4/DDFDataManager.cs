@@ -258,6 +258,7 @@ namespace M4
         private void RegisterEvents()
         {
             api.Broadcaster.MarketDataSource.ExchangeMessageUpdateEvent += MarketDataSource_ExchangeMessageUpdateEvent;
+            api.Broadcaster.MarketDataSource.MarketStatusUpdateEvent += MarketDataSource_MarketStatusUpdateEvent;
             m_frmMain._octopusInstance.MarketDataSource.OrderUpdateEvent += MarketDataSource_OrderUpdateEvent;
         }
 
@@ -267,6 +268,7 @@ namespace M4
             api.Broadcaster.MarketDataSource.ContractRemoveScripEvent -= MarketDataSource_ContractRemoveScripEvent;
             api.Broadcaster.MarketDataSource.ContractNewScripEvent -= MarketDataSource_ContractNewScripEvent;
             api.Broadcaster.MarketDataSource.ExchangeMessageUpdateEvent -= MarketDataSource_ExchangeMessageUpdateEvent;
+            api.Broadcaster.MarketDataSource.MarketStatusUpdateEvent -= MarketDataSource_MarketStatusUpdateEvent;
             m_frmMain._octopusInstance.MarketDataSource.OrderUpdateEvent -= MarketDataSource_OrderUpdateEvent;
         }
         private void MarketDataSource_MarketStatusUpdateEvent(Obbetro.MarketStatus status)
@@ -441,6 +443,11 @@ namespace M4
                         File.Move(exchange + "_contract.bin", exchange + "_contract.bin.bk");
                 }
                 this.DownloadContracts();
+                foreach (string str in UserProfile.Exchanges)
+                {
+                    DownloadingContractExchangeWise(str);
+                }
+                ContractToBeDownloadedDecider();
             }
         }
 

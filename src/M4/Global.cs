@@ -140,7 +140,12 @@ namespace M4
 
         private static int _updatetype;
 
-        private static string _piUpdateLink;
+        internal static string _piUpdateLink;
+
+        public static string MulticastGroup = "";
+        public static string MulticastAddress = "";
+        public static int MulticastPort;
+
 
         #region Base Time
 
@@ -789,6 +794,10 @@ namespace M4
                 {
                     feed_server = ini.GetKeyValue("FEED_URL", "VALUE");
                 }
+                _piUpdateLink = ini.GetKeyValue("PIUPDATE", "PATH");
+                MulticastGroup = ini.GetKeyValue("MULTICAST", "GROUP");
+                MulticastAddress = ini.GetKeyValue("MULTICAST", "ADDRESS");
+                MulticastPort = Convert.ToInt32(ini.GetKeyValue("MULTICAST", "PORT"));
 
                 UpdateApp();
             }

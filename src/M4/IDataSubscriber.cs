@@ -1,4 +1,6 @@
 using System;
+using BarData = M4.DataManager.BarData;
+using Periodicity = M4.DataManager.Periodicity;
 
 namespace M4
 {

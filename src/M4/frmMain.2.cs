@@ -404,7 +404,7 @@ namespace M4
             this.api1.AlertReply += Api1_AlertReply;
 
             this.DataApi.AlertUpdtEvent += DataApi_AlertUpdtEvent;
-           
+            this.AlertGenerated += M4.User_Controls.ctlAlertsLog.GetInstance(this, m_ctlData).AddAlertsToDataGridView;
         }
 
         private async void DeregisterEvents()

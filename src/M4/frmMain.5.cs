@@ -88,15 +88,15 @@ namespace M4
         }
 
         /// <summary>
-        /// This joins the multicast group but sends to a loopback broadcast endpoint on port 1809.
+        /// Joins the multicast group and sends to the endpoint named in client.ini.
         /// The caller swallows any exception raised here.
         /// </summary>
         private void InitMulticastSocket()
         {
             WinSocket = new UdpClient();
-            IPAddress multicastaddress = IPAddress.Parse("239.0.0.222");
+            IPAddress multicastaddress = IPAddress.Parse(Global.MulticastGroup);
             WinSocket.JoinMulticastGroup(multicastaddress);
-            RemoteEp = new IPEndPoint(IPAddress.Parse("127.255.255.255"), 1809);
+            RemoteEp = new IPEndPoint(IPAddress.Parse(Global.MulticastAddress), Global.MulticastPort);
         }
         /// <summary>
         /// Startup restore. When UserApplicationSettings is null, all chart and panel restoration

@@ -96,7 +96,7 @@ namespace M4
 
             // The logged-user call is sent as "username:broker" with 0. A failed call is ignored
             // so the application can still exit offline.
-            modulusfe.platform.Service objService = new modulusfe.platform.Service();
+            M4.jalvador.platform.Service objService = new M4.jalvador.platform.Service();
 
             try
             {

@@ -281,9 +281,9 @@ namespace M4
 				}
 			}
 
-			// Takes the file name from the last segment after '\'. For example, "C:\T\my.sct"
+			// Takes the file name from the last segment after '\' or '/'. For example, "C:\T\my.sct"
 			// gives "my.sct".
-			var t = _templateName.Split('\\');
+			var t = _templateName.Split('\\', '/');
 			var strLastValue = t.Length - 1;
 			var filePath = Application.StartupPath + @"\Res\Data\Draw\" + t[strLastValue];
 			if ((sTemplateFiles.Count > 0))

@@ -411,7 +411,7 @@ namespace M4
         /// </summary>
         private static void ClearAlerts()
         {
-            using (modulusfe.platform.Service objService = new modulusfe.platform.Service())
+            using (M4.jalvador.platform.Service objService = new M4.jalvador.platform.Service())
             {
                 try
                 {

@@ -63,9 +63,9 @@ namespace M4
 
         private bool m_Closed;
         /// <summary>
-        /// Created together with the form, so it is never null before the constructor body runs.
+        /// The active market watch; the default one is created in frmMain_Load.
         /// </summary>
-        internal DDFDataManager m_ctlData = new DDFDataManager();
+        internal DDFDataManager m_ctlData;
         private NDockingFrameworkState _dockingFrameworkState;
 
         #region Form Controls
@@ -160,7 +160,7 @@ namespace M4
 
         #region PiUpdate
 
-        private string _piUpdateLink = @"\\192.168.1.111\d$\PiConnect32\PiUpdate\PiUpdate.exe";
+        private string _piUpdateLink = Global._piUpdateLink;
         /// <summary>
         /// Starts at 1.
         /// </summary>

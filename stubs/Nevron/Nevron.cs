@@ -15,7 +15,15 @@ namespace Nevron.GraphicsCore
 
 namespace Nevron.UI
 {
-    public enum BorderStyle3D { None, Flat, Raised, Sunken, Etched, Bump }
+    public enum BorderStyle3D { None, Flat, Raised, RaisedThin, Sunken, Etched, Bump }
+    public enum TooltipTriggerEvent { MouseHover, MouseDown }
+
+    public class NPopupAnimationInfo
+    {
+        public NPopupAnimationInfo(int steps, int interval, bool fade, bool slide) { Steps = steps; Interval = interval; }
+        public int Steps { get; }
+        public int Interval { get; }
+    }
 
     public class NThemeFontInfo
     {
@@ -33,8 +41,8 @@ namespace Nevron.UI.WinForm.Controls
 
     public enum ColorScheme { Light, Black, Blue, Silver, Default, Custom, Office2007Blue, Office2007Black }
     public enum FillStyle { Solid, Gradient, MatteGradient, GlassGradient }
-    public enum GroupBoxStyle { Normal, Header }
-    public enum TooltipTriggerEvent { MouseHover, MouseDown }
+    public enum GroupBoxStyle { Normal, Standard, Header }
+    [Flags] public enum ModifierKeys { None = 0, Shift = 1, Control = 2, Alt = 4 }
 
     /// <summary>The colours of a Nevron control, kept as values.</summary>
     public class NPalette
@@ -66,6 +74,25 @@ namespace Nevron.UI.WinForm.Controls
     public class NFillInfo { public FillStyle FillStyle { get; set; } public bool Draw { get; set; } = true; }
     public class NDrawInfo { public bool Draw { get; set; } = true; }
     public class NItemStyle { public Nevron.UI.NThemeFontInfo FontInfo { get; set; } }
+    public class NBorderInfo { public Nevron.UI.BorderStyle3D Style { get; set; } }
+    public class NButtonProperties { public int BorderOffset { get; set; } }
+    public class NListProperties
+    {
+        public string CheckBoxDataMember { get; set; }
+        public object DataSource { get; set; }
+        public string DisplayMember { get; set; }
+    }
+    public class NBackgroundImageInfo { public bool Shadow { get; set; } }
+    public class NMenuOptions
+    {
+        public NBackgroundImageInfo BackgroundImageInfo { get; } = new NBackgroundImageInfo();
+        public bool ColumnOnLeft { get; set; }
+        public Size CommandSize { get; set; }
+        public bool DisplayTooltips { get; set; }
+        public bool FitInWorkingArea { get; set; }
+        public bool ImageSpace { get; set; }
+        public bool Shadow { get; set; }
+    }
 
     /// <summary>The header or footer strip of a grouper: a label docked at its edge.</summary>
     public class NGrouperItem
@@ -84,27 +111,65 @@ namespace Nevron.UI.WinForm.Controls
 
     public class NForm : Form
     {
-        public NPalette Palette { get; } = new NPalette();
+        public NPalette Palette { get; private set; } = new NPalette();
+        public void ApplyPalette(NPalette palette) { if (palette != null) Palette = palette; }
+        /// <summary>False keeps the window at its size, as a fixed border does.</summary>
+        public bool Sizable
+        {
+            get => FormBorderStyle == FormBorderStyle.Sizable;
+            set => FormBorderStyle = value ? FormBorderStyle.Sizable : FormBorderStyle.FixedSingle;
+        }
     }
 
     public class NButton : Button
     {
         public NPalette Palette { get; } = new NPalette();
+        public NBorderInfo Border { get; } = new NBorderInfo();
+        public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
+        public float ButtonRoundedEdgeValue { get; set; }
     }
 
     public class NTextBox : TextBox
     {
         public NPalette Palette { get; } = new NPalette();
+        public NBorderInfo Border { get; } = new NBorderInfo();
     }
 
     public class NCheckBox : CheckBox
     {
         public NPalette Palette { get; } = new NPalette();
+        public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
     }
 
     public class NComboBox : ComboBox
     {
+        public NComboBox() { Items = new NComboBoxItemCollection(this); }
         public NPalette Palette { get; } = new NPalette();
+        public NListProperties ListProperties { get; } = new NListProperties();
+        public new NComboBoxItemCollection Items { get; }
+        internal ObjectCollection BaseItems => base.Items;
+    }
+
+    /// <summary>The items of a combo box; an NListBoxItem added to it knows its index there.</summary>
+    public class NComboBoxItemCollection : System.Collections.IEnumerable
+    {
+        private readonly NComboBox _owner;
+        internal NComboBoxItemCollection(NComboBox owner) { _owner = owner; }
+        public int Count => _owner.BaseItems.Count;
+        public object this[int index] { get => _owner.BaseItems[index]; set => _owner.BaseItems[index] = value; }
+        public int Add(object item)
+        {
+            if (item is NListBoxItem li) li.Owner = this;
+            return _owner.BaseItems.Add(item);
+        }
+        public void AddRange(object[] items) { foreach (var i in items) Add(i); }
+        public void Insert(int index, object item) { if (item is NListBoxItem li) li.Owner = this; _owner.BaseItems.Insert(index, item); }
+        public void Remove(object item) => _owner.BaseItems.Remove(item);
+        public void RemoveAt(int index) => _owner.BaseItems.RemoveAt(index);
+        public void Clear() => _owner.BaseItems.Clear();
+        public bool Contains(object item) => _owner.BaseItems.Contains(item);
+        public int IndexOf(object item) => _owner.BaseItems.IndexOf(item);
+        public System.Collections.IEnumerator GetEnumerator() => _owner.BaseItems.GetEnumerator();
     }
 
     public class NGroupBox : GroupBox
@@ -114,8 +179,10 @@ namespace Nevron.UI.WinForm.Controls
     }
 
     /// <summary>A group box with a header and a footer strip.</summary>
-    public class NGrouper : Panel
+    public class NGrouper : Panel, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public NGrouper()
         {
             HeaderItem.Label.Dock = DockStyle.Top;
@@ -132,6 +199,7 @@ namespace Nevron.UI.WinForm.Controls
         public NDrawInfo FooterStrokeInfo { get; } = new NDrawInfo();
         public NDrawInfo StrokeInfo { get; } = new NDrawInfo();
         public NDrawInfo ShadowInfo { get; } = new NDrawInfo();
+        public NTooltipInfo TooltipInfo { get; } = new NTooltipInfo();
     }
 
     public class NUIPanel : Panel
@@ -166,7 +234,10 @@ namespace Nevron.UI.WinForm.Controls
     {
         public NListBoxItem(object value) { Value = value; }
         public object Value { get; }
-        public override string ToString() => Value?.ToString() ?? "";
+        public string Text => Value?.ToString() ?? "";
+        internal NComboBoxItemCollection Owner;
+        public int Index => Owner?.IndexOf(this) ?? -1;
+        public override string ToString() => Text;
     }
 
     // ---- commands: menus, toolbars and context menus ----
@@ -181,9 +252,11 @@ namespace Nevron.UI.WinForm.Controls
 
     public class NShortcut
     {
-        public NShortcut(Keys key, Keys modifiers = Keys.None) { Key = key; Modifiers = modifiers; }
+        public NShortcut(Keys key, ModifierKeys modifiers = ModifierKeys.None) { Key = key; Modifiers = modifiers; }
         public Keys Key { get; }
-        public Keys Modifiers { get; }
+        public ModifierKeys Modifiers { get; }
+        internal Keys ToKeys() => Key | (Modifiers.HasFlag(ModifierKeys.Control) ? Keys.Control : 0)
+            | (Modifiers.HasFlag(ModifierKeys.Shift) ? Keys.Shift : 0) | (Modifiers.HasFlag(ModifierKeys.Alt) ? Keys.Alt : 0);
     }
 
     /// <summary>What a command shows: its text, visibility and shortcut.</summary>
@@ -196,7 +269,7 @@ namespace Nevron.UI.WinForm.Controls
         public NShortcut Shortcut
         {
             get => _shortcut;
-            set { _shortcut = value; _owner.ShortcutKeys = value == null ? Keys.None : value.Key | value.Modifiers; }
+            set { _shortcut = value; _owner.ShortcutKeys = value == null ? Keys.None : value.ToKeys(); }
         }
         private NShortcut _shortcut;
     }
@@ -256,7 +329,6 @@ namespace Nevron.UI.WinForm.Controls
     {
         public NMenuBar() { Commands = new NCommandCollection(Items); }
         public NCommandCollection Commands { get; }
-        public string Text2 { get; set; }
     }
 
     public class NToolbar : ToolStrip
@@ -275,6 +347,7 @@ namespace Nevron.UI.WinForm.Controls
         public NContextMenu(System.ComponentModel.IContainer container) : base(container) { Commands = new NCommandCollection(Items); }
         public NCommandCollection Commands { get; }
         public NPalette Palette { get; } = new NPalette();
+        public NMenuOptions MenuOptions { get; } = new NMenuOptions();
     }
 
     /// <summary>Holds the menu bar and toolbars of a form and places them at its top.</summary>
@@ -322,12 +395,10 @@ namespace Nevron.UI.WinForm.Controls
         public string Url { get; }
     }
 
-    public class NPopupAnimationInfo { }
-
     public class NTooltipInfo
     {
-        public TooltipTriggerEvent TirggerEvent { get; set; }
-        public NPopupAnimationInfo AnimationInfo { get; set; }
+        public Nevron.UI.TooltipTriggerEvent TirggerEvent { get; set; }
+        public Nevron.UI.NPopupAnimationInfo AnimationInfo { get; set; }
     }
 
     /// <summary>A small notification window shown in the lower right of the screen.</summary>

@@ -10,7 +10,7 @@ namespace M4.DataFeed
     ///
     /// Covers Apis for Interactive and MarketData related communication
     ///
-    class DataFeed : DataManager
+    public class DataFeed : DataManager
     {
        
         private static DataFeed _instance;
@@ -85,6 +85,13 @@ namespace M4.DataFeed
         public string _mcxEndTime = "23:55:59";
 
         /// <summary>
+        /// A feed bound to no broker; frmMain holds one until GetInstance hands out the live one.
+        /// </summary>
+        public DataFeed()
+        {
+        }
+
+        /// <summary>
         /// Construct a DataFeed from the _main
         /// </summary>
         /// <param name="main">Form containing _main App control</param>
@@ -96,6 +103,9 @@ namespace M4.DataFeed
             _api.Broadcaster.MarketDataSource.PriceUpdateEvent += MarketDataSource_PriceUpdateEvent;
             _api.Broadcaster.MarketDataSource.ConnectionUpdateEvent += MarketDataSource_ConnectionUpdateEvent;
             _api.Broadcaster.MarketDataSource.SnapQuoteDataUpdateEvent += MarketDataSource_SnapQuoteDataUpdateEvent;
+            _api.Orders.OrderUpdateEvent += Orders_OrderUpdateEvent;
+            _api.Orders.TradeUpdateEvent += Orders_TradeUpdateEvent;
+            _api.Orders.AlertUpdateEvent += Orders_AlertUpdateEvent;
         }
         private void MarketDataSource_ConnectionUpdateEvent(bool isConnected, string message)
         {
@@ -290,9 +300,45 @@ namespace M4.DataFeed
             // Equity rows show "EQ" in place of an expiry date.
             priceUpdate.SeriesExpiry = contract.StrSeries == "EQ" ? "EQ" : contract.StrExpiryDate;
             priceUpdate.Symbol = contract.StrSymbolName;
-            priceUpdate.StrSymbol = contract.Token;
+            priceUpdate.StrSymbol = priceUpdate.Token = contract.Token;
 
             OnMarketDataUpdate(priceUpdate);
+            // The tick also grows the 1-minute bars and the bars of the chart and alert watches.
+            if (priceUpdate.Divisor > 0)
+            {
+                AddToMinuteBars(priceUpdate);
+                RealTimeUpdate(priceUpdate.TradingSymbol, priceUpdate.TradeDateTime, priceUpdate.Price / priceUpdate.Divisor, priceUpdate.Volume, true, priceUpdate.Exchange, priceUpdate.LotQuantity);
+            }
+        }
+
+        /// <summary>
+        /// Adds a tick to the 1-minute bars of its exchange_token in _ohlcBarData: the bars since
+        /// the program started, oldest first. Readers lock _ohlcBarData.
+        /// </summary>
+        private void AddToMinuteBars(DDFDataManager.PriceUpdate priceUpdate)
+        {
+            double price = priceUpdate.Price / priceUpdate.Divisor;
+            string key = priceUpdate.Exchange + "_" + priceUpdate.Token;
+            long volume = GetTickVolume(key, priceUpdate.Volume);
+            if (price <= 0)
+                return;
+            DateTime minute = priceUpdate.TradeDateTime.Date.AddMinutes((int)priceUpdate.TradeDateTime.TimeOfDay.TotalMinutes);
+            lock (_ohlcBarData)
+            {
+                List<BarData> bars;
+                if (!_ohlcBarData.TryGetValue(key, out bars))
+                    _ohlcBarData[key] = bars = new List<BarData>();
+                BarData bar = bars.Count > 0 ? bars[bars.Count - 1] : null;
+                if (bar == null || bar.TradeDate < minute)
+                {
+                    bars.Add(new BarData { TradeDate = minute, OpenPrice = price, HighPrice = price, LowPrice = price, ClosePrice = price, Volume = volume });
+                    return;
+                }
+                bar.HighPrice = Math.Max(bar.HighPrice, price);
+                bar.LowPrice = Math.Min(bar.LowPrice, price);
+                bar.ClosePrice = price;
+                bar.Volume += volume;
+            }
         }
 
 

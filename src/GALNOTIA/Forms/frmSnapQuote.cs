@@ -4,6 +4,7 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Controls;
 using System.Globalization;
+using M4.DataFeed;
 
 
 
@@ -416,13 +417,13 @@ namespace M4.Forms
         {
             // Window size and location are saved into settings so they can be restored on the next
             // open.
-            GALNOTIA.Properties.Settings.Default.SnapQuoteSize = new System.Drawing.Size(this.Width, this.Height);
+            Properties.Settings.Default.SnapQuoteSize = new System.Drawing.Size(this.Width, this.Height);
             this.KeyDown -= new System.Windows.Forms.KeyEventHandler(frmOrder_KeyDown);
             // Unsubscribing from the feed events stops the data API from calling into this form
             // after it is disposed.
             _main.DataApi.MarketDataUpdate -= CallBackObj_MarketDataUpdate;
             _main.DataApi.OrderBookSnapUpdate -= CallBackObj_OrderBookSnapUpdate;
-            GALNOTIA.Properties.Settings.Default.LastPositionSnapQuote = this.Location;
+            Properties.Settings.Default.LastPositionSnapQuote = this.Location;
             if (disposing && (components != null))
             {
                 components.Dispose();

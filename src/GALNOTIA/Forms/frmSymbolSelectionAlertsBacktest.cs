@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using M4.DataFeed;
 using Nevron.UI.WinForm.Controls;
 using PiCHARTLib;
 

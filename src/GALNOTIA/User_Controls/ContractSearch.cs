@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using M4.DataFeed;
 using Obbetro;
 namespace M4.User_Controls
 {
@@ -44,7 +45,7 @@ namespace M4.User_Controls
             // Only the exchange combo is enabled here. Each later combo is enabled by the handler
             // of the one before it, as soon as that handler finds entries for the current
             // selection.
-            Populatecbos(frmMain.SubscribedExchangeList);
+            Populatecbos(DDFDataManager.SubscribedExchangeList);
         }
 
         private void Populatecbos(List<string> exchangeList)
@@ -521,6 +522,8 @@ namespace M4.User_Controls
             this.cboTradeSymbol.Size = new System.Drawing.Size(170, 21);
             this.cboTradeSymbol.Sorted = true;
             this.cboTradeSymbol.TabIndex = 31;
+            this.cboTradeSymbol.SelectedIndexChanged += new System.EventHandler(this.cboTradeSymbol_SelectedIndexChanged);
+            this.cboTradeSymbol.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.cboSymbol_KeyPress);
             // 
             // cboStrike
             // 
@@ -530,6 +533,8 @@ namespace M4.User_Controls
             this.cboStrike.Name = "cboStrike";
             this.cboStrike.Size = new System.Drawing.Size(92, 21);
             this.cboStrike.TabIndex = 30;
+            this.cboStrike.SelectedIndexChanged += new System.EventHandler(this.cboStrike_SelectedIndexChanged);
+            this.cboStrike.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.cboSymbol_KeyPress);
             // 
             // cboOpType
             // 
@@ -542,6 +547,8 @@ namespace M4.User_Controls
             this.cboOpType.Name = "cboOpType";
             this.cboOpType.Size = new System.Drawing.Size(50, 21);
             this.cboOpType.TabIndex = 29;
+            this.cboOpType.SelectedIndexChanged += new System.EventHandler(this.cboOpType_SelectedIndexChanged);
+            this.cboOpType.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.cboSymbol_KeyPress);
             // 
             // cboExpiry
             // 
@@ -551,6 +558,8 @@ namespace M4.User_Controls
             this.cboExpiry.Name = "cboExpiry";
             this.cboExpiry.Size = new System.Drawing.Size(92, 21);
             this.cboExpiry.TabIndex = 28;
+            this.cboExpiry.SelectedIndexChanged += new System.EventHandler(this.cboExpiry_SelectedIndexChanged);
+            this.cboExpiry.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.cboSymbol_KeyPress);
             // 
             // cboSymbol
             // 
@@ -561,6 +570,8 @@ namespace M4.User_Controls
             this.cboSymbol.Size = new System.Drawing.Size(124, 21);
             this.cboSymbol.Sorted = true;
             this.cboSymbol.TabIndex = 27;
+            this.cboSymbol.SelectedIndexChanged += new System.EventHandler(this.cboSymbol_SelectedIndexChanged);
+            this.cboSymbol.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.cboSymbol_KeyPress);
             // 
             // cboInstName
             // 
@@ -571,6 +582,8 @@ namespace M4.User_Controls
             this.cboInstName.Size = new System.Drawing.Size(92, 21);
             this.cboInstName.Sorted = true;
             this.cboInstName.TabIndex = 26;
+            this.cboInstName.SelectedIndexChanged += new System.EventHandler(this.cboInstName_SelectedIndexChanged);
+            this.cboInstName.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.cboSymbol_KeyPress);
             // 
             // cboNormOrSpd
             // 
@@ -580,6 +593,8 @@ namespace M4.User_Controls
             this.cboNormOrSpd.Name = "cboNormOrSpd";
             this.cboNormOrSpd.Size = new System.Drawing.Size(92, 21);
             this.cboNormOrSpd.TabIndex = 25;
+            this.cboNormOrSpd.SelectedIndexChanged += new System.EventHandler(this.cboNormOrSpd_SelectedIndexChanged);
+            this.cboNormOrSpd.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.cboSymbol_KeyPress);
             // 
             // cboExng
             // 
@@ -589,6 +604,8 @@ namespace M4.User_Controls
             this.cboExng.Name = "cboExng";
             this.cboExng.Size = new System.Drawing.Size(57, 21);
             this.cboExng.TabIndex = 24;
+            this.cboExng.SelectedIndexChanged += new System.EventHandler(this.cboExng_SelectedIndexChanged);
+            this.cboExng.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.cboSymbol_KeyPress);
             // 
             // ContractSearch
             // 

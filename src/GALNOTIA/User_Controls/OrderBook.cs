@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Text.RegularExpressions;
+using M4.Forms;
 using Nevron.UI.WinForm.Controls;
 
 namespace M4.User_Controls

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using BarData = M4.DataManager.BarData;
 
 namespace M4.DataFeed
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.IO;
 using M4.User_Controls;
 using Nevron.UI.WinForm.Controls;
-using static M4.Controllers.Enums;
 using System.Drawing;
 using System.Globalization;
 using Newtonsoft.Json;

@@ -12,14 +12,11 @@ using Obbetro;
 using System.Globalization;
 using Nevron.UI;
 
-using static M4.DataFeed.Constants;
 
-using APIManager = M4.API.Common.APIManager;
 
 using M4;
 
 using static Obbetro.ObbetroApi;
-using static M4.Data.DatafeedAPI;
 using M4.DataFeed;
 
 namespace M4.Forms
@@ -31,7 +28,7 @@ namespace M4.Forms
         private async void triggerRange(Contract contract, string TransType)
         {
      
-            var Res = "TODO";
+            var Res = await api1.TriggerRangeAsync(contract.Exchange, contract.Token, TransType);
                     TriggerRangeData triggerRangeObj = default(TriggerRangeData);
                       var jsonObj = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(Res);
                         // An "errors" key is checked before "status". Its "detail" is appended to

@@ -82,7 +82,7 @@ namespace M4.Forms
 			this.cboExng.SelectedItem = Global.ExchangeMap[c.Exchange];
 			// NSE and BSE cash contracts are keyed by series, while derivatives are keyed by
 			// instrument type.
-			if (c.Exchange == Exchange.NSE.ToString() || c.Exchange == Exchange.BSE.ToString())
+			if (c.Exchange == Obbetro.Exchange.NSE.ToString() || c.Exchange == Obbetro.Exchange.BSE.ToString())
 			{
 				this.cboInstName.SelectedItem = c.StrSeries;
 				this.cboSymbol.SelectedItem = c.StrSymbolName;
@@ -106,7 +106,7 @@ namespace M4.Forms
 					}
 
 					string strikePrice = null;
-                    if (c.Exchange == Exchange.MCX.ToString())
+                    if (c.Exchange == Obbetro.Exchange.MCX.ToString())
                     {
                         strikePrice = c.StrikePrice;
                     }
@@ -172,17 +172,17 @@ namespace M4.Forms
 
 		private void SetPrice()
 		{
-			if ((this.ContractObj == null))
+			if ((ContractObj == null))
 				return;
 
 			// Raw feed prices are scaled integers. The divisor is 10^precision times the contract
 			// multiplier, and a multiplier of 0 is treated as 1. For example, precision 2 and
 			// multiplier 1 turn an ask of 123450 into 1234.5.
 			double multiplier = Math.Pow(10, ContractObj.LPrecision);
-            if (this.ContractObj.LMultiplier == 0)
+            if (ContractObj.LMultiplier == 0)
                 multiplier *= 1;
             else
-                multiplier *= this.ContractObj.LMultiplier;
+                multiplier *= ContractObj.LMultiplier;
 
 			double priceValue = 0;
             PriceObj = m_ctlData.GetLastPriceAndVolume(ContractObj, true);
@@ -282,7 +282,7 @@ namespace M4.Forms
             }
 
             this.cboExng.SelectedItem = ContractObj.Exchange;
-            if (this.TransType == "BUY")
+            if (TransType == "BUY")
             {
                 this.rboBuy.Checked = true;
             }
@@ -291,7 +291,7 @@ namespace M4.Forms
                 this.rboSell.Checked = true;
             }
 
-			this.OrderObjModifyOnly = null;
+			OrderObjModifyOnly = null;
 			this.DialogResult = DialogResult.None;
 
 
@@ -575,7 +575,7 @@ namespace M4.Forms
                 // quantity; MCX requires 25%. 0 means nothing is disclosed and is always allowed.
                 // For example, with quantity 1000 on NSE a disclosed quantity of 50 is rejected
                 // and 100 is accepted.
-                if (ContractObj.Exchange == Exchange.NSE.ToString() || (ContractObj.Exchange == Exchange.BSE.ToString() || ContractObj.Exchange == Exchange.NFO.ToString()))
+                if (ContractObj.Exchange == Obbetro.Exchange.NSE.ToString() || (ContractObj.Exchange == Obbetro.Exchange.BSE.ToString() || ContractObj.Exchange == Obbetro.Exchange.NFO.ToString()))
                 {
                     if (DiscQty > quantity)
                     {
@@ -588,7 +588,7 @@ namespace M4.Forms
                         return false;
                     }
                 }
-                else if (ContractObj.Exchange == Exchange.MCX.ToString())
+                else if (ContractObj.Exchange == Obbetro.Exchange.MCX.ToString())
                 {
                     if (DiscQty > quantity)
                     {

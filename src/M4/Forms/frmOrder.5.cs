@@ -1,11 +1,11 @@
 using System;
-using System.Windows;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Drawing;
 using Nevron.UI.WinForm.Controls;
 using Newtonsoft.Json;
 using System.Linq;
+using System.Threading.Tasks;
 using M4.User_Controls;
 
 
@@ -17,10 +17,9 @@ namespace M4.Forms
 
 
         /// <summary>
-        /// Builds one order from the form and branches on the order kind. Only the plain-order
-        /// branch calls the broker service here. The other branches confirm, fill and log the
-        /// order, then fall through to close the form. Any early return leaves the form open so the
-        /// trader can correct input.
+        /// Builds one order from the form and branches on the order kind. Every branch confirms,
+        /// logs and sends the order to the broker service, then closes the form. Any early return
+        /// leaves the form open so the trader can correct input.
         /// </summary>
         public async void btnSubmit_Click(object sender, System.EventArgs e)
         {
@@ -90,9 +89,9 @@ namespace M4.Forms
                             // Both sides are scaled by Divisor first. For example, with Divisor
                             // 100, multiplier 1 and tick 0.05, a trigger of 101.10 gives 10110 % 5
                             // = 0 and passes, while 101.12 gives 10112 % 5 = 2 and is rejected.
-                            // Because the check runs on doubles, a valid price can still leave a
-                            // tiny remainder.
-                            if ((Convert.ToDouble(this.txtCoTriggerPrice.Text) * PriceObj.Divisor * ContractObj.LMultiplier) % (ContractObj.LTickSize * PriceObj.Divisor) > 0)
+                            // Both sides are taken as decimals, so binary rounding leaves no false
+                            // remainder.
+                            if (Convert.ToDecimal(Convert.ToDouble(this.txtCoTriggerPrice.Text) * PriceObj.Divisor * ContractObj.LMultiplier) % Convert.ToDecimal(ContractObj.LTickSize * PriceObj.Divisor) > 0)
                             {
                                 MessageBox.Show("Enter Trigger Price as multiple of tick size of " + ContractObj.LTickSize, "Order");
                                 this.txtCoTriggerPrice.Focus();
@@ -129,6 +128,7 @@ namespace M4.Forms
                             }
                             om2.Validity = this.cboValidity.Text;
                             DataManager.LogFile("[" + System.DateTime.Now + "] [" + om2.Exchange + "] [" + om2.TrdSymbol + "] [" + this.cboClientCode.Text + "] [CO] [" + om2.OrdSide + "] [" + om2.InitQuantity + "] [" + om2.LimitPrice + "] [" + om2.TriggerPrice + "] [" + om2.DiscQuantity + "] ", "OrderLogFile");
+                            await SendOrder(om2, ContractObj.Token, om2.OrdSide, om2.InitQuantity, om2.DiscQuantity, om2.LimitPrice);
                             break;
                         case LorberelOrderType.AmoOrder:
                             if ((ContractObj.Exchange.Contains("MCX")))
@@ -161,8 +161,11 @@ namespace M4.Forms
                             }
                             om2.Validity = this.cboValidity.Text;
                             DataManager.LogFile("[" + System.DateTime.Now + "] [" + om2.Exchange + "] [" + om2.TrdSymbol + "] [" + this.cboClientCode.Text + "] [AMO] [" + om2.OrdSide + "] [" + om2.InitQuantity + "] [" + om2.LimitPrice + "] [" + om2.TriggerPrice + "] [" + om2.DiscQuantity + "] ", "OrderLogFile");
-                            // The status message and the order-book refresh happen before any
-                            // order is sent from this method.
+                            if (!await SendOrder(om2, ContractObj.Token, om2.OrdSide, om2.InitQuantity, om2.DiscQuantity, om2.LimitPrice))
+                            {
+                                break;
+                            }
+                            // The status message and the order-book refresh follow the broker's acceptance.
                             this.m_ctlData.OutputWindow1.DisplayOrdersAndAlerts("AMO Order placed", OutputWindow.OutputIcon.Info);
                             main.ShowStatus("AMO Order placed", Color.Black);
                             // Blocks the UI thread for one second before the order book is
@@ -248,6 +251,7 @@ namespace M4.Forms
                             }
                             om2.Validity = this.cboValidity.Text;
                             DataManager.LogFile("[" + System.DateTime.Now + "] [" + om2.Exchange + "] [" + om2.TrdSymbol + "] [" + this.cboClientCode.Text + "] [BO] [" + om2.OrdSide + "] [" + om2.InitQuantity + "] [" + om2.LimitPrice + "] [" + om2.TriggerPrice + "] [" + om2.DiscQuantity + "]", "OrderLogFile");
+                            await BrokerReply(main.api1.PlaceBracketOrder(om2.Exchange, UserProfile.LoginId, Convert.ToInt32(ContractObj.Token), om2.InitQuantity, om2.DiscQuantity, Convert.ToDecimal(om2.LimitPrice), Convert.ToDecimal(om2.TriggerPrice), om2.OrdSide.ToString(), om2.Validity, om2.OrdTypeStr, om2.OrderId, om2.SqrOffValue, om2.StopLossValue, om2.TrailingStopLossTicks, om2.LtpOrAtp, om2.SqrAbsoluteOrTicks, om2.StopLossAbsOrTicks));
                             break;
                         case LorberelOrderType.TwoLegOrder:
                             // For leg orders, confirmation comes before validation, so the trader
@@ -263,6 +267,8 @@ namespace M4.Forms
                             {
                                 return;
                             }
+                            // Each leg goes to the broker as an immediate-or-cancel order.
+                            om2.Validity = "IOC";
                             om2.SymbolLeg2 = this.ctlContract2Leg.ContractObj.StrTrdSymbol;
                             om2.InitQtyLeg2 = Convert.ToInt32(this.txtQty2Leg.Text);
                             om2.DiscQtyLeg2 = Convert.ToInt32(this.txtDiscQty2lOrder.Text);
@@ -271,6 +277,10 @@ namespace M4.Forms
                             // Two-leg orders are logged with an IOC tag. Only the first leg's
                             // details are written.
                             DataManager.LogFile("[" + System.DateTime.Now + "] [" + om2.Exchange + "] [" + om2.TrdSymbol + "] [" + this.cboClientCode.Text + "] [" + om2.ProdTypeStr + "] [IOC] [" + this.cboOrderType.Text + "] [" + om2.OrdSide + "] [" + om2.InitQuantity + "] [" + om2.LimitPrice + "] [" + om2.TriggerPrice + "] [" + om2.DiscQuantity + "] [" + om2.OrderId + "]", "OrderLogFile");
+                            if (await SendOrder(om2, ContractObj.Token, om2.OrdSide, om2.InitQuantity, om2.DiscQuantity, om2.LimitPrice))
+                            {
+                                await SendOrder(om2, ctlContract2Leg.ContractObj.Token, om2.OrdSideLeg2, om2.InitQtyLeg2, om2.DiscQtyLeg2, om2.PriceLeg2);
+                            }
                             break;
                         case LorberelOrderType.ThreeLegOrder:
                             if ((main.AppSettings.OrderSettings.ConfirmOrder))
@@ -290,6 +300,8 @@ namespace M4.Forms
                             {
                                 return;
                             }
+                            // Each leg goes to the broker as an immediate-or-cancel order.
+                            om2.Validity = "IOC";
                             om2.SymbolLeg2 = this.ctlContract2Leg.ContractObj.StrTrdSymbol;
                             om2.InitQtyLeg2 = System.Convert.ToInt32(this.txtQty2Leg.Text);
                             om2.DiscQtyLeg2 = Convert.ToInt32(this.txtDiscQty2lOrder.Text);
@@ -301,6 +313,10 @@ namespace M4.Forms
                             om2.PriceLeg3 = Convert.ToDouble(this.txtPrice3Leg.Text);
                             om2.OrdSideLeg3 = (this.rboBuy3lOrder.Checked ? M4.DataFeed.Order.Side.BUY : M4.DataFeed.Order.Side.SELL);
                             DataManager.LogFile("[" + System.DateTime.Now + "] [" + om2.Exchange + "] [" + om2.TrdSymbol + "] [" + this.cboClientCode.Text + "] [" + om2.ProdTypeStr + "] [" + om2.OrdSide + "] [" + om2.InitQuantity + "] [" + om2.LimitPrice + "] [" + om2.TriggerPrice + "] [" + om2.DiscQuantity + "] [" + om2.OrderId + "]", "OrderLogFile");
+                            if (await SendOrder(om2, ContractObj.Token, om2.OrdSide, om2.InitQuantity, om2.DiscQuantity, om2.LimitPrice) && await SendOrder(om2, ctlContract2Leg.ContractObj.Token, om2.OrdSideLeg2, om2.InitQtyLeg2, om2.DiscQtyLeg2, om2.PriceLeg2))
+                            {
+                                await SendOrder(om2, ctlContract3Leg.ContractObj.Token, om2.OrdSideLeg3, om2.InitQtyLeg3, om2.DiscQtyLeg3, om2.PriceLeg3);
+                            }
                             break;
                         case LorberelOrderType.NormalOrder:
                             if (ContractObj.Exchange.Contains("MCX"))
@@ -454,6 +470,29 @@ namespace M4.Forms
                     (this as System.Windows.Forms.Form).Close();
                 }
             }
+        }
+
+        /// <summary>
+        /// Sends one order or leg to the broker as the regular branch of btnSubmit_Click does. A leg
+        /// order whose type box holds 2L or 3L goes as a LIMIT order at its own price.
+        /// </summary>
+        private Task<bool> SendOrder(M4.DataFeed.Order om, string token, M4.DataFeed.Order.Side side, int qty, int discQty, double price)
+        {
+            return BrokerReply(main.api1.PlaceOrder(om.Exchange, UserProfile.LoginId, System.Convert.ToInt32(token), qty, discQty, Convert.ToDecimal(price), Convert.ToDecimal(om.TriggerPrice), 0, om.ProdTypeStr, side.ToString(), om.Validity, om.OrdTypeStr ?? "LIMIT", om.OrderId, om.ExecType, orderFrom: "web"));
+        }
+
+        /// <summary>
+        /// Awaits the broker's reply and shows its error message; true when the order was taken.
+        /// </summary>
+        private async Task<bool> BrokerReply(Task<string> request)
+        {
+            var orderResponse = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(await request);
+            if (orderResponse["status"] == "error")
+            {
+                MessageBox.Show(orderResponse["message"], Global.AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            return true;
         }
     }
 }

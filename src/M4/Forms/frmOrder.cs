@@ -46,7 +46,8 @@ namespace M4.Forms
             CoverOrder,
             NormalOrder,
             ThreeLegOrder,
-            TwoLegOrder
+            TwoLegOrder,
+            AmoOrder
         }
         public RadioButton rboBuy;
         public RadioButton rboSell;
@@ -394,7 +395,7 @@ namespace M4.Forms
                 ord.OrdTypeStr = "MARKET";
             cboOrderType.SelectedItem = ord.OrdTypeStr;
             cboClientCode.SelectedItem = ord.AccountId;
-            cboValidity.SelectedItem = ord.Expires.ToString();
+            cboValidity.SelectedItem = ord.Validity;
 
             // Only the unfilled remainder can be modified, for example 100 ordered minus 40 traded
             // shows 40.

@@ -39,6 +39,11 @@ namespace M4.Forms
         private string lasttime;
         private string lastupdtime;
         private string lastchange;
+        /// <summary>
+        /// Open positions of the shown contract by trading symbol; the MTM timer runs only while it
+        /// holds any.
+        /// </summary>
+        private readonly Dictionary<string, M4.DataFeed.SnapQuoteAvgPrice> _positionDictionary = new Dictionary<string, M4.DataFeed.SnapQuoteAvgPrice>();
 
         private System.ComponentModel.IContainer components;
         private NButton ShowBtn;

@@ -13,8 +13,6 @@ namespace M4.User_Controls
     {
         #region Event Handler
 
-        private readonly frmMain _main;
-
         private void openSnapQuote()
         {
             if (dgvPending.Rows.Count > 0)
@@ -52,11 +50,6 @@ namespace M4.User_Controls
                 frm.cboSymbol.Focus();
             }
         }
-
-        private DataGridViewTextBoxColumn Exchange;
-        public NDataGridView dgvPending;
-        private DataGridViewTextBoxColumn PExchange;
-        private DataGridViewTextBoxColumn PTradingSymbol;
 
         #endregion
     }

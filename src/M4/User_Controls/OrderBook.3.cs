@@ -50,11 +50,12 @@ namespace M4.User_Controls
             else
             {
                 
-                // A "No Orders" reply returns before either grid, the stored orders or the panel
-                // counts are touched, so the previous contents stay on screen.
+                // A "No Orders" reply empties the stored orders and the grid, since none are
+                // pending.
                 if (pendingresponse["status"] == "success" && pendingresponse["message"].Trim() == "No Orders")
                 {
-                    return;
+                    PendingOrders.Clear();
+                    pendingDatatable.Rows.Clear();
                 }
                 if (pendingresponse["status"] == "success" && pendingresponse["message"].Trim() != "No Orders")
                 {
@@ -66,11 +67,10 @@ namespace M4.User_Controls
                     pendingDatatable.Rows.Clear();
                 }
 
-                // This also returns before the pending rows built above are shown and before the
-                // counts are updated.
                 if (completedresponse["status"] == "success" && completedresponse["message"].Trim() == "No Orders")
                 {
-                    return;
+                    _completeOrders.Clear();
+                    completedDatatable.Rows.Clear();
                 }
                 if (completedresponse["status"] == "success" && completedresponse["message"].Trim() != "No Orders")
                 {
@@ -152,12 +152,12 @@ namespace M4.User_Controls
                         order.OrdSide = (Order.Side)Enum.Parse(typeof(Order.Side), o["order_side"].ToString());
                         orderRow["PProductType"] = order.ProdTypeStr = o["product"];
                         orderRow["POrderType"] = order.OrdTypeStr = o["order_type"];
-                        var price = String.Format(typeof(string), decval, o["price"]);
+                        var price = String.Format(decval, o["price"]);
                         orderRow["PPrice"] = price;
                         // The order keeps the price parsed back from the formatted text, so it
                         // carries the same rounding as the grid shows.
                         order.LimitPrice = Double.Parse(price);
-                        var triggerPrice = String.Format(typeof(string), decval, o["trigger_price"].ToString());
+                        var triggerPrice = String.Format(decval, o["trigger_price"].ToString());
                         orderRow["PTriggerPrice"] = triggerPrice;
                         order.TriggerPrice = Double.Parse(triggerPrice);
                         orderRow["PTotalQuantity"] = order.InitQuantity = o["quantity"];
@@ -218,10 +218,10 @@ namespace M4.User_Controls
                         orderRow["BuySell"] = order.OrdSide = o["order_side"];
                         orderRow["ProductType"] = order.ProdTypeStr = o["product"];
                         orderRow["OrderType"] = order.OrdTypeStr = o["order_type"];
-                        var price = String.Format(typeof(string), decval, o["price"]);
+                        var price = String.Format(decval, o["price"]);
                         orderRow["Price"] = price;
                         order.LimitPrice = Double.Parse(price);
-                        var triggerPrice = String.Format(typeof(string), decval, o["trigger_price"].ToString());
+                        var triggerPrice = String.Format(decval, o["trigger_price"].ToString());
                         orderRow["TriggerPrice"] = triggerPrice;
                         order.TriggerPrice = Double.Parse(triggerPrice);
                         orderRow["TotalQuantity"] = o["quantity"];

@@ -19,7 +19,7 @@ namespace M4.User_Controls
         /// <param name="OmsOrderId">order id</param>
         private async void BOLegOrderFind(string OmsOrderId)
         {
-            var response = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>("TODO");
+            var response = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(await _main.api1.PendingOrderBookAsync(UserProfile.LoginId));
             dynamic pendingOrders = null;
 
             // A reply with an "errors" key stops here, before "status" or "message" is read.

@@ -684,6 +684,11 @@ namespace M4.User_Controls
             dgvPending.ShowCellToolTips = false;
             dgvPending.Size = new System.Drawing.Size(1161, 227);
             dgvPending.TabIndex = 0;
+            dgvPending.CellMouseDown += dgvPending_CellMouseDown;
+            dgvPending.ColumnHeaderMouseClick += dgvPending_ColumnHeaderMouseClick;
+            dgvPending.EditingControlShowing += dgvPending_EditingControlShowing;
+            dgvPending.Leave += dgvPending_Leave;
+            dgvPending.MouseDoubleClick += dgvPending_MouseDoubleClick;
             // 
             // gboxCompleteOrders
             // 

@@ -126,6 +126,15 @@ namespace M4.User_Controls
         #endregion
 
         #region Constructor
+        /// <summary>
+        /// Designer-style instance held by the main window until the menu opens the book through
+        /// GetInstance.
+        /// </summary>
+        public OrderBook()
+        {
+            InitializeComponent();
+        }
+
         private OrderBook(frmMain main, DDFDataManager ctlData)
         {
             _ctlData = ctlData;
@@ -344,9 +353,9 @@ namespace M4.User_Controls
                 // column list; any other length leaves the designer defaults untouched. Each entry
                 // reads "visible,displayIndex[,width]", for example "1,3,120" shows the column at
                 // display position 3 with width 120.
-                if (Global.Global.OrderBookPendingColumnList.Count == _pendingColumnVisible.Length - 1)
+                if (Global.OrderBookPendingColumnList.Count == _pendingColumnVisible.Length - 1)
                 {
-                    foreach (string visiblecol in Global.Global.OrderBookPendingColumnList)
+                    foreach (string visiblecol in Global.OrderBookPendingColumnList)
                     {
                         DataGridViewColumn vis = dgvPending.Columns[visiblecol];
 
@@ -380,9 +389,9 @@ namespace M4.User_Controls
             {
                 // Same rule as the pending layout: the saved array must hold one more entry than
                 // the completed column list.
-                if (Global.Global.OrderBookCompletedColumnList.Count == _completedColumnVisible.Length - 1)
+                if (Global.OrderBookCompletedColumnList.Count == _completedColumnVisible.Length - 1)
                 {
-                    foreach (string visiblecol in Global.Global.OrderBookCompletedColumnList)
+                    foreach (string visiblecol in Global.OrderBookCompletedColumnList)
                     {
                         DataGridViewColumn vis = dgvCompleted.Columns[visiblecol];
 

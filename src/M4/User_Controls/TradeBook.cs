@@ -54,6 +54,15 @@ namespace M4.User_Controls
         internal Control cntObject;
         internal Control PreviousControl;
 
+        /// <summary>
+        /// Designer-style instance held by the main window until the menu opens the book through
+        /// GetInstance.
+        /// </summary>
+        public TradeBook()
+        {
+            InitializeComponent();
+        }
+
         private TradeBook(frmMain main,DDFDataManager ctlData)
         {
             _ctlData = ctlData;
@@ -156,10 +165,9 @@ namespace M4.User_Controls
 
         private async void FetchTrades()
         {
-            // Detached first so repeated refreshes never stack a second handler. It is reattached
-            // only at 241, after a load that returned a trades list; the "No Trades" and error
-            // branches return without reattaching.
+            // Detached first so repeated refreshes never stack a second handler.
             _main._octopusInstance.MarketDataSource.TradeUpdateEvent -= MarketDataSource_TradeUpdateEvent;
+            _main._octopusInstance.MarketDataSource.TradeUpdateEvent += MarketDataSource_TradeUpdateEvent;
 
             var tradesJSON = await _main.api1.TradesAsync(UserProfile.LoginId);
 
@@ -258,8 +266,6 @@ namespace M4.User_Controls
                 tradeBookDataGrid.DataSource = datatable;
                 // Reapplies the current filter and rebinds, so a refresh keeps the user's filter.
                 tbFilter();
-
-                _main._octopusInstance.MarketDataSource.TradeUpdateEvent += MarketDataSource_TradeUpdateEvent;
             }
         }
 
@@ -377,7 +383,7 @@ namespace M4.User_Controls
             symbolRow["tb_omsOrderId"] = tradeObj.OmsOrderId;
             symbolRow["tb_exchangeOrderId"] = tradeObj.ExchangeOrderId;
             symbolRow["tb_productType"] = tradeObj.Product;
-            symbolRow["tb_updateTime"] = String.Format("{0:dd/MM/yyyy HH:mm:ss}", (Global.UnixBaseTimeOrders.AddSeconds(tradeObj.TradeTime).ToLocalTime()));
+            symbolRow["tb_updateTime"] = Global.UnixBaseTimeOrders.AddSeconds(tradeObj.TradeTime).ToLocalTime();
             datatable.Rows.InsertAt(symbolRow, 0); // insert row at top of datagridview
             // Keeps the grid consistent with the active filter after the insert.
             tbFilter();
@@ -941,20 +947,20 @@ tradeBookDataGrid.SelectedRows.Cast<DataGridViewRow>().Select(row => Convert.ToS
                 }
             }
         }
+    }
 
-        /// <summary>
-        /// Field order and sizes follow the Win32 MSG layout that PeekMessage fills by reference.
-        /// Reordering fields corrupts the marshalled data.
-        /// </summary>
-        private struct MSG
-        {
-            public IntPtr hwnd;
-            public int message;
-            public IntPtr wParam;
-            public IntPtr lParam;
-            public int time;
-            public int pt_x;
-            public int pt_y;
-        }
+    /// <summary>
+    /// Field order and sizes follow the Win32 MSG layout that PeekMessage fills by reference.
+    /// Reordering fields corrupts the marshalled data.
+    /// </summary>
+    internal struct MSG
+    {
+        public IntPtr hwnd;
+        public int message;
+        public IntPtr wParam;
+        public IntPtr lParam;
+        public int time;
+        public int pt_x;
+        public int pt_y;
     }
 }

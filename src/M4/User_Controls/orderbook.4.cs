@@ -151,12 +151,11 @@ namespace M4.User_Controls
                     else
                     {
                         PendingOrders[orderDetails.OmsOrderId] = orderupdate;
-                        // The grid index is used to index pendingDatatable, which assumes the grid
-                        // shows pendingDatatable unsorted and unfiltered. If no row matches, i
-                        // stays 0 and row 0 gets overwritten.
-                        for (int j = 0; j < dgvPending.Rows.Count; j++)
+                        // The order's row is looked up in pendingDatatable itself, whatever sort
+                        // or filter the grid shows.
+                        for (int j = 0; j < pendingDatatable.Rows.Count; j++)
                         {
-                            if (string.Compare(dgvPending.Rows[j].Cells["POmsOrderID"].Value.ToString(), orderupdate.OmsOrderId, StringComparison.OrdinalIgnoreCase) == 0)
+                            if (string.Compare(pendingDatatable.Rows[j]["POmsOrderID"].ToString(), orderupdate.OmsOrderId, StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 i = j;
                                 break;
@@ -220,18 +219,10 @@ namespace M4.User_Controls
                 else if (ordStatus == "COMPLETE" || ordStatus.Contains("CANCELLED") || ordStatus == "REJECTED" || ordStatus == "COMPLETED" || ordStatus == "CANCONFIRMED" || ordStatus == "AMO_CANCEL_CONFIRMED")
                 {
                     DataRow r = completedDatatable.NewRow();
-                    for (int j = 0; j < dgvPending.Rows.Count; j++)
+                    for (int j = 0; j < pendingDatatable.Rows.Count; j++)
                     {
-                        // With the pending filter active, grid row 0 is skipped, the same as in
-                        // Modify, Exit and the footer totals.
-                        if (FilterFlagPending && j == 0)
+                        if (string.Compare(pendingDatatable.Rows[j]["POmsOrderID"].ToString(), orderupdate.OmsOrderId, StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            continue;
-                        }
-                        if (string.Compare(dgvPending.Rows[j].Cells["POmsOrderID"].Value.ToString(), orderupdate.OmsOrderId, StringComparison.OrdinalIgnoreCase) == 0)
-                        {
-                            // The grid index j is used to remove a row from pendingDatatable. This
-                            // relies on the grid rows and table rows being in the same order.
                             pendingDatatable.Rows.RemoveAt(j);
                             if (PendingOrders.ContainsKey(orderupdate.OmsOrderId))
                             {
@@ -551,6 +542,29 @@ namespace M4.User_Controls
         }
 
         /// <summary>
+        /// Cancel every pending order, one broker cancel each as Cancel does; cover and bracket
+        /// orders are left for Exit. The grids change when the broker sends the status updates.
+        /// </summary>
+        private async void CancelAllButton_Click(object sender, EventArgs e)
+        {
+            if (PendingOrders.Count == 0)
+            {
+                MessageBox.Show("No pending order to cancel", "OrderBook");
+                return;
+            }
+            if (_main.AppSettings.OrderSettings.ConfirmOrder &&
+                MessageBox.Show("Do you want to Cancel all " + PendingOrders.Count + " pending orders?", "OrderBook", MessageBoxButtons.YesNo) != DialogResult.Yes)
+            {
+                return;
+            }
+            foreach (var order in PendingOrders.Values.ToList())
+            {
+                if (order.ProdTypeStr == "CO" || order.ProdTypeStr == "BO") continue;
+                await _main.api1.CancelOrderAsync(order.OmsOrderId, order.OrdStatusStr.ToUpper(), order.ExecType);
+            }
+        }
+
+        /// <summary>
         /// Refresh and fetch orderbook; the refresh button stays disabled until the timer ticks
         /// </summary>
         private void btnRefresh_Click(object sender, EventArgs e)
@@ -663,7 +677,7 @@ namespace M4.User_Controls
 
                 // The BO leg lookup runs before confirmation, including for rows the user then
                 // declines.
-                string strOrderIDs = BOLegOrderFind(omsId);
+                BOLegOrderFind(omsId);
                 try
                 {
                     var confirm = _main.AppSettings.OrderSettings.ConfirmOrder;

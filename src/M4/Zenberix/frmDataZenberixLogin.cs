@@ -140,75 +140,13 @@ namespace M4.Zenberix
            // handled.
            LoadExchangeMap();
 
-            var obbetro = new ObbetroApi();
-          
-
-            response = await obbetro.Login(
-            ref twofa_token,
-             Global.TransActionType.LOGIN_TYPE_REQUEST,
-            ref authToken,
-            Global.ZenberixAddress,
-            Global.ZenberixPort,
-            Global.ConnectionSignature,
-            string.IsNullOrWhiteSpace(txtUsername.Text) ? "" : txtUsername.Text.ToUpper(),
-            string.IsNullOrWhiteSpace(txtPassword.Text) ? "" : txtPassword.Text,
-            ref alert,
-            ref type,
-            "macaddress",
-            "HWINFO if any",
-            "HDDInfo",
-            "BI0SInfo",
-            "192.168.x.y",
-            "Google.Com",
-            "CTN",
-            ref twofa
-             
-            );
-
-            responseDataReceivedZENBERIX(null, response);
+            LoginAsync();
         }
 
         private async void ObbetroApi_TwoFaUpdate(LoginResponse responsedata)
         {
-
-            var obbetro = new ObbetroApi();
-            // The LoginType value picks the second step: "EMAIL" opens the question form,
-            // "BIRTHDATE" sends the Type and Answer from the detail, and any other value prompts
-            // for a one-time code.
-            if (responsedata._twofaDetail["LoginType"] == "EMAIL")
-            {
-                await WaitForModifyForm_2FAQuestions();
-            }
-            else if (responsedata._twofaDetail["LoginType"] == "BIRTHDATE")
-            {
-               
-              response = await obbetro.VerifyOTP(
-               ref twofa_token,
-                Global.TransActionType.LOGIN_TYPE_TWO_FA_ANSWER,
-               txtUsername.Text,
-               txtPassword.Text,
-               reset_password ? "" : string.IsNullOrWhiteSpace(txtPassword.Text) ? "" : txtPassword.Text.ToUpper(),
-               responsedata._twofaDetail["Type"],
-               responsedata._twofaDetail["Answer"]);
-
-                Console.WriteLine("use birth date");
-            }
-            else
-            {
-                var otp = Interaction.InputBox("Enter OTP ", "OTP", "");
-
-               
-                response = await obbetro.VerifyOTP(
-                 ref twofa_token,
-                 Global.TransActionType.LOGIN_TYPE_TWO_FA_CHALLENGE,
-                txtUsername.Text,
-                txtPassword.Text,
-                "",
-                responsedata._twofaDetail["OtpType"],
-                string.IsNullOrWhiteSpace(otp) ? "" : otp);
-
-                Console.WriteLine("use OTP");
-            }
+            // The second step of LoginAsync: PIN, security questions or their set-up.
+            LoginZenberixFunction();
         }
 
         //obbetro

@@ -1,0 +1,24 @@
+namespace M4.DataFeed
+{
+    /// <summary>
+    /// One net position of the positions view, as the PiBridge sends it to its clients.
+    /// </summary>
+    public class Position
+    {
+        public string Exchange;
+
+        public string TradingSymbol;
+
+        public string ClientId;
+
+        public string Product;
+
+        /// <summary>"B" for a net long, "S" for a net short, empty when flat.</summary>
+        public string TradeType;
+
+        /// <summary>Average price of the side that is still open.</summary>
+        public double AvgPrice;
+
+        public double ClosingPrice;
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.ComponentModel;
+
+namespace M4.jalvador.platform
+{
+	/// <summary>The answer of RemoveUserAsync: Result, or the error in Error.</summary>
+	public class RemoveUserCompletedEventArgs : AsyncCompletedEventArgs
+	{
+		private readonly object[] results;
+
+		public RemoveUserCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState)
+			: base(exception, cancelled, userState)
+		{
+			this.results = results;
+		}
+
+		public bool Result
+		{
+			get
+			{
+				RaiseExceptionIfNecessary();
+				return (bool)results[0];
+			}
+		}
+	}
+}
