@@ -4,6 +4,7 @@ using Xunit;
 
 namespace M4.Tests
 {
+    [Collection("Program")]
     public class NevronTests
     {
         [Fact]
