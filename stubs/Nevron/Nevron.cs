@@ -123,6 +123,8 @@ namespace Nevron.UI.WinForm.Controls
 
     public class NButton : Button
     {
+        /// <summary>A Nevron button draws its own text colour, not its parent's.</summary>
+        public NButton() { ForeColor = SystemColors.ControlText; }
         public NPalette Palette { get; } = new NPalette();
         public NBorderInfo Border { get; } = new NBorderInfo();
         public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
@@ -190,6 +192,12 @@ namespace Nevron.UI.WinForm.Controls
             FooterItem.Label.Visible = false;
             Controls.Add(HeaderItem.Label);
             Controls.Add(FooterItem.Label);
+        }
+        /// <summary>A client control is docked inside the header and footer strips.</summary>
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (e.Control != HeaderItem.Label && e.Control != FooterItem.Label) e.Control.BringToFront();
         }
         public NPalette Palette { get; } = new NPalette();
         public NGrouperItem HeaderItem { get; } = new NGrouperItem();
