@@ -518,6 +518,12 @@ namespace Nevron.UI.WinForm.Docking
             var e = new DocumentCancelEventArgs(document);
             DocumentClosing?.Invoke(this, e);
             if (e.Cancel) return false;
+            if (Tabs.SelectedTab == document.Page)
+            {
+                // the neighbouring document becomes active before the page (and its focus) goes
+                Tabs.Focus();
+                if (Tabs.TabCount > 1) Tabs.SelectedIndex = Tabs.SelectedIndex == 0 ? 1 : Tabs.SelectedIndex - 1;
+            }
             Tabs.TabPages.Remove(document.Page);
             return true;
         }
