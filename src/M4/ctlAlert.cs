@@ -20,7 +20,7 @@ namespace M4
         private readonly frmMain m_frmMain;
         private readonly DDFDataManager m_ctlData;
         private IntPtr m_Handle = IntPtr.Zero;
-        private string m_WatchSymbol;
+        private Contract m_WatchContract;
 
         /// <summary>Name of the alert; the document tab shows it.</summary>
         public string alertName = "";
@@ -79,21 +79,40 @@ namespace M4
         }
 
         /// <summary>
-        /// Registers the control with the feed for the chosen contract and shows its last price.
-        /// Waits for the window handle, because the feed drops subscribers without one.
+        /// Registers the control with the feed for the chosen contract, subscribes its quotes as
+        /// a chart does, and shows its last price. Waits for the window handle, because the feed
+        /// drops subscribers without one.
         /// </summary>
         private void WatchSymbol()
         {
             Contract con = m_ctlData.ReturnContractGivenExcgAndTrdSymbol(ExchangeTextBox.Text.Trim(), txtSymbol.Text.Trim());
-            if (con == null || m_Handle == IntPtr.Zero || con.StrTrdSymbol == m_WatchSymbol)
+            if (con == null || m_Handle == IntPtr.Zero || con == m_WatchContract)
                 return;
-            if (m_WatchSymbol != null)
-                m_frmMain.DataApi.RemoveWatch(m_WatchSymbol, this);
-            m_WatchSymbol = con.StrTrdSymbol;
-            m_frmMain.DataApi.AddWatch(m_WatchSymbol, this, DataManager.Periodicity.Minutely, 1);
+            StopWatch();
+            m_WatchContract = con;
+            m_frmMain.DataApi.AddWatch(con.StrTrdSymbol, this, DataManager.Periodicity.Minutely, 1);
+            m_ctlData.AddSymbol(con);
             DDFDataManager.PriceUpdate last = m_frmMain.DataApi.GetLatestMarketData(con.Exchange, con.Token);
             if (last != null && last.Divisor > 0)
                 ShowPrice(last.TradeDateTime, last.Price / last.Divisor, last.Volume);
+        }
+
+        /// <summary>Ends the feed's updates of the watched contract, if any.</summary>
+        private void StopWatch()
+        {
+            if (m_WatchContract == null)
+                return;
+            string key = m_WatchContract.Exchange + "_" + m_WatchContract.Token;
+            m_ctlData.RemoveSymbolWatch(key, this);
+            m_ctlData.RemoveAllsubscriptionsChart(key);
+            m_WatchContract = null;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                StopWatch();
+            base.Dispose(disposing);
         }
 
         private void ShowPrice(DateTime tradeDate, double lastPrice, long volume)

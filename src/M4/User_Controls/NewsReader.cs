@@ -67,8 +67,10 @@ namespace M4.User_Controls
                 }
                 foreach (XmlNode item in t.Result.SelectNodes("//item"))
                 {
-                    int row = dgvNews.Rows.Add(item["title"]?.InnerText, item["pubDate"]?.InnerText);
-                    dgvNews.Rows[row].Tag = new[] { item["link"]?.InnerText, item["description"]?.InnerText };
+                    // the row carries its story before it is added: adding selects it
+                    DataGridViewRow row = new DataGridViewRow { Tag = new[] { item["link"]?.InnerText, item["description"]?.InnerText } };
+                    row.CreateCells(dgvNews, item["title"]?.InnerText, item["pubDate"]?.InnerText);
+                    dgvNews.Rows.Add(row);
                 }
                 lblStatus.Text = dgvNews.Rows.Count + " stories";
             }, TaskScheduler.FromCurrentSynchronizationContext());
