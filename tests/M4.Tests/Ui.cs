@@ -132,8 +132,10 @@ namespace M4.Tests
                     var buttons = (Button[])type.GetField("buttons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
                     lock (_messages) _messages.Add(text);
                     var wanted = Answer == DialogResult.Yes ? new[] { DialogResult.Yes, DialogResult.OK } : new[] { Answer, DialogResult.OK };
-                    var button = buttons.Where(b => b != null).FirstOrDefault(b => wanted.Contains(b.DialogResult))
-                        ?? buttons.First(b => b != null);
+                    // Mono's message box buttons carry no DialogResult: they are told apart by their text
+                    var button = wanted.Select(w => buttons.FirstOrDefault(b => b != null && (b.DialogResult == w
+                        || string.Equals(b.Text.Replace("&", ""), w.ToString(), StringComparison.OrdinalIgnoreCase))))
+                        .FirstOrDefault(b => b != null) ?? buttons.First(b => b != null);
                     button.PerformClick();
                 }
                 else if (form.Modal && OnDialog != null)
