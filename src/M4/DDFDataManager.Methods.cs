@@ -692,7 +692,15 @@ namespace M4
             var keyboardState = new byte[256];
             // An all-zero keyboard state means no modifier is applied, so the character comes out
             // unshifted. The shift argument is not used.
-            ToUnicode((uint)keys, 0, keyboardState, buf, 256, 0);
+            try
+            {
+                ToUnicode((uint)keys, 0, keyboardState, buf, 256, 0);
+            }
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+            {
+                // No user32 here (Mono): a letter key (A to Z, the only ones passed) is its own character.
+                buf.Append((char)keys);
+            }
             return buf.ToString();
         }
 

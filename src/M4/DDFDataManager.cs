@@ -553,8 +553,15 @@ namespace M4
             MSG msg = new MSG();
             IntPtr hWnd = Handle;
 
-            while (PeekMessage(ref msg, new HandleRef(this, hWnd), msgMin, msgMax, 1))
-                ;
+            try
+            {
+                while (PeekMessage(ref msg, new HandleRef(this, hWnd), msgMin, msgMax, 1))
+                    ;
+            }
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+            {
+                // No user32 here (Mono): the queued characters are left in the queue.
+            }
         }
         #endregion
 
