@@ -122,6 +122,10 @@ namespace M4.Forms
 
         private async void FetchScripProperties()
         {
+            // No contract (none known by that symbol, e.g. after a start from the contract cache,
+            // which holds no NewContract): the grid stays empty, as for an unknown token below.
+            if (_contract == null)
+                return;
             var exchange = _contract.Exchange;
             // The inner dictionary is keyed by an int, so Token1 must convert to an int.
             var token = Convert.ToInt32(_contract.Token1);
