@@ -617,7 +617,9 @@ namespace M4
                     // status, overwriting any earlier list for that key.
                     m_frmMain.ExchangeStatus[strx] = new List<string>();
                     m_frmMain.ExchangeStatus[strx].Add("NORMAL MARKET OPEN");
-                    
+                    // The status bar's exchange combo, selected below, lists each exchange once.
+                    if (!m_frmMain.nExchangeCb.Items.Cast<NListBoxItem>().Any(item => item.Text == strx))
+                        m_frmMain.nExchangeCb.Items.Add(new NListBoxItem(strx));
                 }
                 this.m_frmMain.nExchangeCb.SelectedIndex = 0;
             }
