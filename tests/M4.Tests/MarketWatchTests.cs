@@ -69,6 +69,28 @@ namespace M4.Tests
         }
 
         [Fact]
+        public void CacheWrittenOnAnEarlierDayIsDownloadedAgain()
+        {
+            var start = Ui.Run(() =>
+            {
+                if (!File.Exists("NSE_contract.bin"))
+                    Start().Dispose();
+                File.SetLastWriteTime("NSE_contract.bin", Global.LatestCurrentTime.AddDays(-1));
+                return Start();
+            });
+            try
+            {
+                Assert.Contains("Downloading contracts for exchange NSE", Lines(start, "Orders and Alerts"));
+                Assert.Equal(Global.LatestCurrentTime.Date, File.GetLastWriteTime("NSE_contract.bin").Date);
+                Assert.Empty(Directory.GetFiles(".", "*_contract.bin.bk"));
+            }
+            finally
+            {
+                Ui.Run(() => start.Dispose());
+            }
+        }
+
+        [Fact]
         public void SymbolsAddedWithThePickersShowPricesThatMoveWithTheFeed()
         {
             var mw = NewWatch("T3Live");
