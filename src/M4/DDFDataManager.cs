@@ -416,6 +416,9 @@ namespace M4
                     // Dictionaries for an exchange are filled only after its contracts have been
                     // read. If a read fails, the loop breaks before this point.
                     PopulateDictionariesForExchange(exchange);
+                    // The cache holds Contracts only; the NewContracts (scrip properties, order
+                    // book) come from the contract master's csv kept beside the program.
+                    processContract(exchange);
                 }
             }
 

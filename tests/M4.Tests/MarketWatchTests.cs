@@ -46,6 +46,7 @@ namespace M4.Tests
                 second = Ui.Run(() =>
                 {
                     main.ContractDictionary.Clear();
+                    main.NewContractDictionary.Clear();
                     return Start();
                 });
                 var lines = Lines(second, "Orders and Alerts");
@@ -56,6 +57,7 @@ namespace M4.Tests
                     Assert.Equal(exchanges.OrderBy(e => e), main.ContractDictionary.Keys.OrderBy(e => e));
                     Assert.Equal(0.0025, main.ContractDictionary["CDS"]["1001"].LTickSize);
                     Assert.Equal("GOLD26DECFUT", main.ContractDictionary["MCX"]["2001"].StrTrdSymbol);
+                    Assert.Equal("INFY-EQ", main.NewContractDictionary[Exchange.NSE][1594].TrdSymbol);
                 });
             }
             finally
@@ -244,7 +246,7 @@ namespace M4.Tests
         [Fact]
         public void ScripPropertiesShowTheFieldsOfTheSelectedContract()
         {
-            // the window lists a NewContract, which only a download makes (the cache holds Contracts)
+            // the window lists a NewContract, read from the contract master's csv at a start
             if (!Ui.Run(() => Session.Main.NewContractDictionary.ContainsKey(Exchange.NSE)))
             {
                 var start = StartWithoutCache();

@@ -122,8 +122,8 @@ namespace M4.Forms
 
         private async void FetchScripProperties()
         {
-            // No contract (none known by that symbol, e.g. after a start from the contract cache,
-            // which holds no NewContract): the grid stays empty, as for an unknown token below.
+            // No contract (none known by that symbol, e.g. a start from the contract cache with no
+            // contract master csv beside it): the grid stays empty, as for an unknown token below.
             if (_contract == null)
                 return;
             var exchange = _contract.Exchange;
