@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -80,7 +81,9 @@ namespace M4.Forms
             // the symbol bar lists instruments by series on NSE and CDS, by instrument type elsewhere
             bool bySeries = (c.Exchange == "NSE" || c.Exchange == "CDS") && !string.IsNullOrWhiteSpace(c.StrSeries) && c.StrSeries.Trim() != "XX";
             string expiry = c.LExpiryDate <= 0 ? "" : (c.Exchange == "BSE" ? Global.UnixBaseTime : Global.NseBaseTime).AddSeconds(c.LExpiryDate).ToString("ddMMMyy").ToUpper();
-            _data.AddToGridViewFromFindSymbol(c.Exchange, "NORMAL", bySeries ? c.StrSeries : "", c.StrSymbolName, expiry, c.StrOptionType, c.StrikePrice,
+            // and strikes in rupees (on BSE as given)
+            string strike = c.Exchange == "BSE" ? c.StrikePrice : c.DStrikePrice.ToString(CultureInfo.InvariantCulture);
+            _data.AddToGridViewFromFindSymbol(c.Exchange, "NORMAL", bySeries ? c.StrSeries : "", c.StrSymbolName, expiry, c.StrOptionType, strike,
                 c.StrTrdSymbol, c.StrInstType);
             lblStatus.Text = c.StrTrdSymbol + " added";
             return true;
