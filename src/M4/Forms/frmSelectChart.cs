@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using M4.DataFeed;
@@ -43,8 +44,15 @@ namespace M4.Forms
             _gridContract = data.ReturnContractGivenExcgAndTrdSymbol(data.GetSelectedExchangeFromGrid(), data.GetSelectedTrdSymbolFromGrid());
             if (_gridContract != null && contractSearch.cboExng.Items.Contains(_gridContract.Exchange))
             {
-                contractSearch.TxExchange = _gridContract.Exchange;
-                contractSearch.TxSymbol = _gridContract.StrSymbolName;
+                // down to the row's contract itself, named as the lists name it (as FrmFindSymbol does)
+                Contract c = _gridContract;
+                bool bySeries = (c.Exchange == "NSE" || c.Exchange == "CDS") && !string.IsNullOrWhiteSpace(c.StrSeries) && c.StrSeries.Trim() != "XX";
+                contractSearch.TxExchange = c.Exchange;
+                contractSearch.TxSeriesInstrument = bySeries ? c.StrSeries : c.StrInstType;
+                contractSearch.TxSymbol = c.StrSymbolName;
+                contractSearch.TxExpiry = c.StrExpiryDate;
+                contractSearch.TxStrike = c.Exchange == "BSE" ? c.StrikePrice : c.DStrikePrice.ToString(CultureInfo.InvariantCulture);
+                contractSearch.TxOptionType = c.StrOptionType;
             }
         }
 
