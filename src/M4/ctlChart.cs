@@ -632,7 +632,8 @@ namespace M4
             }
             m_ExpertAdvisors.Add(ea);
             List<DataManager.BarData> bars = BarList();
-            for (int i = 0; i < bars.Count; i++)
+            // the newest bar is still forming: RunExpertAdvisors checks it when it completes
+            for (int i = 0; i < bars.Count - 1; i++)
                 MarkSignals(ea, bars, i, false);
             ChartChange = true;
         }

@@ -37,6 +37,8 @@ namespace M4.Forms
         {
             _main = main;
             InitializeComponent();
+            // kept above the main window, which takes the focus back when it shows this one
+            Owner = main;
             if (File.Exists(Global.IconPath))
                 Icon = Icon.ExtractAssociatedIcon(Global.IconPath);
             if (!Properties.Settings.Default.LastLocationMarketIndices.IsEmpty)
