@@ -432,6 +432,7 @@ namespace M4
                     {
                         this.cboExng.Items.Add(exchange);
                     }
+                    if (!SubscribedExchangeList.Contains(exchange)) SubscribedExchangeList.Add(exchange);
                 }
                 this.PerformTasksOnLoadComplete();
             }
