@@ -84,7 +84,9 @@ namespace M4.Forms
 			// instrument type.
 			if (c.Exchange == Obbetro.Exchange.NSE.ToString() || c.Exchange == Obbetro.Exchange.BSE.ToString())
 			{
-				this.cboInstName.SelectedItem = c.StrSeries;
+				// Mono clears the selection for an item not in the list, where .NET keeps it.
+				if (this.cboInstName.Items.Contains(c.StrSeries))
+					this.cboInstName.SelectedItem = c.StrSeries;
 				this.cboSymbol.SelectedItem = c.StrSymbolName;
 			}
 			else 
