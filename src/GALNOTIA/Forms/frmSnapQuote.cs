@@ -423,6 +423,7 @@ namespace M4.Forms
             // after it is disposed.
             _main.DataApi.MarketDataUpdate -= CallBackObj_MarketDataUpdate;
             _main.DataApi.OrderBookSnapUpdate -= CallBackObj_OrderBookSnapUpdate;
+            _main.DataApi.TrdUpdtEvent -= DataApi_TrdUpdtEvent;
             Properties.Settings.Default.LastPositionSnapQuote = this.Location;
             if (disposing && (components != null))
             {

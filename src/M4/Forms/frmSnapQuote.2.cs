@@ -342,11 +342,11 @@ namespace M4.Forms {
                         objFrmOrder.FrmNewOrder(this.ContractData, "BUY", qty, "CNC", false);
                     }
 
-                    // Price, focus and product are set after FrmNewOrder, so they replace whatever
+                    // Price, focus and order type are set after FrmNewOrder, so they replace whatever
                     // the ticket filled in by default.
                     objFrmOrder.txtPrice.Text = Convert.ToString(price);
                     objFrmOrder.FocusOrderForm();
-                    objFrmOrder.cboProduct.SelectedItem = "LIMIT";
+                    objFrmOrder.cboOrderType.SelectedItem = "LIMIT";
                     objFrmOrder.Activate();
                 }
             }
@@ -377,7 +377,7 @@ namespace M4.Forms {
 
                     objFrmOrder.txtPrice.Text = Convert.ToString(price);
                     objFrmOrder.FocusOrderForm();
-                    objFrmOrder.cboProduct.SelectedItem = "LIMIT";
+                    objFrmOrder.cboOrderType.SelectedItem = "LIMIT";
                     objFrmOrder.Activate();
                 }
             }

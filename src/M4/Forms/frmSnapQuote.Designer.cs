@@ -121,8 +121,12 @@ namespace M4.Forms
                 ReadOnly = true,
                 RowHeadersVisible = false,
                 AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill,
-                SelectionMode = DataGridViewSelectionMode.FullRowSelect
+                SelectionMode = DataGridViewSelectionMode.FullRowSelect,
+                ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing,
+                ColumnHeadersHeight = 22
             };
+            // five rows and the header fit the grid's height without a scroll bar
+            grid.RowTemplate.Height = 20;
             grid.Columns.AddRange(columns);
             return grid;
         }

@@ -150,9 +150,8 @@ namespace M4.Forms
         private string _prevExchange = "";
 
         /// <summary>
-        /// The three feed handlers are attached to _main.DataApi, which outlives this window. The
-        /// shown code never detaches them, so the feed keeps this form reachable and keeps calling
-        /// it after it is closed.
+        /// The three feed handlers are attached to _main.DataApi, which outlives this window;
+        /// Dispose detaches them.
         /// </summary>
         public frmSnapQuote(DDFDataManager ctlData, M4.DataFeed.Contract contract, frmMain main)
         {
