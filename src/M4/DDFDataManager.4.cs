@@ -23,6 +23,7 @@ namespace M4
             Forms.frmOrder OrderWindow = CreateOrderWindow("BUY");
             if (OrderWindow != null)
             {
+                OrderWindow.Frm2LOrder();
                 OrderWindow.Activate();
             }
         }
@@ -32,6 +33,7 @@ namespace M4
             Forms.frmOrder OrderWindow = CreateOrderWindow("SELL");
             if (OrderWindow != null)
             {
+                OrderWindow.Frm2LOrder();
                 OrderWindow.Activate();
             }
         }
