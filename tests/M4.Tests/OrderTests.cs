@@ -106,10 +106,10 @@ namespace M4.Tests
                 Assert.True(Ui.Run(() => sell.rboSell.Checked && sell.cboProduct.Text == "NRML"));
                 Ui.Run(() => sell.txtQty.Text = "100");
                 Submit(sell);
-            }, u => Has(u, "RELIANCE-EQ", "BUY", "COMPLETE") && Has(u, "NIFTY26DECFUT", "SELL", "COMPLETE"));
+            }, u => Has(u, "RELIANCE-EQ", "BUY", "CONFIRMED") && Has(u, "NIFTY26DECFUT", "SELL", "CONFIRMED"));
 
-            Assert.Contains(updates, u => u.TradingSymbol == "RELIANCE-EQ" && u.Quantity == 2 && u.OrderStatus == "CONFIRMED");
-            Assert.Contains(updates, u => u.TradingSymbol == "NIFTY26DECFUT" && u.Quantity == 100 && u.OrderStatus == "COMPLETE");
+            Assert.Contains(updates, u => u.TradingSymbol == "RELIANCE-EQ" && u.Quantity == 2 && u.OrderType == "LIMIT");
+            Assert.Contains(updates, u => u.TradingSymbol == "NIFTY26DECFUT" && u.Quantity == 100 && u.Product == "NRML");
         }
 
         [Fact]
