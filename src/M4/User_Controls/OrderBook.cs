@@ -150,6 +150,9 @@ namespace M4.User_Controls
             InitializeComponent();
             LoadPendingDatatable();
             LoadCompletedDatatable();
+            // Mono rebuilds the bound columns on docking and on each new data source, dropping their headers.
+            dgvPending.DataBindingComplete += (s, e) => LoadPendingDataGridProperties();
+            dgvCompleted.DataBindingComplete += (s, e) => LoadCompletedDataGridProperties();
             #region custom events which require F2 functionality
             // Order updates from the market data source reach this control from construction on.
             _main._octopusInstance.MarketDataSource.OrderUpdateEvent += MarketDataSource_OrderUpdateEvent;
@@ -474,9 +477,14 @@ namespace M4.User_Controls
             if (IsDisposed) return;
             MSG message = default(MSG);
             IntPtr handle = Handle;
-            do
+            try
             {
-            } while (PeekMessage(ref message, new HandleRef(this, handle), msgMin, msgMax, 1));
+                do
+                {
+                } while (PeekMessage(ref message, new HandleRef(this, handle), msgMin, msgMax, 1));
+            }
+            // No user32 off Windows (Mono): there is no native queue to drain.
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException) { }
         }
         #endregion
 

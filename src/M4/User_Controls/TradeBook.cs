@@ -78,6 +78,8 @@ namespace M4.User_Controls
             _sellVal = 0.00d;
 
             LoadDataTable();
+            // Mono rebuilds the bound columns on docking and on each new data source, dropping their headers.
+            tradeBookDataGrid.DataBindingComplete += (s, e) => LoadDataGridProperties();
 
             chooseColumnsToolStripMenuItem.Click += tradeBookCMS_ItemClicked;
             writeToExceToolStripMenuItem.Click += writeToExceToolStripMenuItem_Click;
@@ -522,7 +524,12 @@ namespace M4.User_Controls
 
                 // The last argument 1 removes each peeked message. The loop runs until nothing in
                 // the range is left for this window.
-                while (PeekMessage(ref msg, new HandleRef(this, hWnd), msgMin, msgMax, 1)) { }
+                try
+                {
+                    while (PeekMessage(ref msg, new HandleRef(this, hWnd), msgMin, msgMax, 1)) { }
+                }
+                // No user32 off Windows (Mono): there is no native queue to drain.
+                catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException) { }
             }
         }
 
