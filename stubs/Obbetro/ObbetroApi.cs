@@ -493,7 +493,9 @@ namespace Obbetro
                     {
                         exchange = p.Exchange, instrument_token = p.Token, trading_symbol = p.TradingSymbol, symbol = q.Symbol, client_id = p.ClientId,
                         product = p.Product, buy_quantity = p.BuyQty, buy_amount = p.BuyAmount, sell_quantity = p.SellQty, sell_amount = p.SellAmount,
-                        cf_buy_quantity = 0, cf_buy_amount = 0.0, cf_sell_quantity = 0, cf_sell_amount = 0.0, ltp = q.Ltp, previous_close = q.Close
+                        cf_buy_quantity = 0, cf_buy_amount = 0.0, cf_sell_quantity = 0, cf_sell_amount = 0.0, ltp = q.Ltp, previous_close = q.Close,
+                        realized_mtm = Math.Round(q.Value(Math.Min(p.BuyQty, p.SellQty), p.SellAvg - p.BuyAvg), 2),
+                        unrealized_mtm = Math.Round(q.Value(p.NetQty, q.Ltp - (p.NetQty > 0 ? p.BuyAvg : p.SellAvg)), 2)
                     };
                 }).ToList();
                 return Done(Ok(positions.Count == 0 ? "No Positions" : positions.Count + " positions", new { positions }));

@@ -140,7 +140,7 @@ namespace M4.User_Controls
                 double cfBuyQty = Num(p, "cf_buy_quantity"), cfSellQty = Num(p, "cf_sell_quantity");
                 double buyValue = Num(p, "buy_amount"), sellValue = Num(p, "sell_amount");
                 double cfBuyAmount = Num(p, "cf_buy_amount"), cfSellAmount = Num(p, "cf_sell_amount");
-                double ltp = Num(p, "ltp"), close = Num(p, "close_price");
+                double ltp = Num(p, "ltp"), close = Num(p, "previous_close");
                 double realized = Num(p, "realized_mtm"), unrealized = Num(p, "unrealized_mtm");
 
                 double netBuyQty = buyQty + cfBuyQty, netSellQty = sellQty + cfSellQty, netQty = netBuyQty - netSellQty;
