@@ -268,6 +268,7 @@ namespace M4.User_Controls
             gboxCompleteOrders.HeaderItem.Text = "Completed Orders [" + _completeOrders.Count + "]";
             // The filter is reapplied last so that it runs over the rebuilt tables.
             orderbookFilter();
+            UpdateFooterValues();
 
 
         }

@@ -268,6 +268,7 @@ namespace M4.User_Controls
                 tradeBookDataGrid.DataSource = datatable;
                 // Reapplies the current filter and rebinds, so a refresh keeps the user's filter.
                 tbFilter();
+                UpdateFooterValues();
             }
         }
 
@@ -389,6 +390,7 @@ namespace M4.User_Controls
             datatable.Rows.InsertAt(symbolRow, 0); // insert row at top of datagridview
             // Keeps the grid consistent with the active filter after the insert.
             tbFilter();
+            UpdateFooterValues();
             _main.Speak("an order has been updated to, filled ,[" + Convert.ToString(symbolRow["tb_tradedQty"]) + "],shares of,symbol,[" + tradeObj.TradingSymbol + "]");
 
         }

@@ -308,6 +308,7 @@ namespace M4.User_Controls
                 // order regardless of the active filter.
                 gboxPendingOrders.HeaderItem.Text = "Pending Orders [" + PendingOrders.Count + "]";
                 gboxCompleteOrders.HeaderItem.Text = "Completed Orders [" + _completeOrders.Count + "]";
+                UpdateFooterValues();
 
                 // Only non-negative saved offsets are put back.
                 if (pen >= 0)
