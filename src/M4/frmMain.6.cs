@@ -26,7 +26,10 @@ namespace M4
             if (CountSession == 0 && !sessionInvalidFlag)
             {
                 if (MessageBox.Show(new Form { TopMost = true }, "Do you really want to exit?", Global.AppName, MessageBoxButtons.YesNo) != DialogResult.Yes)
+                {
+                    e.Cancel = true;
                     return;
+                }
             }
 
             // Events are deregistered before the chart save prompts, so they stay deregistered

@@ -162,10 +162,11 @@ namespace M4
                 // SaveLayout or Clearlayout is then not reached.
                 if (_defaultWorkSpaceNames == null) return;
                 // Only file names are compared: each old default workspace path is split on
-                // backslashes and its last part is kept only if this save did not write it again.
+                // either path separator and its last part is kept only if this save did not write
+                // it again.
                 // For example, "C:\\App\\Intraday-default.workspace" is deleted when no "Intraday"
                 // market watch exists now.
-                var oldfilesPath = _defaultWorkSpaceNames.Select(file => new { file, oldfilepath = file.Split('\\') }).Where(a => !newDefaultworkspacelist.Contains(a.oldfilepath[a.oldfilepath.Length - 1])).Select(a => a.file);
+                var oldfilesPath = _defaultWorkSpaceNames.Select(file => new { file, oldfilepath = file.Split('\\', '/') }).Where(a => !newDefaultworkspacelist.Contains(a.oldfilepath[a.oldfilepath.Length - 1])).Select(a => a.file);
                 foreach (var file in oldfilesPath)
                 {
                     File.Delete((string)file);
@@ -177,7 +178,7 @@ namespace M4
                 if (_defaultWorkSpaceNames == null) return;
                 // With layouts off, every old default workspace file except "default.workspace" is
                 // deleted, because only the Default market watch file was written above.
-                var oldfilesPath = _defaultWorkSpaceNames.Select(file => new { file, oldfilepath = file.Split('\\') }).Select(e => new { a = e, oldfilename = e.oldfilepath[e.oldfilepath.Length - 1] }).Where(a => a.oldfilename != "default.workspace").Select(a => a.a.file);
+                var oldfilesPath = _defaultWorkSpaceNames.Select(file => new { file, oldfilepath = file.Split('\\', '/') }).Select(e => new { a = e, oldfilename = e.oldfilepath[e.oldfilepath.Length - 1] }).Where(a => a.oldfilename != "default.workspace").Select(a => a.a.file);
                 foreach (var file in oldfilesPath)
                 {
                     File.Delete((string)file);

@@ -192,6 +192,9 @@ namespace Obbetro
                     return Done(Fail("Invalid user id or PAN"));
                 u.Password = "Tmp" + new Random().Next(100000, 999999);
                 u.ResetPassword = true;
+                // a pending 2FA step of an earlier login no longer opens a session
+                foreach (var pending in Broker.TwoFaPending.Where(p => p.Value.Item1 == u.LoginId).Select(p => p.Key).ToList())
+                    Broker.TwoFaPending.Remove(pending);
                 u.Alert = "Your temporary password must be changed";
                 return Done(Ok("Temporary password: " + u.Password, null));
             }

@@ -156,14 +156,23 @@ namespace M4.jalvador.platform
             }
         }
 
-        /// <summary>Records whether "user:broker" is logged in (1) or out (0).</summary>
+        /// <summary>
+        /// Records whether "user:broker" is logged in (1) or out (0). A record that can't be kept
+        /// is dropped: a failing call would let the licence check through.
+        /// </summary>
         public void LoggedUsers(string userName, int loggedIn)
         {
             lock (Sync)
             {
-                var store = Read("LoggedUsers");
-                store[userName] = loggedIn + " " + DateTime.Now.ToString("s");
-                Write("LoggedUsers", store);
+                try
+                {
+                    var store = Read("LoggedUsers");
+                    store[userName] = loggedIn + " " + DateTime.Now.ToString("s");
+                    Write("LoggedUsers", store);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is JsonException)
+                {
+                }
             }
         }
 

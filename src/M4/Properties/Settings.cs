@@ -72,13 +72,23 @@ namespace M4.Properties
             return new Settings();
         }
 
-        /// <summary>Writes every setting to user.config.</summary>
+        /// <summary>
+        /// Writes every setting to user.config. A file that can't be written keeps the settings in
+        /// memory only: the save must not fail its callers (the main window's load would then go
+        /// on without its licence check).
+        /// </summary>
         public void Save()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            using (var writer = new StreamWriter(FilePath))
+            try
             {
-                new XmlSerializer(typeof(Settings)).Serialize(writer, this);
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                using (var writer = new StreamWriter(FilePath))
+                {
+                    new XmlSerializer(typeof(Settings)).Serialize(writer, this);
+                }
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
             }
         }
     }

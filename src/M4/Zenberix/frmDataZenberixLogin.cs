@@ -264,6 +264,8 @@ namespace M4.Zenberix
             {
                 components.Dispose();
             }
+            // the callback is shared: a closed login window must not take the next login's second step
+            obbetroCall.TwoFaUpdate -= ObbetroApi_TwoFaUpdate;
             base.Dispose(disposing);
         }
 
