@@ -78,21 +78,17 @@ namespace M4.Tests
         /// Types a user name and password into a new login window as a user does (leaving the
         /// user name box enables Login) and clicks Login; returns the window, still open.
         /// </summary>
-        private static frmDataZenberixLogin LogIn(string user, string password)
+        private static frmDataZenberixLogin LogIn(string user, string password) => Ui.Run(() =>
         {
-            var login = Ui.Run(() =>
-            {
-                var form = new frmDataZenberixLogin(false);
-                form.Show();
-                form.ActiveControl = form.txtUsername;
-                form.txtUsername.Text = user;
-                form.ActiveControl = form.txtPassword;
-                form.txtPassword.Text = password;
-                form.cmdOK.PerformClick();
-                return form;
-            });
-            return login;
-        }
+            var form = new frmDataZenberixLogin(false);
+            form.Show();
+            form.ActiveControl = form.txtUsername;
+            form.txtUsername.Text = user;
+            form.ActiveControl = form.txtPassword;
+            form.txtPassword.Text = password;
+            form.cmdOK.PerformClick();
+            return form;
+        });
 
         /// <summary>Closes a login window; true when it had closed with OK (the user is logged in).</summary>
         private static bool Close(frmDataZenberixLogin login) => Ui.Run(() =>
@@ -190,6 +186,27 @@ namespace M4.Tests
         }
 
         [Fact]
+        public void PinToBeResetIsSetAnewAndAskedAtTheNextLogin()
+        {
+            using (new SessionLogin())
+            {
+                var labels = new List<string>();
+                var pins = new Queue<string[]>(new[] { new[] { "12" }, new[] { "8642" }, new[] { "8642" } });
+                OnDialogs(form =>
+                {
+                    if (form is frmSecondAuth) labels.Add(Field<Label>(form, "lblQuestion1").Text);
+                    return Answer(form, pins);
+                });
+                Assert.True(Close(LogIn("DEMO05", "demo@123")));
+                Assert.Equal(new[] { "The PIN must be 4 to 6 digits" }, Ui.Messages);
+                Assert.True(Close(LogIn("DEMO05", "demo@123")));
+                Assert.Empty(pins);
+                Assert.Equal(new[] { "New PIN", "New PIN", "PIN" }, labels);
+                Assert.Equal("PIN Reset", UserProfile.Name);
+            }
+        }
+
+        [Fact]
         public void TwoFaQuestionsSetUpNeedsFiveAnswersAndTheNextLoginAsksTwoOfThem()
         {
             using (new SessionLogin())
@@ -247,7 +264,7 @@ namespace M4.Tests
                 Assert.False(Close(LogIn("DEMO04", "demo@123")));
                 Assert.Equal(new[] { "Your password has expired. Click Yes to reset.", "The new passwords do not match.", "Password changed" }, Ui.Messages);
                 Assert.Equal("Reset Password", titles.Distinct().Single());
-                Assert.True(Close(LogIn("DEMO04", "fresh@123")), string.Join("|", Ui.Messages) + " pins " + pins.Count);
+                Assert.True(Close(LogIn("DEMO04", "fresh@123")));
                 Assert.Empty(pins);
                 Assert.False(UserProfile.Reset_password);
             }
@@ -301,7 +318,7 @@ namespace M4.Tests
             var main = Session.Main;
             Ui.Run(() =>
             {
-                Assert.Equal(new[] { "&File", "&View", "&Data", "&Order", "&Chart", "&Tools", "&Help" }.Select(t => t.Replace("&", "")),
+                Assert.Equal(new[] { "File", "View", "Data", "Order", "Chart", "Tools", "Help" },
                     main.m_MenuBar.Commands.Select(c => c.Properties.Text.Replace("&", "")).Take(7));
                 Assert.True(main.m_MenuBar.Enabled && main.nDockingToolbar3.Enabled);
                 Assert.Contains("Load Workspace", main.nDockingToolbar3.Commands.Select(c => c.Properties.Text));
