@@ -154,6 +154,21 @@ namespace M4
             m_DockManager.DocumentManager.AddDocument(new NUIDocument("Generated Alerts", -1, _alertsLog));
         }
 
+        private void mnuScreeners_Click(object sender, CommandEventArgs e)
+        {
+            // An open Screeners document is activated instead of opening a second one.
+            foreach (NUIDocument doc in m_DocMan.Documents)
+            {
+                if (doc.Client == ctlScreeners)
+                {
+                    m_DocMan.ActiveDocument = doc;
+                    return;
+                }
+            }
+            ctlScreeners.Dock = DockStyle.Fill;
+            m_DockManager.DocumentManager.AddDocument(new NUIDocument("Screeners", -1, ctlScreeners));
+        }
+
         #endregion
 
         #region Workspace and layout

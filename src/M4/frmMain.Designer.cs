@@ -851,6 +851,7 @@ namespace M4
             this.mnumktwatch.Click += new CommandEventHandler(this.mnumktwatch_Click);
             this.mnuScreeners.Name = "mnuScreeners";
             this.mnuScreeners.Properties.Text = "Screeners";
+            this.mnuScreeners.Click += new CommandEventHandler(this.mnuScreeners_Click);
             this.mnuBasicAlerts.Name = "mnuBasicAlerts";
             this.mnuBasicAlerts.Properties.Text = "Basic Alerts";
             this.mnuAlertManager.Name = "mnuAlertManager";
