@@ -64,11 +64,13 @@ namespace M4
 
         private void btnAlertSelectSymbol_Click(object sender, EventArgs e)
         {
+            // a name that is still the previous symbol follows the newly picked one
+            string previous = txtSymbol.Text.Trim();
             using (frmSymbolSelectionAlertsBacktest frm = new frmSymbolSelectionAlertsBacktest(this, m_frmMain))
             {
                 frm.ShowDialog(this);
             }
-            if (Text1.Text.Trim() == "")
+            if (Text1.Text.Trim() == "" || Text1.Text.Trim() == previous)
                 Text1.Text = txtSymbol.Text.Trim();
             WatchSymbol();
         }

@@ -320,7 +320,12 @@ namespace Nevron.UI.WinForm.Controls
     /// <summary>A combo box placed on a toolbar.</summary>
     public class NComboBoxCommand : ToolStripComboBox
     {
-        public NComboBoxCommand() { Properties = new NComboBoxCommandProperties(this); }
+        public NComboBoxCommand()
+        {
+            Properties = new NComboBoxCommandProperties(this);
+            // Mono's finalizer of a toolbar-hosted control touches GDI+ after it is gone
+            GC.SuppressFinalize(this);
+        }
         public NComboBoxCommandProperties Properties { get; }
         public NComboBox ComboBox { get; } = new NComboBox();
     }

@@ -34,7 +34,10 @@ namespace M4.Tests
             {
                 var form = new frmDataZenberixLogin(false);
                 form.Show();
+                // typed as a user does: leaving the user name box enables Login
+                form.ActiveControl = form.txtUsername;
                 form.txtUsername.Text = user;
+                form.ActiveControl = form.txtPassword;
                 form.txtPassword.Text = password;
                 form.cmdOK.PerformClick();
                 return form;

@@ -17,6 +17,7 @@ namespace M4.Tests
     {
         private static Form _host;
         private static readonly List<string> _messages = new List<string>();
+        private static readonly HashSet<Form> _handled = new HashSet<Form>();
 
         /// <summary>The button a message box is answered with (OK or Yes by default).</summary>
         public static DialogResult Answer = DialogResult.Yes;
@@ -138,9 +139,17 @@ namespace M4.Tests
                         .FirstOrDefault(b => b != null) ?? buttons.First(b => b != null);
                     button.PerformClick();
                 }
-                else if (form.Modal && OnDialog != null)
+                else if (form.Modal && OnDialog != null && !_handled.Contains(form))
                 {
-                    OnDialog(form);
+                    // handed on from the message loop, not inside this tick, so that a message box the
+                    // dialog opens is answered too; again at each tick while the dialog stays open
+                    _handled.Add(form);
+                    var onDialog = OnDialog;
+                    _host.BeginInvoke(new Action(() =>
+                    {
+                        try { onDialog(form); }
+                        finally { _handled.Remove(form); }
+                    }));
                 }
             }
         }
