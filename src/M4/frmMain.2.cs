@@ -404,7 +404,8 @@ namespace M4
             this.api1.AlertReply += Api1_AlertReply;
 
             this.DataApi.AlertUpdtEvent += DataApi_AlertUpdtEvent;
-            this.AlertGenerated += M4.User_Controls.ctlAlertsLog.GetInstance(this, m_ctlData).AddAlertsToDataGridView;
+            // the log in use when the alert comes (a closed log is made anew)
+            this.AlertGenerated += alert => M4.User_Controls.ctlAlertsLog.GetInstance(this, m_ctlData).AddAlertsToDataGridView(alert);
         }
 
         private async void DeregisterEvents()
