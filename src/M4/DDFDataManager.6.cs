@@ -14,7 +14,7 @@ namespace M4
         public string excelVersion()
         {
             string exlCurVer;
-            string subKey = "\\Excel.Application\\CurVer";
+            string subKey = "Excel.Application\\CurVer";
             RegistryKey rKCurVer = Registry.ClassesRoot.OpenSubKey(subKey, false);
             if (rKCurVer != null)
             {

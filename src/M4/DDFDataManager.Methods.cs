@@ -866,9 +866,7 @@ namespace M4
                     // opens the existing file instead of rebuilding it.
                     if (MessageBox.Show(new Form() { TopMost = true }, myfilePath + " already exists, do you want to replace it ?", Global.AppName, MessageBoxButtons.YesNo) == DialogResult.No)
                     {
-                        var machineTypeHandle = new Guid("00024500-0000-0000-C000-000000000046");
-                        var machineType = Type.GetTypeFromCLSID(machineTypeHandle);
-                        Microsoft.Office.Interop.Excel.Application excelexist = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(machineType);
+                        Microsoft.Office.Interop.Excel.Application excelexist = new Microsoft.Office.Interop.Excel.Application();
                         excelexist.Visible = true;
                         try
                         {
@@ -902,9 +900,7 @@ namespace M4
                 }
 
 
-                var machineTypeHandle1 = new Guid("00024500-0000-0000-C000-000000000046");
-                var machineType1 = Type.GetTypeFromCLSID(machineTypeHandle1);
-                Microsoft.Office.Interop.Excel.Application excel = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(machineType1);
+                Microsoft.Office.Interop.Excel.Application excel = new Microsoft.Office.Interop.Excel.Application();
                 excel.Visible = true;
                 // The pause gives the new Excel instance time to become ready before it is
                 // automated.
@@ -984,9 +980,7 @@ namespace M4
                     Thread.Sleep(100);
                     closeExcel();
 
-                    var machineTypeHandle = new Guid("00024500-0000-0000-C000-000000000046");
-                    var machineType = Type.GetTypeFromCLSID(machineTypeHandle);
-                    Microsoft.Office.Interop.Excel.Application excelcopy = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(machineType);
+                    Microsoft.Office.Interop.Excel.Application excelcopy = new Microsoft.Office.Interop.Excel.Application();
                     excelcopy.Visible = true;
 
 

@@ -261,6 +261,7 @@ namespace M4
             _oMain = main;
             _mCtlData = mctlData;
             _buffer = new Cirbuffer(1024);
+            OrderBook.GetInstance(main, mctlData).PiBridgeOrderNotification += CallBackObj_PiBridgeOrderNotification;
 
             DataManager.LogFile("Starting a server thread to  listen to PiBridge requests.", "Bridge");
             Thread pibridgeserverThread = new Thread(this.PiBridgeServer);
@@ -333,11 +334,11 @@ namespace M4
             order._header._errorCode = 0;
             order._header._length = orderlen;
 
-            if (orderObjcopy.OrdStatus == Order.Status.Confirmed && orderObjcopy.OrdStatusStr == "open")
+            if (orderObjcopy.OrdStatus == Order.Status.Confirmed)
             {
                 order._header._msgType = (Int16)Bridge.MsgType.OrderConfirmation;
             }
-            else if (orderObjcopy.OrdStatus == Order.Status.Confirmed && orderObjcopy.OrdStatusStr == "modified")
+            else if (orderObjcopy.OrdStatus == Order.Status.ModifyConfirmed)
             {
                 order._header._msgType = (Int16)Bridge.MsgType.ModifyConfimation;
             }
@@ -364,6 +365,8 @@ namespace M4
 
             byte[] pkt = new byte[orderlen];
             IntPtr ptr = Marshal.AllocHGlobal(orderlen);
+            // Mono marshals a char array only up to its first '\0', so the texts' padding is zeroed here.
+            Marshal.Copy(new byte[orderlen], 0, ptr, orderlen);
             Marshal.StructureToPtr(order, ptr, true);
             Marshal.Copy(ptr, pkt, 0, orderlen);
             Buffer.BlockCopy(pkt, 0, packet, 0, orderlen);
@@ -1091,6 +1094,7 @@ namespace M4
 
                                 byte[] pkt = new byte[orderlen];
                                 IntPtr ptr = Marshal.AllocHGlobal(orderlen);
+                                Marshal.Copy(new byte[orderlen], 0, ptr, orderlen);
                                 Marshal.StructureToPtr(order, ptr, true);
                                 Marshal.Copy(ptr, pkt, 0, orderlen);
                                 Buffer.BlockCopy(pkt, 0, packet, 0, orderlen);
@@ -1240,6 +1244,7 @@ namespace M4
 
                                     byte[] pkt = new byte[orderlen];
                                     IntPtr ptr = Marshal.AllocHGlobal(orderlen);
+                                    Marshal.Copy(new byte[orderlen], 0, ptr, orderlen);
                                     Marshal.StructureToPtr(order, ptr, true);
                                     Marshal.Copy(ptr, pkt, 0, orderlen);
                                     Buffer.BlockCopy(pkt, 0, packet, 0, orderlen);
@@ -1381,6 +1386,7 @@ namespace M4
 
                                     byte[] pkt = new byte[positionlen];
                                     IntPtr ptr = Marshal.AllocHGlobal(positionlen);
+                                    Marshal.Copy(new byte[positionlen], 0, ptr, positionlen);
                                     Marshal.StructureToPtr(pos, ptr, true);
                                     Marshal.Copy(ptr, pkt, 0, positionlen);
                                     Buffer.BlockCopy(pkt, 0, packet, 0, positionlen);

@@ -1,6 +1,7 @@
 // Stand-in for the Excel COM interop (Microsoft.Office.Interop.Excel), a host program that can't be
 // had here. It keeps the cells it is given; saving writes them as CSV text next to the requested
-// path (same name, ".csv") and opening reads that text back. Only the members the program calls.
+// path (same name, ".csv"), cells written later go to that file too, and opening reads the text
+// back. Only the members the program calls.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -90,9 +91,16 @@ namespace Microsoft.Office.Interop.Excel
         public object this[object Index] => _sheets[Convert.ToInt32(Index) - 1];
     }
 
-    /// <summary>A sheet: its cells.</summary>
+    /// <summary>A sheet: its cells. Once saved, the file follows every cell written after.</summary>
     public class Worksheet
     {
+        private string _path;
+
+        public Worksheet()
+        {
+            Cells.Changed = () => { if (_path != null) Write(); };
+        }
+
         public string Name { get; set; } = "Sheet1";
         public Range Cells { get; } = new Range();
         public Range Rows => Cells;
@@ -102,10 +110,12 @@ namespace Microsoft.Office.Interop.Excel
             object ReadOnlyRecommended = null, object CreateBackup = null, object AddToMru = null,
             object TextCodepage = null, object TextVisualLayout = null, object Local = null)
         {
-            var path = CsvPath(Filename);
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
-            File.WriteAllText(path, Cells.ToCsv(), Encoding.UTF8);
+            _path = CsvPath(Filename);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_path)));
+            Write();
         }
+
+        private void Write() => File.WriteAllText(_path, Cells.ToCsv(), Encoding.UTF8);
 
         internal static string CsvPath(object Filename) => Path.ChangeExtension(Convert.ToString(Filename), ".csv");
     }
@@ -115,6 +125,8 @@ namespace Microsoft.Office.Interop.Excel
     public class Range
     {
         private readonly SortedDictionary<int, SortedDictionary<int, object>> _cells = new SortedDictionary<int, SortedDictionary<int, object>>();
+
+        internal Action Changed;
 
         public object HorizontalAlignment { get; set; }
         public Range EntireColumn => this;
@@ -132,6 +144,7 @@ namespace Microsoft.Office.Interop.Excel
                 var r = Convert.ToInt32(RowIndex);
                 if (!_cells.ContainsKey(r)) _cells[r] = new SortedDictionary<int, object>();
                 _cells[r][Convert.ToInt32(ColumnIndex)] = value;
+                Changed?.Invoke();
             }
         }
 

@@ -57,7 +57,7 @@ namespace Obbetro
     {
         public string OmsOrderId, ExchangeOrderId, LoginId, ClientId, Exchange, TradingSymbol;
         public string OrderSide, Product, OrderType, Validity, OrderStatus, executionType;
-        public string RejectionReason = "";
+        public string RejectionReason = "", OrderTag = "";
         public int InstrumentToken, Quantity, DisclosedQuantity, RemainingQuantity, FilledQuantity;
         public double Price, TriggerPrice, AverageTradePrice;
         /// <summary>Seconds since 1970-01-01 UTC.</summary>

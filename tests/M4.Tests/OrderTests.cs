@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using M4.Forms;
 using M4.User_Controls;
@@ -15,8 +11,8 @@ using Xunit;
 namespace M4.Tests
 {
     /// <summary>
-    /// The order window (new, cover, bracket, after-market, two- and three-leg orders, modify), the
-    /// snap quote and the PiBridge, each run from where the program opens it.
+    /// The order window (new, cover, bracket, after-market, two- and three-leg orders, modify) and the
+    /// snap quote, each run from where the program opens it.
     /// </summary>
     [Collection("Program")]
     public class OrderTests
@@ -379,55 +375,6 @@ namespace M4.Tests
             {
                 CloseAll();
             }
-        }
-
-        [Fact]
-        public void PiBridgeClientOrderReachesTheBroker()
-        {
-            var main = Main;
-            var running = typeof(Bridge).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-            Ui.Run(() =>
-            {
-                if (running.GetValue(null) == null)
-                {
-                    var free = new TcpListener(IPAddress.Loopback, 0);
-                    free.Start();
-                    Global.PiBridgePort = ((IPEndPoint)free.LocalEndpoint).Port;
-                    free.Stop();
-                    Session.Call(main, "GetPiBridgeStatus");
-                }
-            });
-            Func<string, int, char[]> text = (s, n) => s.PadRight(n, '\0').ToCharArray();
-            var order = new Bridge.PiBrdgOrder
-            {
-                _Exchange = text("NSE", 10), _TrdSymbol = text("TCS-EQ", 64), _PiOrderId = text("", 20), _OrderID = text("5", 10),
-                _StrategyName = text("T5", 10), _OrderSide = 1, _InitQuantity = 7, _RemainingQuantity = 7, _LimitPrice = 3300,
-                _OrderType = text("L", 12), _ProdTypeStr = text("CNC", 12), _ClientCode = text("DEMO01", 12), _Validity = text("DAY", 5)
-            };
-            var packet = new byte[Marshal.SizeOf(order)];
-            order._header._length = (short)packet.Length;
-            order._header._msgType = 101;
-            var ptr = Marshal.AllocHGlobal(packet.Length);
-            Marshal.Copy(packet, 0, ptr, packet.Length); // zero-filled, as a client pads its texts
-            Marshal.StructureToPtr(order, ptr, false);
-            Marshal.Copy(ptr, packet, 0, packet.Length);
-            Marshal.FreeHGlobal(ptr);
-            packet[0] = 0xFF;
-            packet[1] = 0x00;
-
-            List<OrderUpdate> updates;
-            using (var client = new TcpClient())
-            {
-                var end = DateTime.Now.AddSeconds(5);
-                while (!client.Connected)
-                {
-                    try { client.Connect(IPAddress.Loopback, Global.PiBridgePort); }
-                    catch (SocketException) { if (DateTime.Now > end) throw; System.Threading.Thread.Sleep(100); }
-                }
-                updates = Updates(() => client.GetStream().Write(packet, 0, packet.Length), u => Has(u, "TCS-EQ", "BUY", "CONFIRMED"));
-            }
-
-            Assert.Contains(updates, u => u.TradingSymbol == "TCS-EQ" && u.Quantity == 7 && u.Price == 3300);
         }
     }
 }

@@ -121,6 +121,30 @@ namespace M4.DataFeed
         }
 
         /// <summary>
+        /// The life-cycle state that a broker status text stands for; None for a text it does not name.
+        /// </summary>
+        public static Status StatusOf(string statusText)
+        {
+            switch (statusText)
+            {
+                case "CONFIRMED": case "PENDING": case "TRIGGER PENDING": case "AMO_REQ_RECEIVED":
+                    return Status.Confirmed;
+                case "MODCONFIRMED": case "AMO_MODIFY_CONFIRMED":
+                    return Status.ModifyConfirmed;
+                case "COMPLETE": case "COMPLETED":
+                    return Status.Filled;
+                case "PARTIALTRADE": case "PARTIAL_TRADE":
+                    return Status.PartialFill;
+                case "REJECTED": case "REJECTEDBYOMS": case "REJECTEDBYRMS":
+                    return Status.Rejected;
+                case "CANCEL_CONFIRMED": case "CANCONFIRMED": case "AMO_CANCEL_CONFIRMED":
+                    return Status.CancelConfirmed;
+                default:
+                    return Status.None;
+            }
+        }
+
+        /// <summary>
         /// Copies every field of another order.
         /// </summary>
         public Order(Order order)

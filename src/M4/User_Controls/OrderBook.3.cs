@@ -179,6 +179,7 @@ namespace M4.User_Controls
                         order.AvgTradePrice = o["average_price"];
                         order.LegOrder = o["leg_order_indicator"];
                         order.ExecType = o["execution_type"];
+                        order.OrderId = o["order_tag"];
                         totRecords++;
                         // Dictionary.Add throws on a repeated OmsOrderId. The catch below then
                         // swallows it, and because the row is inserted only after this call, a
@@ -235,6 +236,8 @@ namespace M4.User_Controls
                         orderRow["RejectionReason"] = order.OrdRejReason = o["rejection_reason"];
                         orderRow["Validity"] = order.Validity = o["validity"];
                         orderRow["Status"] = order.OrdStatusStr = o["order_status"];
+                        order.OrdStatus = Order.StatusOf(order.OrdStatusStr);
+                        order.OrderId = o["order_tag"];
                         orderRow["UserID"] = order.UserId = o["login_id"];
                         orderRow["ClientId"] = order.AccountId = o["client_id"];
                         orderRow["AveragePrice"] = order.AvgTradePrice = o["average_price"];

@@ -69,6 +69,11 @@ namespace M4.User_Controls
 
         #region Events
         /// <summary>
+        /// Raised with each order update once the books hold it; the PiBridge answers its client from it.
+        /// </summary>
+        internal event Action<Order> PiBridgeOrderNotification;
+
+        /// <summary>
         /// Updating Grid based on the Response from Order book request to both Completed and Pending Grids
         /// </summary>
         private void MarketDataSource_OrderUpdateEvent(OrderUpdate orderDetailObj)
@@ -113,6 +118,7 @@ namespace M4.User_Controls
                 orderupdate.InitQuantity = orderDetails.Quantity;
                 orderupdate.DiscQuantity = orderDetails.DisclosedQuantity;
                 orderupdate.RemQuantity = orderDetails.RemainingQuantity;
+                orderupdate.TradedQuantity = orderDetails.FilledQuantity;
                 orderupdate.OmsOrderId = orderDetails.OmsOrderId;
                 // A zero or negative exchange time leaves ExecTime at its default. Positive values
                 // are seconds after Global.UnixBaseTime, converted to local time; for example, 60
@@ -130,6 +136,8 @@ namespace M4.User_Controls
                 orderupdate.ExgOrderId = orderDetails.ExchangeOrderId;
 
                 orderupdate.ExecType = orderDetails.executionType;
+                orderupdate.OrderId = orderDetails.OrderTag;
+                orderupdate.OrdStatus = Order.StatusOf(ordStatus);
 
                 // Row index shared by both branches. In the pending branch it is the matched grid
                 // row. The completed branch never sets it, so completed rows are inserted at index
@@ -163,6 +171,7 @@ namespace M4.User_Controls
                         }
                         r = pendingDatatable.Rows[i];
                     }
+                    PiBridgeOrderNotification?.Invoke(orderupdate);
                     NewContract inst = null;
                     // Enum.Parse throws when the exchange string is not an Exchange name. The
                     // exception is not caught in this method.
@@ -250,6 +259,7 @@ namespace M4.User_Controls
                     {
                         _completeOrders[orderDetails.OmsOrderId] = orderupdate;
                     }
+                    PiBridgeOrderNotification?.Invoke(orderupdate);
 
                     // The row is inserted before its cells are filled. If the contract lookup
                     // below returns early, an empty row stays in the completed table.

@@ -1,0 +1,315 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using M4.Forms;
+using M4.User_Controls;
+using Microsoft.Win32;
+using Nevron.UI.WinForm.Controls;
+using Xunit;
+
+namespace M4.Tests
+{
+    /// <summary>
+    /// The PiBridge order server, spoken to by a client on this machine as an outside strategy
+    /// program does, and the market watch's link to Excel.
+    /// </summary>
+    [Collection("Program")]
+    public class BridgeTests
+    {
+        const short NewOrder = 101, Confirmation = 102, Modify = 201, Cancel = 301, Positions = 501, PositionsEnd = 504,
+            PositionRow = 503, Trades = 601, TradeRow = 603, TradesEnd = 604, Pending = 701, PendingRow = 703, PendingEnd = 704,
+            Error = 999;
+
+        static frmMain Main => Session.Main;
+
+        static OrderBook Book => Ui.Run(() => OrderBook.GetInstance(Main, Main.m_ctlData));
+
+        /// <summary>Starts the bridge as the main window does for a bridge user, on a free port of this machine.</summary>
+        static void StartBridge()
+        {
+            var main = Main;
+            var running = typeof(Bridge).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+            Ui.Run(() =>
+            {
+                if (running.GetValue(null) != null) return;
+                var free = new TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                Global.PiBridgePort = ((IPEndPoint)free.LocalEndpoint).Port;
+                free.Stop();
+                Session.Call(main, "GetPiBridgeStatus");
+            });
+        }
+
+        static string Text(char[] chars) => new string(chars).Split('\0')[0];
+
+        static Bridge.PiBrdgOrder Order(string trdSymbol, string type, double price, string id, string exchange = "NSE")
+        {
+            Func<string, int, char[]> text = (s, n) => s.PadRight(n, '\0').ToCharArray();
+            return new Bridge.PiBrdgOrder
+            {
+                _Exchange = text(exchange, 10), _TrdSymbol = text(trdSymbol, 64), _PiOrderId = text("", 20), _OrderID = text(id, 10),
+                _StrategyName = text("T1", 10), _OrderSide = 1, _InitQuantity = 7, _RemainingQuantity = 7, _LimitPrice = price,
+                _OrderType = text(type, 12), _ProdTypeStr = text("CNC", 12), _ClientCode = text("DEMO01", 12), _Validity = text("DAY", 5)
+            };
+        }
+
+        /// <summary>A packet as a client frames it: 0xFF 0x00, the length, the message type, then the body.</summary>
+        static byte[] Packet(short msgType, Bridge.PiBrdgOrder? order = null)
+        {
+            var body = order ?? Order("", "", 0, "");
+            var packet = new byte[Marshal.SizeOf(body)];
+            body._header._length = (short)packet.Length;
+            body._header._msgType = msgType;
+            var ptr = Marshal.AllocHGlobal(packet.Length);
+            Marshal.Copy(packet, 0, ptr, packet.Length);
+            Marshal.StructureToPtr(body, ptr, false);
+            Marshal.Copy(ptr, packet, 0, packet.Length);
+            Marshal.FreeHGlobal(ptr);
+            packet[0] = 0xFF;
+            packet[1] = 0x00;
+            return packet;
+        }
+
+        static short TypeOf(byte[] packet) => BitConverter.ToInt16(packet, 4);
+
+        static Bridge.PiBrdgOrder AsOrder(byte[] packet)
+        {
+            var ptr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Bridge.PiBrdgOrder)));
+            Marshal.Copy(packet, 0, ptr, Math.Min(packet.Length, Marshal.SizeOf(typeof(Bridge.PiBrdgOrder))));
+            var order = (Bridge.PiBrdgOrder)Marshal.PtrToStructure(ptr, typeof(Bridge.PiBrdgOrder));
+            Marshal.FreeHGlobal(ptr);
+            return order;
+        }
+
+        /// <summary>A strategy program connected to the bridge.</summary>
+        sealed class Client : IDisposable
+        {
+            readonly TcpClient _tcp = new TcpClient();
+
+            public Client()
+            {
+                StartBridge();
+                var end = DateTime.Now.AddSeconds(5);
+                while (!_tcp.Connected)
+                {
+                    try { _tcp.Connect(IPAddress.Loopback, Global.PiBridgePort); }
+                    catch (SocketException) { if (DateTime.Now > end) throw; System.Threading.Thread.Sleep(100); }
+                }
+                _tcp.ReceiveTimeout = 15000;
+            }
+
+            public void Send(byte[] packet) => _tcp.GetStream().Write(packet, 0, packet.Length);
+
+            /// <summary>The next packet the bridge sends, or null once it has closed the connection.</summary>
+            public byte[] Read()
+            {
+                var head = new byte[4];
+                if (!Fill(head, 0, 4)) return null;
+                var packet = new byte[BitConverter.ToInt16(head, 2)];
+                Buffer.BlockCopy(head, 0, packet, 0, 4);
+                return Fill(packet, 4, packet.Length) ? packet : null;
+            }
+
+            /// <summary>The packets the bridge sends up to and including the first of the given type.</summary>
+            public List<byte[]> ReadUntil(short msgType)
+            {
+                var packets = new List<byte[]>();
+                byte[] packet;
+                do
+                {
+                    packet = Read();
+                    Assert.NotNull(packet);
+                    packets.Add(packet);
+                } while (TypeOf(packet) != msgType);
+                return packets;
+            }
+
+            /// <summary>Sends a new order and returns the bridge's confirmation of it.</summary>
+            public Bridge.PiBrdgOrder Place(Bridge.PiBrdgOrder order)
+            {
+                Send(Packet(NewOrder, order));
+                return AsOrder(ReadUntil(Confirmation).Last());
+            }
+
+            bool Fill(byte[] buffer, int from, int to)
+            {
+                try
+                {
+                    while (from < to)
+                    {
+                        var read = _tcp.GetStream().Read(buffer, from, to - from);
+                        if (read == 0) return false;
+                        from += read;
+                    }
+                    return true;
+                }
+                catch (IOException e) when (e.InnerException is SocketException s && s.SocketErrorCode == SocketError.ConnectionReset)
+                {
+                    return false;
+                }
+            }
+
+            public void Dispose() => _tcp.Close();
+        }
+
+        [Fact]
+        public void NewOrderFromAClientIsConfirmedToItAndShowsInTheOrderBook()
+        {
+            using (var client = new Client())
+            {
+                var confirmed = client.Place(Order("TCS-EQ", "L", 3300, "11"));
+
+                Assert.Equal("11", Text(confirmed._OrderID));
+                Assert.Equal("TCS-EQ", Text(confirmed._TrdSymbol));
+                Assert.Equal(7, confirmed._InitQuantity);
+                Assert.Equal(3300, confirmed._LimitPrice);
+                var oms = Text(confirmed._PiOrderId);
+                Assert.True(Ui.WaitUntil(() => Book.dgvPending.Rows.Cast<DataGridViewRow>()
+                    .Any(r => Convert.ToString(r.Cells["POmsOrderID"].Value) == oms && Convert.ToString(r.Cells["PTradingSymbol"].Value) == "TCS-EQ")));
+            }
+        }
+
+        [Fact]
+        public void PendingOrdersRequestListsTheOpenOrdersOfTheBook()
+        {
+            using (var client = new Client())
+            {
+                var oms = Text(client.Place(Order("TCS-EQ", "L", 3310, "12"))._PiOrderId);
+                Ui.WaitUntil(() => Book.PendingOrders.ContainsKey(oms));
+
+                client.Send(Packet(Pending));
+                var answer = client.ReadUntil(PendingEnd);
+
+                var listed = answer.Where(p => TypeOf(p) == PendingRow).Select(AsOrder).Single(o => Text(o._PiOrderId) == oms);
+                Assert.Equal("12", Text(listed._OrderID));
+                Assert.Equal(3310, listed._LimitPrice);
+            }
+        }
+
+        [Fact]
+        public void TradesAndPositionsRequestsAnswerFromTheBooks()
+        {
+            using (var client = new Client())
+            {
+                Ui.Run(() => Session.Call(Main, "mnuRmsHoldings_Click", null, null));
+                var oms = Text(client.Place(Order("HDFCBANK-EQ", "MKT", 0, "13"))._PiOrderId);
+                Assert.True(Ui.WaitUntil(() => Book._completeOrders.ContainsKey(oms) && ctlHoldings.PositionsMap.Values.Any(p => p.TradingSymbol == "HDFCBANK-EQ")));
+
+                client.Send(Packet(Trades));
+                var trade = client.ReadUntil(TradesEnd).Where(p => TypeOf(p) == TradeRow).Select(AsOrder).Single(o => Text(o._PiOrderId) == oms);
+                Assert.Equal("13", Text(trade._OrderID));
+                Assert.Equal(7, trade._TradedQuantity);
+                Assert.True(trade._AvgTradePrice > 0);
+
+                client.Send(Packet(Positions));
+                var positions = client.ReadUntil(PositionsEnd).Where(p => TypeOf(p) == PositionRow).Select(p =>
+                {
+                    var ptr = Marshal.AllocHGlobal(p.Length);
+                    Marshal.Copy(p, 0, ptr, p.Length);
+                    var position = (Bridge.Nposition)Marshal.PtrToStructure(ptr, typeof(Bridge.Nposition));
+                    Marshal.FreeHGlobal(ptr);
+                    return position;
+                }).ToList();
+                Assert.Contains(positions, p => Text(p._Exchagne) == "NSE" && Text(p._StrProductType) == "CNC" && p._QBuyAvg > 0);
+            }
+        }
+
+        [Fact]
+        public void ModifyAndCancelRequestsAreLoggedAndLeaveTheOrderWithTheBroker()
+        {
+            using (var client = new Client())
+            {
+                var confirmed = client.Place(Order("TCS-EQ", "L", 3320, "14"));
+                var oms = Text(confirmed._PiOrderId);
+                Ui.WaitUntil(() => Book.PendingOrders.ContainsKey(oms));
+                var log = Path.Combine(Application.StartupPath, "Logs", "Bridge_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+
+                var modify = Order("TCS-EQ", "L", 3325, "14");
+                modify._PiOrderId = oms.PadRight(20, '\0').ToCharArray();
+                client.Send(Packet(Modify, modify));
+                client.Send(Packet(Cancel, modify));
+                client.Send(Packet(Pending));
+                var listed = client.ReadUntil(PendingEnd).Where(p => TypeOf(p) == PendingRow).Select(AsOrder).Single(o => Text(o._PiOrderId) == oms);
+
+                Assert.Equal(3320, listed._LimitPrice);
+                var lines = File.ReadAllLines(log);
+                Assert.Contains(lines, l => l.Contains("Bridge modify order(") && l.Contains("TCS-EQ"));
+                Assert.Contains(lines, l => l.Contains("Bridge cancel order(") && l.Contains(oms));
+            }
+        }
+
+        [Fact]
+        public void PacketsBreakingTheFramingRulesGetAnErrorOrADisconnect()
+        {
+            using (var client = new Client())
+            {
+                client.Send(Packet(555));
+                Assert.Equal(Error, TypeOf(client.ReadUntil(Error).Last()));
+            }
+            using (var client = new Client())
+            {
+                var packet = Packet(Pending);
+                packet[0] = 0xFE;
+                client.Send(packet);
+                Assert.Null(client.Read());
+            }
+            foreach (short length in new short[] { 3, 1025 })
+            {
+                using (var client = new Client())
+                {
+                    var packet = Packet(Pending);
+                    BitConverter.GetBytes(length).CopyTo(packet, 2);
+                    client.Send(packet);
+                    Assert.Null(client.Read());
+                }
+            }
+        }
+
+        [Fact]
+        public void OrderForAnUnknownContractIsNotPlaced()
+        {
+            using (var client = new Client())
+            {
+                var pendingBefore = Book.PendingOrders.Count;
+                client.Send(Packet(NewOrder, Order("NOSUCH-EQ", "L", 10, "15")));
+                client.Send(Packet(Pending));
+                var answer = client.ReadUntil(PendingEnd);
+
+                Assert.DoesNotContain(answer, p => TypeOf(p) == Confirmation && Text(AsOrder(p)._TrdSymbol) == "NOSUCH-EQ");
+                Assert.DoesNotContain(answer, p => TypeOf(p) == PendingRow && Text(AsOrder(p)._TrdSymbol) == "NOSUCH-EQ");
+                Assert.Equal(pendingBefore, Book.PendingOrders.Count);
+            }
+        }
+
+        [Fact]
+        public void LinkToExcelNeedsExcelAndThenWritesTheWatchAsRtdFormulas()
+        {
+            var watch = Main.m_ctlData;
+            var book = Path.Combine(Application.StartupPath, "LinkExcel", Main.activeMarketWatch + ".csv");
+            Ui.Run(() => FrmFindSymbol.GetInstance(watch, Main).AddSymbol("NSE", "TCS-EQ"));
+            Ui.ClearMessages();
+            Registry.ClassesRoot.DeleteSubKeyTree("Excel.Application", false);
+            Ui.Run(() => Session.Field<NCommand>(watch, "ctmLinktoexcel").PerformClick());
+            Assert.True(Ui.WaitForMessage("Excel application not found"));
+
+            // Excel's installer registers its version; the stand-in stands as Excel 16.
+            using (var key = Registry.ClassesRoot.CreateSubKey("Excel.Application\\CurVer")) key.SetValue("", "Excel.Application.16");
+            try
+            {
+                Ui.Run(() => Session.Field<NCommand>(watch, "ctmLinktoexcel").PerformClick());
+                var lines = File.ReadAllLines(book);
+                Assert.Contains(lines, l => l.Contains("=RTD(\"\"Pi.RtdServer\"\", ,\"\"NSE_TCS-EQ\"\", \"\"Last\"\")"));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree("Excel.Application", false);
+            }
+        }
+    }
+}
