@@ -66,6 +66,8 @@ namespace M4.Tests
         {
             Form created = null;
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            // each run starts as on a new machine: the contract cache is downloaded again, with its csv
+            foreach (var cache in Directory.GetFiles(".", "*_contract.bin*")) File.Delete(cache);
             var ready = new ManualResetEventSlim();
             var thread = new Thread(() =>
             {
