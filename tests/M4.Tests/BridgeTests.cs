@@ -78,14 +78,19 @@ namespace M4.Tests
 
         static short TypeOf(byte[] packet) => BitConverter.ToInt16(packet, 4);
 
-        static Bridge.PiBrdgOrder AsOrder(byte[] packet)
+        /// <summary>The structure a packet the bridge sent holds.</summary>
+        static T As<T>(byte[] packet)
         {
-            var ptr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Bridge.PiBrdgOrder)));
-            Marshal.Copy(packet, 0, ptr, Math.Min(packet.Length, Marshal.SizeOf(typeof(Bridge.PiBrdgOrder))));
-            var order = (Bridge.PiBrdgOrder)Marshal.PtrToStructure(ptr, typeof(Bridge.PiBrdgOrder));
+            var size = Marshal.SizeOf(typeof(T));
+            var ptr = Marshal.AllocHGlobal(size);
+            Marshal.Copy(new byte[size], 0, ptr, size);
+            Marshal.Copy(packet, 0, ptr, Math.Min(packet.Length, size));
+            var value = (T)Marshal.PtrToStructure(ptr, typeof(T));
             Marshal.FreeHGlobal(ptr);
-            return order;
+            return value;
         }
+
+        static Bridge.PiBrdgOrder AsOrder(byte[] packet) => As<Bridge.PiBrdgOrder>(packet);
 
         /// <summary>A strategy program connected to the bridge.</summary>
         sealed class Client : IDisposable
@@ -208,14 +213,7 @@ namespace M4.Tests
                 Assert.True(trade._AvgTradePrice > 0);
 
                 client.Send(Packet(Positions));
-                var positions = client.ReadUntil(PositionsEnd).Where(p => TypeOf(p) == PositionRow).Select(p =>
-                {
-                    var ptr = Marshal.AllocHGlobal(p.Length);
-                    Marshal.Copy(p, 0, ptr, p.Length);
-                    var position = (Bridge.Nposition)Marshal.PtrToStructure(ptr, typeof(Bridge.Nposition));
-                    Marshal.FreeHGlobal(ptr);
-                    return position;
-                }).ToList();
+                var positions = client.ReadUntil(PositionsEnd).Where(p => TypeOf(p) == PositionRow).Select(As<Bridge.Nposition>).ToList();
                 Assert.Contains(positions, p => Text(p._Exchagne) == "NSE" && Text(p._StrProductType) == "CNC" && p._QBuyAvg > 0);
             }
         }
