@@ -261,10 +261,7 @@ namespace M4
             _oMain = main;
             _mCtlData = mctlData;
             _buffer = new Cirbuffer(1024);
-            OrderBook book = OrderBook.GetInstance(main, mctlData);
-            // Without a handle the book would take the broker's order updates off the UI thread.
-            book.CreateControl();
-            book.PiBridgeOrderNotification += CallBackObj_PiBridgeOrderNotification;
+            OrderBook.GetInstance(main, mctlData).PiBridgeOrderNotification += CallBackObj_PiBridgeOrderNotification;
 
             DataManager.LogFile("Starting a server thread to  listen to PiBridge requests.", "Bridge");
             Thread pibridgeserverThread = new Thread(this.PiBridgeServer);

@@ -24,7 +24,14 @@ namespace M4.User_Controls
             // Lazy singleton: only the first call's main and ctlData are kept; later calls return
             // the same panel whatever arguments they pass. Not synchronized, so the first call is
             // expected on the UI thread.
-            return _instance ?? (_instance = new OrderBook(main, ctlData));
+            if (_instance == null)
+            {
+                _instance = new OrderBook(main, ctlData);
+                // Its handle is made at once: without one, InvokeRequired is false and the
+                // broker's order updates would be handled off the UI thread until it is shown.
+                _instance.CreateControl();
+            }
+            return _instance;
         }
         /// <summary>
         /// This code returns filtered data based on the tradingsymbol entered.
