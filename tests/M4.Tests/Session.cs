@@ -30,22 +30,27 @@ namespace M4.Tests
                 Field<Button>(form, "btnOK").PerformClick();
                 return true;
             };
-            var login = Ui.Run(() =>
-            {
-                var form = new frmDataZenberixLogin(false);
-                form.Show();
-                // typed as a user does: leaving the user name box enables Login
-                form.ActiveControl = form.txtUsername;
-                form.txtUsername.Text = user;
-                form.ActiveControl = form.txtPassword;
-                form.txtPassword.Text = password;
-                form.cmdOK.PerformClick();
-                return form;
-            });
+            var login = TypeLogIn(user, password);
             var ok = Ui.WaitUntil(() => login.DialogResult == DialogResult.OK && UserProfile.Exchanges != null && UserProfile.Exchanges.Count > 0);
             Ui.Run(() => login.Close());
             return ok;
         }
+
+        /// <summary>
+        /// Types a user name and password into a new login window as a user does (leaving the
+        /// user name box enables Login) and clicks Login; returns the window, still open.
+        /// </summary>
+        public static frmDataZenberixLogin TypeLogIn(string user, string password) => Ui.Run(() =>
+        {
+            var form = new frmDataZenberixLogin(false);
+            form.Show();
+            form.ActiveControl = form.txtUsername;
+            form.txtUsername.Text = user;
+            form.ActiveControl = form.txtPassword;
+            form.txtPassword.Text = password;
+            form.cmdOK.PerformClick();
+            return form;
+        });
 
         /// <summary>The main window of DEMO01, with its default market watch, built behind the licence check.</summary>
         public static frmMain Main

@@ -74,22 +74,6 @@ namespace M4.Tests
             return () => Click(form, "btnOK");
         }
 
-        /// <summary>
-        /// Types a user name and password into a new login window as a user does (leaving the
-        /// user name box enables Login) and clicks Login; returns the window, still open.
-        /// </summary>
-        private static frmDataZenberixLogin LogIn(string user, string password) => Ui.Run(() =>
-        {
-            var form = new frmDataZenberixLogin(false);
-            form.Show();
-            form.ActiveControl = form.txtUsername;
-            form.txtUsername.Text = user;
-            form.ActiveControl = form.txtPassword;
-            form.txtPassword.Text = password;
-            form.cmdOK.PerformClick();
-            return form;
-        });
-
         /// <summary>Closes a login window; true when it had closed with OK (the user is logged in).</summary>
         private static bool Close(frmDataZenberixLogin login) => Ui.Run(() =>
         {
@@ -149,7 +133,7 @@ namespace M4.Tests
             {
                 // an empty name is refused only once a saved name was cleared; a new user's Login stays disabled
                 Properties.Settings.Default.Username = user == "" ? "DEMO01" : "";
-                var login = LogIn(user, password);
+                var login = Session.TypeLogIn(user, password);
                 Assert.Contains(message, Ui.Messages);
                 Assert.False(Close(login));
                 Properties.Settings.Default.Username = "";
@@ -173,7 +157,7 @@ namespace M4.Tests
                 OnDialogs(form => Answer(form, pins));
                 UserProfile.Exchanges.Clear();
                 Global.AuthToken = "";
-                var login = LogIn("DEMO01", "demo@123");
+                var login = Session.TypeLogIn("DEMO01", "demo@123");
                 Assert.Equal(new[] { "\"Invalid PIN\"" }, Ui.Messages);
                 Assert.Empty(pins);
                 Assert.True(Close(login));
@@ -197,9 +181,9 @@ namespace M4.Tests
                     if (form is frmSecondAuth) labels.Add(Field<Label>(form, "lblQuestion1").Text);
                     return Answer(form, pins);
                 });
-                Assert.True(Close(LogIn("DEMO05", "demo@123")));
+                Assert.True(Close(Session.TypeLogIn("DEMO05", "demo@123")));
                 Assert.Equal(new[] { "The PIN must be 4 to 6 digits" }, Ui.Messages);
-                Assert.True(Close(LogIn("DEMO05", "demo@123")));
+                Assert.True(Close(Session.TypeLogIn("DEMO05", "demo@123")));
                 Assert.Empty(pins);
                 Assert.Equal(new[] { "New PIN", "New PIN", "PIN" }, labels);
                 Assert.Equal("PIN Reset", UserProfile.Name);
@@ -232,11 +216,11 @@ namespace M4.Tests
                         asked.Enqueue(Global.IdAndQuestionDic.Keys.Select(id => answers[id.ToString()]).ToArray());
                     return Answer(form, asked);
                 });
-                Assert.True(Close(LogIn("DEMO03", "demo@123")));
+                Assert.True(Close(Session.TypeLogIn("DEMO03", "demo@123")));
                 Assert.Equal(10, rowCount);
                 Assert.Equal(new[] { "You need to select at-least 5 questions." }, Ui.Messages);
                 Assert.Equal(5, answers.Count);
-                Assert.True(Close(LogIn("DEMO03", "demo@123")));
+                Assert.True(Close(Session.TypeLogIn("DEMO03", "demo@123")));
                 Assert.Equal(2, Global.IdAndQuestionDic.Count);
                 Assert.Equal("New Trader", UserProfile.Name);
                 Assert.False(UserProfile.Reset_password);
@@ -261,10 +245,10 @@ namespace M4.Tests
                     Field<TextBox>(form, "txtConfirmPassword").Text = confirms.Dequeue();
                     return () => Click(form, "btnSubmit");
                 });
-                Assert.False(Close(LogIn("DEMO04", "demo@123")));
+                Assert.False(Close(Session.TypeLogIn("DEMO04", "demo@123")));
                 Assert.Equal(new[] { "Your password has expired. Click Yes to reset.", "The new passwords do not match.", "Password changed" }, Ui.Messages);
                 Assert.Equal("Reset Password", titles.Distinct().Single());
-                Assert.True(Close(LogIn("DEMO04", "fresh@123")));
+                Assert.True(Close(Session.TypeLogIn("DEMO04", "fresh@123")));
                 Assert.Empty(pins);
                 Assert.False(UserProfile.Reset_password);
             }
@@ -300,7 +284,7 @@ namespace M4.Tests
 
                 // the temporary password opens no session: only the reset window (here cancelled)
                 var exchanges = UserProfile.Exchanges.Count;
-                Assert.False(Close(LogIn("DEALER1", temporary)));
+                Assert.False(Close(Session.TypeLogIn("DEALER1", temporary)));
                 Assert.Equal("Your temporary password must be changed. Click Yes to reset.", Ui.Messages.Last());
                 Assert.Equal(1, resets);
                 Assert.Equal(exchanges, UserProfile.Exchanges.Count);
