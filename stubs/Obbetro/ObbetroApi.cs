@@ -57,6 +57,17 @@ namespace Obbetro
         static string Missing(string detail) => Json(new { errors = new { detail } });
         static readonly string Unauthorised = Fail("Unauthorised: no session for this user, please login again");
         static Task<string> Done(string reply) => Task.FromResult(reply);
+
+        /// <summary>Finds the logged-in user's order with that id; the refusal when there is none.</summary>
+        static string OwnOrder(string loginId, string omsOrderId, out BrokerOrder o)
+        {
+            o = null;
+            var u = Broker.SessionUser(loginId);
+            if (u == null) return Unauthorised;
+            if (omsOrderId == null || !Broker.Orders.TryGetValue(omsOrderId, out o) || o.LoginId != u.LoginId)
+                return Fail("Order " + omsOrderId + " not found");
+            return null;
+        }
         static string Up(string s) => (s ?? "").Trim().ToUpperInvariant();
         static string Num(double v) => v.ToString(CultureInfo.InvariantCulture);
 
@@ -373,11 +384,9 @@ namespace Obbetro
         {
             lock (Broker.Sync)
             {
-                var u = Broker.SessionUser(loginId);
-                if (u == null) return Done(Unauthorised);
                 BrokerOrder o;
-                if (omsOrderId == null || !Broker.Orders.TryGetValue(omsOrderId, out o) || o.LoginId != u.LoginId)
-                    return Done(Fail("Order " + omsOrderId + " not found"));
+                var refused = OwnOrder(loginId, omsOrderId, out o);
+                if (refused != null) return Done(refused);
                 if (!o.Pending)
                     return Done(Fail("Order " + o.Id + " is " + o.Status + " and cannot be modified"));
                 var changed = new BrokerOrder
@@ -448,11 +457,9 @@ namespace Obbetro
         {
             lock (Broker.Sync)
             {
-                var u = Broker.SessionUser(loginId);
-                if (u == null) return Done(Unauthorised);
                 BrokerOrder o;
-                if (omsOrderId == null || !Broker.Orders.TryGetValue(omsOrderId, out o) || o.LoginId != u.LoginId)
-                    return Done(Fail("Order " + omsOrderId + " not found"));
+                var refused = OwnOrder(loginId, omsOrderId, out o);
+                if (refused != null) return Done(refused);
                 return Done(Ok("", o.History));
             }
         }
