@@ -902,39 +902,37 @@ namespace M4
                             else
                                 orderObjCurrent.LimitPrice = orderObjCurrent.LimitPrice * ct.Divisor * ct.LMultiplier;
 
+                            // The client gives lots; the pending order holds shares already.
                             if (orderObj.InitQuantity != 0)
                                 orderObjCurrent.InitQuantity = orderObj.InitQuantity * ct.LLotSize;
-                            else
-                                orderObjCurrent.InitQuantity = orderObjCurrent.InitQuantity * ct.LLotSize;
 
                             if (orderObj.DiscQuantity != 0)
-                                orderObjCurrent.DiscQuantity = (orderObj.Exchange == "nse_cm" || orderObj.Exchange == "bse_cm") ? orderObj.DiscQuantity * ct.LLotSize : 0;
+                                orderObjCurrent.DiscQuantity = (orderObj.Exchange == "NSE" || orderObj.Exchange == "BSE") ? orderObj.DiscQuantity * ct.LLotSize : 0;
                             else
-                                orderObjCurrent.DiscQuantity = (orderObj.Exchange == "nse_cm" || orderObj.Exchange == "bse_cm") ? orderObjCurrent.DiscQuantity * ct.LLotSize : 0;
+                                orderObjCurrent.DiscQuantity = (orderObj.Exchange == "NSE" || orderObj.Exchange == "BSE") ? orderObjCurrent.DiscQuantity : 0;
 
-                            orderObjCurrent.TradedQuantity = orderObjCurrent.TradedQuantity * ct.LLotSize;
                             orderObjCurrent.Validity = "DAY";
                             switch (orderObjCurrent.OrdTypeStr.Trim())
                             {
                                 case "LIMIT":
                                     orderObjCurrent.OrdTypeEnum = Order.OrderType.Limit;
-                                    orderObjCurrent.OrdTypeStr = "L";
+                                    orderObjCurrent.OrdTypeStr = "LIMIT";
                                     orderObjCurrent.TriggerPrice = 0;
                                     break;
                                 case "L":
                                     orderObjCurrent.OrdTypeEnum = Order.OrderType.Limit;
-                                    orderObjCurrent.OrdTypeStr = "L";
+                                    orderObjCurrent.OrdTypeStr = "LIMIT";
                                     orderObjCurrent.TriggerPrice = 0;
                                     break;
                                 case "MARKET":
                                     orderObjCurrent.OrdTypeEnum = Order.OrderType.Market;
-                                    orderObjCurrent.OrdTypeStr = "MKT";
+                                    orderObjCurrent.OrdTypeStr = "MARKET";
                                     orderObjCurrent.LimitPrice = 0;
                                     orderObjCurrent.TriggerPrice = 0;
                                     break;
                                 case "MKT":
                                     orderObjCurrent.OrdTypeEnum = Order.OrderType.Market;
-                                    orderObjCurrent.OrdTypeStr = "MKT";
+                                    orderObjCurrent.OrdTypeStr = "MARKET";
                                     orderObjCurrent.LimitPrice = 0;
                                     orderObjCurrent.TriggerPrice = 0;
                                     break;
@@ -951,6 +949,12 @@ namespace M4
                                     DataManager.LogFile("Order Type entered is invalid", "Bridge");
                                     continue;
                             }
+                            // The open quantity goes to the broker, as the order window's modify sends it.
+                            if (_oMain.AccessType == PiBridgeAccessType.FULLYAUTO)
+                                _oMain.api1.ModifyOrder(orderObjCurrent.Exchange, UserProfile.LoginId, Convert.ToInt32(ct.Token),
+                                    orderObjCurrent.InitQuantity - orderObjCurrent.TradedQuantity, orderObjCurrent.DiscQuantity,
+                                    Convert.ToDecimal(orderObjCurrent.LimitPrice), Convert.ToDecimal(orderObjCurrent.TriggerPrice), orderObjCurrent.OmsOrderId,
+                                    orderObjCurrent.ProdTypeStr, orderObjCurrent.Validity, orderObjCurrent.OrdTypeStr, orderObjCurrent.ExecType);
                             DataManager.LogFile("[" + DateTime.Now + "] [PiBridge Modify Order] [" + orderObjCurrent.Exchange + " ] [" + orderObjCurrent.TrdSymbol + "] [" + orderObjCurrent.AccountId + "] [" + orderObjCurrent.ProdTypeStr + "] [" + orderObjCurrent.OrdSide +
                                                "] [" + orderObjCurrent.InitQuantity + "] [" + orderObjCurrent.LimitPrice / (originalMulipler * multiplier) + "] [" +
                                                  orderObjCurrent.TriggerPrice / (originalMulipler * multiplier) + "] [" + orderObjCurrent.DiscQuantity + "] [" + orderObjCurrent.OrderId + "]", "OrderLogFile");
@@ -990,6 +994,8 @@ namespace M4
                             };
 
                             Order ordr = OrderBook.GetInstance(_oMain, _mCtlData).PendingOrders[orderObj.OmsOrderId];
+                            if (_oMain.AccessType == PiBridgeAccessType.FULLYAUTO)
+                                _oMain.api1.CancelOrderAsync(ordr.OmsOrderId, ordr.OrdStatusStr.ToUpper(), ordr.ExecType);
                             DataManager.LogFile("[" + DateTime.Now + "] [PiBridge Cancel Order] [" + ordr.Exchange + " ] [" + ordr.TrdSymbol + "] [" + ordr.AccountId + "] [" + ordr.OrdSide +
                                                "] [" + ordr.OmsOrderId + "] [" + ordr.OrderId + "]", "OrderLogFile");
 

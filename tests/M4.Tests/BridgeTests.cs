@@ -219,23 +219,24 @@ namespace M4.Tests
         }
 
         [Fact]
-        public void ModifyAndCancelRequestsAreLoggedAndLeaveTheOrderWithTheBroker()
+        public void ModifyAndCancelRequestsReachTheBrokerAndAreLogged()
         {
             using (var client = new Client())
             {
                 var confirmed = client.Place(Order("TCS-EQ", "L", 3320, "14"));
                 var oms = Text(confirmed._PiOrderId);
-                Ui.WaitUntil(() => Book.PendingOrders.ContainsKey(oms));
+                Func<DataGridViewRow> row = () => Book.dgvPending.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => Convert.ToString(r.Cells["POmsOrderID"].Value) == oms);
+                Assert.True(Ui.WaitUntil(() => row() != null));
                 var log = Path.Combine(Application.StartupPath, "Logs", "Bridge_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
 
                 var modify = Order("TCS-EQ", "L", 3325, "14");
+                modify._InitQuantity = 9;
                 modify._PiOrderId = oms.PadRight(20, '\0').ToCharArray();
                 client.Send(Packet(Modify, modify));
-                client.Send(Packet(Cancel, modify));
-                client.Send(Packet(Pending));
-                var listed = client.ReadUntil(PendingEnd).Where(p => TypeOf(p) == PendingRow).Select(AsOrder).Single(o => Text(o._PiOrderId) == oms);
+                Assert.True(Ui.WaitUntil(() => row() != null && Convert.ToDouble(row().Cells["PPrice"].Value) == 3325 && Convert.ToInt32(row().Cells["PTotalQuantity"].Value) == 9));
 
-                Assert.Equal(3320, listed._LimitPrice);
+                client.Send(Packet(Cancel, modify));
+                Assert.True(Ui.WaitUntil(() => row() == null && !Book.PendingOrders.ContainsKey(oms)));
                 var lines = File.ReadAllLines(log);
                 Assert.Contains(lines, l => l.Contains("Bridge modify order(") && l.Contains("TCS-EQ"));
                 Assert.Contains(lines, l => l.Contains("Bridge cancel order(") && l.Contains(oms));
