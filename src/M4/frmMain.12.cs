@@ -485,6 +485,15 @@ namespace M4
 
             if (reLogin != null || AppSettings.GeneralSettings.DeActivatePiLock || IdleMilliseconds() < Global.Timeout)
                 return;
+            LockSession();
+        }
+
+        /// <summary>
+        /// Shows the lock screen (after the idle time, or from File > Lock): the session goes on
+        /// once the password is typed again, and the main window closes otherwise.
+        /// </summary>
+        private void LockSession()
+        {
             using (reLogin = new frmUserInactiveReLogin(this))
             {
                 if (reLogin.ShowDialog(this) != DialogResult.OK)

@@ -156,6 +156,7 @@ namespace M4
 
             mnuExcel.Enabled = Enable;
             mnuFileSaveImage.Enabled = Enable;
+            mnuFilePrint.Enabled = Enable;
             mnuFileSaveTemplate.Enabled = Enable;
             mnuFileExport.Enabled = Enable;
             mnuColors.Enabled = Enable;

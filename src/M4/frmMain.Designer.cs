@@ -105,6 +105,7 @@ namespace M4
             this.nMarketStatusCb = new NComboBox();
             this.nExchangeCb = new NComboBox();
             this.mnuNN = new NCommand();
+            this.mnuGeneticAlgorithm = new NCommand();
             this.mnuPatternRecognition = new NCommand();
             this.mnuTwitter = new NCommand();
             this.mnuPopoutChart = new NCommand();
@@ -178,6 +179,7 @@ namespace M4
             this.mnuFileSaveTemplate = new NCommand();
             this.mnuPopoutWindow = new NCommand();
             this.mnuFileLoadChart = new NCommand();
+            this.mnuFilePrint = new NCommand();
             this.mnuCrossHair = new NCommand();
             this.cmdOrdrBook = new NCommand();
             this.cmdTrdBook = new NCommand();
@@ -275,7 +277,7 @@ namespace M4
             //
             // mnuFile
             //
-            this.mnuFile.Commands.AddRange(new NCommand[] { this.mnuFileLoadWorkspace, this.mnuFileSaveWorkspace, this.mnuPredefinedWorkSpace, this.mnuFileLoadChart, this.mnuSave, this.mnuFileExport, this.mnuFileImportExcel, this.mnuExcelTrading, this.mnuFileSymbol, this.mnuFileChangePassword, this.mnuFilePiLock, this.mnuUserSettings, this.mnuFileExit });
+            this.mnuFile.Commands.AddRange(new NCommand[] { this.mnuFileLoadWorkspace, this.mnuFileSaveWorkspace, this.mnuPredefinedWorkSpace, this.mnuFileLoadChart, this.mnuSave, this.mnuFilePrint, this.mnuFileExport, this.mnuFileImportExcel, this.mnuExcelTrading, this.mnuFileSymbol, this.mnuFileChangePassword, this.mnuFilePiLock, this.mnuUserSettings, this.mnuFileExit });
             //
             // mnuPredefinedWorkSpace
             //
@@ -343,7 +345,7 @@ namespace M4
             //
             // mnuAI
             //
-            this.mnuAI.Commands.AddRange(new NCommand[] { this.mnuNN });
+            this.mnuAI.Commands.AddRange(new NCommand[] { this.mnuNN, this.mnuGeneticAlgorithm });
             //
             // mnuHelp
             //
@@ -375,6 +377,7 @@ namespace M4
             this.mnuHelp.Properties.Text = "&Help";
             this.mnuFileLoadWorkspace.Name = "mnuFileLoadWorkspace";
             this.mnuFileLoadWorkspace.Properties.Text = "&Load Workspace...";
+            this.mnuFileLoadWorkspace.Click += new CommandEventHandler(this.cmdLoadWorkspace_Click);
             this.mnuFileImportExcel.Name = "mnuFileImportExcel";
             this.mnuFileImportExcel.Properties.Text = "Import from Excel";
             this.mnuFileSymbol.Name = "mnuFileSymbol";
@@ -542,6 +545,9 @@ namespace M4
             this.mnuNN.Name = "mnuNN";
             this.mnuNN.Properties.Text = "Neural Network";
             this.mnuNN.Click += new CommandEventHandler(this.mnuNN_Click);
+            this.mnuGeneticAlgorithm.Name = "mnuGeneticAlgorithm";
+            this.mnuGeneticAlgorithm.Properties.Text = "Genetic Algorithm";
+            this.mnuGeneticAlgorithm.Click += new CommandEventHandler(this.mnuGeneticAlgorithm_Click);
             this.mnuPatternRecognition.Name = "mnuPatternRecognition";
             this.mnuPatternRecognition.Properties.Text = "Pattern Recognition";
             this.mnuPatternRecognition.Click += new CommandEventHandler(this.mnuPatternRecognition_Click);
@@ -653,6 +659,7 @@ namespace M4
             this.mnuPayIn.Properties.Text = "Pay In";
             this.mnuBO.Name = "mnuBO";
             this.mnuBO.Properties.Text = "Back Office";
+            this.mnuBO.Click += (s, e) => this.CallOpenBO();
             this.mnuPayOut.Name = "mnuPayOut";
             this.mnuPayOut.Properties.Text = "Pay Out";
             this.submnuMCX.Name = "submnuMCX";
@@ -685,6 +692,9 @@ namespace M4
             this.mnuFileLoadChart.Name = "mnuFileLoadChart";
             this.mnuFileLoadChart.Properties.Text = "Load &Chart...";
             this.mnuFileLoadChart.Click += new CommandEventHandler(this.mnuFileLoadChart_Click);
+            this.mnuFilePrint.Name = "mnuFilePrint";
+            this.mnuFilePrint.Properties.Text = "&Print...";
+            this.mnuFilePrint.Click += new CommandEventHandler(this.mnuFilePrint_Click);
             this.mnuCrossHair.Name = "mnuCrossHair";
             this.mnuCrossHair.Properties.Text = "Cross Hair";
             this.cmdOrdrBook.Name = "cmdOrdrBook";
@@ -735,6 +745,7 @@ namespace M4
             this.mnuGeneratedAlerts.Click += new CommandEventHandler(this.mnuGeneratedAlerts_Click);
             this.mnuFilePiLock.Name = "mnuFilePiLock";
             this.mnuFilePiLock.Properties.Text = "Lock";
+            this.mnuFilePiLock.Click += (s, e) => this.LockSession();
             this.mnuTradeQA.Name = "mnuTradeQA";
             this.mnuTradeQA.Properties.Text = "Trade Q&&A";
             this.mnuCheckUpdates.Name = "mnuCheckUpdates";

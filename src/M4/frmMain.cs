@@ -510,6 +510,7 @@ namespace M4
         public NComboBox nMarketStatusCb;
         public NComboBox nExchangeCb;
         public NCommand mnuNN;
+        private NCommand mnuGeneticAlgorithm;
         public NCommand mnuPatternRecognition;
         private NCommand mnuTwitter;
         private NCommand mnuPopoutChart;
@@ -583,6 +584,7 @@ namespace M4
         public NCommand mnuFileSaveTemplate;
         private NCommand mnuPopoutWindow;
         private NCommand mnuFileLoadChart;
+        private NCommand mnuFilePrint;
         public NCommand mnuCrossHair;
         private NCommand cmdOrdrBook;
         private NCommand cmdTrdBook;

@@ -288,7 +288,7 @@ namespace M4.Tests
         {
             var ga = Ui.Run(() =>
             {
-                Session.Call(Main, "mnuGeneticAlgorithm_Click", null, null);
+                Session.Field<NCommand>(Main, "mnuGeneticAlgorithm").PerformClick();
                 return Main.m_DocMan.Documents.Select(d => d.Client).OfType<ctlGeneticProgramming>().Single();
             });
             try

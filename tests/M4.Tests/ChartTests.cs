@@ -351,7 +351,7 @@ namespace M4.Tests
                 using (var image = Image.FromFile(file))
                     Assert.True(image.Width >= 640);
                 Ui.ClearMessages();
-                Ui.Run(() => Session.Call(Main, "mnuFilePrint_Click", null, null));
+                Ui.Run(() => Cmd("mnuFilePrint"));
                 Assert.Empty(Ui.Messages);
             });
         }

@@ -313,6 +313,21 @@ namespace M4.Tests
             });
         }
 
+        [Fact]
+        public void BackOfficeFromTheDataMenuOpensTheBackOfficePage()
+        {
+            var main = Session.Main;
+            try
+            {
+                Ui.Run(() => Field<NCommand>(main, "mnuBO").PerformClick());
+                Assert.True(Ui.WaitUntil(() => main.m_DocMan.GetDocumentByText("Back Office")?.Client is ctlWeb));
+            }
+            finally
+            {
+                Ui.Run(() => main.m_DocMan.Documents.Where(d => d.Text == "Back Office").ToList().ForEach(d => main.m_DocMan.CloseDocument(d)));
+            }
+        }
+
         #endregion
 
         #region Workspace and layout
@@ -360,6 +375,34 @@ namespace M4.Tests
                     Assert.Equal(91, watch.dgvPrices.Columns["Last"].Width);
                     Assert.Contains(watch.dgvPrices.Rows.Cast<DataGridViewRow>(), r => Convert.ToString(r.Cells["Token"].Value) == "500325");
                 });
+            }
+            finally
+            {
+                Ui.OnDialog = null;
+                File.Delete(file);
+                Ui.Run(() => watch.LoadSymbols(symbols));
+            }
+        }
+
+        [Fact]
+        public void WorkspaceSavedFromTheFileMenuIsLoadedBackFromIt()
+        {
+            var main = Session.Main;
+            var file = Path.Combine(Path.GetTempPath(), "i14-" + Guid.NewGuid().ToString("N") + ".workspace");
+            OnDialogs(form => AnswerFileDialog(form, file));
+            var watch = main._ddfUserMktWtchDictionary["Default"];
+            var symbols = Ui.Run(() => watch.m_symbols.ToList());
+            try
+            {
+                Ui.Run(() =>
+                {
+                    main.m_DocMan.ActiveDocument = main.m_DocMan.GetDocumentByText("Default MW");
+                    AddBseReliance(watch);
+                    Field<NCommand>(main, "mnuFileSaveWorkspace").PerformClick();
+                    watch.ZenberixRemove("BSE_500325", "BSE");
+                    Field<NCommand>(main, "mnuFileLoadWorkspace").PerformClick();
+                });
+                Assert.Contains("BSE_500325", Ui.Run(() => watch.m_symbols.ToList()));
             }
             finally
             {
@@ -561,6 +604,31 @@ namespace M4.Tests
                 Assert.False(main.sessionInvalidFlag);
                 Assert.True(main.Visible && !main.IsDisposed);
             });
+        }
+
+        [Fact]
+        public void LockFromTheFileMenuShowsTheLockScreenAtOnceAndThePasswordReturnsToTheMainWindow()
+        {
+            var main = Session.Main;
+            string shown = null;
+            OnDialogs(form =>
+            {
+                if (!(form is frmUserInactiveReLogin)) return null;
+                shown = form.Text;
+                Field<TextBox>(form, "txtPassword").Text = "demo@123";
+                return () => Click(form, "btnLogin");
+            });
+            try
+            {
+                Ui.Run(() => main.Password = "demo@123");
+                Ui.Run(() => Field<NCommand>(main, "mnuFilePiLock").PerformClick());
+            }
+            finally
+            {
+                Ui.OnDialog = null;
+            }
+            Assert.Equal(Global.AppName + " - Locked", shown);
+            Ui.Run(() => Assert.True(main.reLogin == null && !main.sessionInvalidFlag && main.Visible && !main.IsDisposed));
         }
 
         [Fact]
