@@ -491,8 +491,8 @@ namespace M4
                 FileInfo fi = new FileInfo(exchangeFilePath);
                 if (fi.Exists)
                 {
-                    StreamReader sr;
-                    sr = new StreamReader(File.OpenRead(exchangeFilePath));
+                    // Closed when the file is read, so a later download can write it again.
+                    using (StreamReader sr = new StreamReader(File.OpenRead(exchangeFilePath)))
                     while (!sr.EndOfStream)
                     {
                         string[] fields = sr.ReadLine().Split(',').ToArray();

@@ -6,7 +6,8 @@ using System.Windows.Forms;
 namespace M4
 {
     /// <summary>
-    /// A price column whose cells show a rise in blue and a fall in red.
+    /// A price column whose cells show a rise and a fall in the up and down price colours of the
+    /// settings.
     /// </summary>
     public class DataGridViewTextBoxColorColumn : DataGridViewColumn
     {
@@ -38,7 +39,7 @@ namespace M4
             if (_direction != 0)
             {
                 cellStyle = new DataGridViewCellStyle(cellStyle);
-                cellStyle.ForeColor = cellStyle.SelectionForeColor = _direction > 0 ? Color.RoyalBlue : Color.Red;
+                cellStyle.ForeColor = cellStyle.SelectionForeColor = _direction > 0 ? Global.MwupPrice : Global.MwdownPrice;
             }
             base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText,
                 cellStyle, advancedBorderStyle, paintParts);

@@ -103,8 +103,8 @@ namespace M4
         {
             if (m_ActiveChart == null)
                 return;
-            Directory.CreateDirectory(Application.StartupPath + @"\Charts");
-            string fileName = SaveDialog("Chart Files|*.chart", Application.StartupPath + @"\Charts");
+            Directory.CreateDirectory(Path.Combine(Application.StartupPath, "Charts"));
+            string fileName = SaveDialog("Chart Files|*.chart", Path.Combine(Application.StartupPath, "Charts"));
             if (String.IsNullOrEmpty(fileName))
                 return;
             m_ActiveChart.SaveChart(fileName);

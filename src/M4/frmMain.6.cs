@@ -262,7 +262,7 @@ namespace M4
                 OpenFileDialog aFileDialog = new OpenFileDialog
                 {
                     Filter = string.IsNullOrEmpty(Filter) ? "Chart Files|*.icx" : Filter,
-                    InitialDirectory = Directory == "" ? Application.StartupPath + @"\Charts" : Directory,
+                    InitialDirectory = Directory == "" ? System.IO.Path.Combine(Application.StartupPath, "Charts") : Directory,
                     Title = "Open",
                     CheckFileExists = true,
                 };
@@ -271,7 +271,7 @@ namespace M4
                     aFileDialog.ShowDialog();
                 else
                 {
-                    System.IO.Directory.CreateDirectory(Application.StartupPath + @"\Charts");
+                    System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.StartupPath, "Charts"));
                     aFileDialog.ShowDialog();
                 }
                 return aFileDialog.FileName;

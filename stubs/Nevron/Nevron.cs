@@ -483,12 +483,28 @@ namespace Nevron.UI.WinForm.Docking
                 ActiveDocumentChanged?.Invoke(this, new DocumentEventArgs(doc));
                 DocumentActivated?.Invoke(this, new DocumentEventArgs(doc));
             };
+            // a right click on a tab makes its document the active one, for the tab menu
+            Tabs.MouseDown += (s, e) =>
+            {
+                for (var i = 0; e.Button == MouseButtons.Right && i < Tabs.TabCount; i++)
+                    if (Tabs.GetTabRect(i).Contains(e.Location)) Tabs.SelectedIndex = i;
+            };
         }
         public event DocumentEventHandler ActiveDocumentChanged;
         public event DocumentEventHandler DocumentActivated;
         public event DocumentCancelEventHandler DocumentClosing;
         public event DocumentEventHandler DocumentInserted;
-        public bool ShowCloseOnEachTab { get; set; }
+
+        /// <summary>A close button on each tab: here the Close of the tab strip's right-click menu, which closes the active document.</summary>
+        public bool ShowCloseOnEachTab
+        {
+            get => Tabs.ContextMenuStrip != null;
+            set
+            {
+                Tabs.ContextMenuStrip = value ? new ContextMenuStrip() : null;
+                Tabs.ContextMenuStrip?.Items.Add("Close", null, (s, e) => { if (ActiveDocument != null) CloseDocument(ActiveDocument); });
+            }
+        }
 
         public NUIDocument[] Documents => Tabs.TabPages.Cast<TabPage>().Select(p => (NUIDocument)p.Tag).ToArray();
 

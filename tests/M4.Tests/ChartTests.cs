@@ -357,6 +357,30 @@ namespace M4.Tests
         }
 
         [Fact]
+        public void ChartAndItsImageAreSavedInTheChartsFolderTheDialogsOffer()
+        {
+            WithChart("NSE", "HDFCBANK-EQ", chart =>
+            {
+                var folder = Path.Combine(Ui.Run(() => Application.StartupPath), "Charts");
+                var name = "i15-" + Guid.NewGuid().ToString("N");
+                try
+                {
+                    Ui.OnDialog = FileDialog(name + ".chart");
+                    Ui.Run(() => Cmd("mnuFileSaveChart"));
+                    Ui.OnDialog = FileDialog(name + ".png");
+                    Ui.Run(() => Cmd("mnuFileSaveImage"));
+                    Assert.True(File.Exists(Path.Combine(folder, name + ".chart")));
+                    using (var image = Image.FromFile(Path.Combine(folder, name + ".png")))
+                        Assert.True(image.Width >= 640);
+                }
+                finally
+                {
+                    foreach (var file in Directory.GetFiles(folder, name + ".*")) File.Delete(file);
+                }
+            });
+        }
+
+        [Fact]
         public void SavedChartLoadsFromDiskWithItsOlderBarsAndStyle()
         {
             var chart = OpenChart("NSE", "HDFCBANK-EQ");
@@ -594,6 +618,40 @@ namespace M4.Tests
                     Main.AppSettings = appSettings;
                 });
                 File.Delete(Path.Combine(Application.StartupPath, "Res", "userSettings.xml"));
+            }
+        }
+
+        [Fact]
+        public void MarketIndicesWindowKeepsTheSizeItWasLeftAtWhenTheNextStartRestoresIt()
+        {
+            var indices = Main.AppSettings.MarketIndicesSettings;
+            bool show = indices.ShowMarketIndices;
+            var map = indices.MarketIndicesMap;
+            var size = Properties.Settings.Default.LastSizeMarketIndices;
+            try
+            {
+                Ui.Run(() =>
+                {
+                    indices.ShowMarketIndices = true;
+                    indices.MarketIndicesMap = new Dictionary<string, List<string>> { { "NSE", new List<string> { "NIFTY 50" } } };
+                    Properties.Settings.Default.LastSizeMarketIndices = new Size(520, 180);
+                    frmMarketIndices.Instance(Main, Watch).Close();
+                    frmMarketIndices.Instance(Main, Watch).Dispose();   // the window of the last start
+                    // the start's restore of the indices window
+                    using (var settings = frmSettings.GetInstance(Main, Watch, null, null))
+                        settings.Marketindicesrestore(false);
+                    Assert.Equal(new Size(520, 180), frmMarketIndices.Instance(Main, Watch).Size);
+                });
+            }
+            finally
+            {
+                Ui.Run(() =>
+                {
+                    frmMarketIndices.Instance(Main, Watch).Close();
+                    indices.ShowMarketIndices = show;
+                    indices.MarketIndicesMap = map;
+                    Properties.Settings.Default.LastSizeMarketIndices = size;
+                });
             }
         }
 

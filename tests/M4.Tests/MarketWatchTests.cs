@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -93,6 +94,31 @@ namespace M4.Tests
         }
 
         [Fact]
+        public void CacheMissingForTheLastExchangeIsDownloadedAgainAfterTheOthersWereRead()
+        {
+            Assert.NotNull(Session.Main);
+            var last = UserProfile.Exchanges.Last();
+            var start = Ui.Run(() =>
+            {
+                if (UserProfile.Exchanges.Any(e => !File.Exists(e + "_contract.bin")))
+                    Start().Dispose();
+                File.Delete(last + "_contract.bin");
+                return Start();
+            });
+            try
+            {
+                var lines = Lines(start, "Orders and Alerts");
+                Assert.Contains("Reading contracts for exchange NSE", lines);
+                Assert.Contains("Downloading contracts for exchange " + last, lines);
+                Assert.True(File.Exists(last + "_contract.bin"), last + " cache not written");
+            }
+            finally
+            {
+                Ui.Run(() => start.Dispose());
+            }
+        }
+
+        [Fact]
         public void SymbolsAddedWithThePickersShowPricesThatMoveWithTheFeed()
         {
             var mw = NewWatch("T3Live");
@@ -115,6 +141,42 @@ namespace M4.Tests
             }
             finally
             {
+                CloseWatch(mw);
+            }
+        }
+
+        [Fact]
+        public void LastPriceShowsItsMoveInTheColourOfTheSettings()
+        {
+            var mw = NewWatch("T15Colour");
+            Color up = Global.MwupPrice, down = Global.MwdownPrice;
+            try
+            {
+                Global.MwupPrice = Global.MwdownPrice = Color.Magenta;
+                Add(mw, "NSE", "RELIANCE");
+                // some text pixel of the Last cell, drawn as the grid paints it, is magenta
+                Assert.True(Ui.WaitUntil(() =>
+                {
+                    var grid = mw.dgvPrices;
+                    grid.ClearSelection();
+                    var cell = grid.GetCellDisplayRectangle(grid.Columns["Last"].Index, 0, false);
+                    using (var bitmap = new Bitmap(grid.Width, grid.Height))
+                    {
+                        grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+                        for (var x = cell.Left; x < cell.Right; x++)
+                            for (var y = cell.Top; y < cell.Bottom; y++)
+                            {
+                                var pixel = bitmap.GetPixel(x, y);
+                                if (pixel.R > 180 && pixel.B > 180 && pixel.G < 120) return true;
+                            }
+                    }
+                    return false;
+                }), "the price moved in another colour");
+            }
+            finally
+            {
+                Global.MwupPrice = up;
+                Global.MwdownPrice = down;
                 CloseWatch(mw);
             }
         }
@@ -168,7 +230,7 @@ namespace M4.Tests
                 Ui.Run(() =>
                 {
                     Select(mw, 1);
-                    Key(mw.dgvPrices, WM_KEYDOWN, Keys.Delete);
+                    Session.Send(mw.dgvPrices, WM_KEYDOWN, (int)Keys.Delete);
                 });
                 Assert.Equal(new[] { "RELIANCE-EQ" }, Rows(mw));
                 Assert.Equal(new[] { "NSE_2885" }, Ui.Run(() => mw.m_symbols.ToArray()));
@@ -192,9 +254,9 @@ namespace M4.Tests
                 Ui.Run(() =>
                 {
                     Select(mw, 0);
-                    Key(mw.dgvPrices, WM_KEYUP, Keys.I);
+                    Session.Send(mw.dgvPrices, WM_KEYUP, (int)Keys.I);
                     Assert.Equal("INFY-EQ", mw.GetSelectedTrdSymbolFromGrid());
-                    Key(mw.dgvPrices, WM_KEYUP, Keys.T);
+                    Session.Send(mw.dgvPrices, WM_KEYUP, (int)Keys.T);
                     Assert.Equal("TCS-EQ", mw.GetSelectedTrdSymbolFromGrid());
                 });
             }
@@ -222,6 +284,35 @@ namespace M4.Tests
                 });
                 Add(mw, "NSE", "TCS");
                 Assert.Equal(new[] { "TCS-EQ" }, Rows(mw));
+            }
+            finally
+            {
+                CloseWatch(mw);
+            }
+        }
+
+        [Fact]
+        public void MarketWatchClosesFromItsTabMenuButTheDefaultOneStays()
+        {
+            var main = Session.Main;
+            var mw = NewWatch("T15Close");
+            try
+            {
+                Ui.Run(() =>
+                {
+                    var tabs = main.Controls.OfType<TabControl>().Single();
+                    foreach (var title in new[] { "Default MW", "T15Close MW" })
+                    {
+                        // a right click on the document's tab, then Close in its menu
+                        var doc = main.m_DocMan.GetDocumentByText(title);
+                        var tab = tabs.GetTabRect(tabs.TabPages.Cast<TabPage>().ToList().FindIndex(p => p.Tag == doc));
+                        Session.Send(tabs, 0x204, 2, (tab.Top + tab.Height / 2) << 16 | (tab.Left + tab.Width / 2));
+                        tabs.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Close").PerformClick();
+                    }
+                    Assert.NotNull(main.m_DocMan.GetDocumentByText("Default MW"));
+                    Assert.Null(main.m_DocMan.GetDocumentByText("T15Close MW"));
+                    Assert.False(main._ddfUserMktWtchDictionary.ContainsKey("T15Close"));
+                });
             }
             finally
             {
@@ -403,12 +494,6 @@ namespace M4.Tests
         {
             mw.dgvPrices.ClearSelection();
             mw.dgvPrices.Rows[row].Selected = true;
-        }
-
-        private static void Key(Control control, int message, Keys key)
-        {
-            var m = Message.Create(control.Handle, message, (IntPtr)(int)key, IntPtr.Zero);
-            typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
         }
 
         private static string[] Rows(DDFDataManager mw) =>

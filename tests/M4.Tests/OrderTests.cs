@@ -152,6 +152,42 @@ namespace M4.Tests
         }
 
         [Fact]
+        public void CoverOrdersStopLossLegIsModifiedFromTheOrderBook()
+        {
+            var book = Ui.Run(() => OrderBook.GetInstance(Main, Watch));
+            string leg = null;
+            var updates = Updates(() =>
+            {
+                Select("NSE", "RELIANCE-EQ");
+                Click(Watch, "ctmCoverOrderBuy");
+                var order = Shown<frmOrder>();
+                Ui.WaitUntil(() => F<TextBox>(order, "txtCoTriggerPrice").Text != "");
+                Ui.Run(() => order.txtPrice.Text = "2500");
+                Submit(order);
+                Ui.Run(() => Main.mnuOrderbook.PerformClick());
+                Assert.True(Ui.WaitUntil(() => book.PendingOrders.Values.Any(o => o.TrdSymbol == "RELIANCE-EQ" && o.ProdTypeStr == "CO" && o.OrdSide == M4.DataFeed.Order.Side.SELL)));
+                Ui.Run(() =>
+                {
+                    leg = book.PendingOrders.Values.Last(o => o.TrdSymbol == "RELIANCE-EQ" && o.ProdTypeStr == "CO" && o.OrdSide == M4.DataFeed.Order.Side.SELL).OmsOrderId;
+                    var grid = F<DataGridView>(book, "dgvPending");
+                    grid.ClearSelection();
+                    grid.Rows.Cast<DataGridViewRow>().First(r => Convert.ToString(r.Cells["POmsOrderID"].Value) == leg).Selected = true;
+                    F<Button>(book, "btnModify").PerformClick();
+                });
+                var modify = Shown<frmOrder>();
+                Ui.Run(() =>
+                {
+                    Assert.Equal("CO", modify.cboProduct.SelectedItem);
+                    // a key in the window (its key handler reads the product)
+                    Session.Send(F<TextBox>(modify, "txtCoTriggerPrice"), 0x100, (int)Keys.Decimal);
+                });
+                Submit(modify, "btnModify");
+            }, u => Has(u, "RELIANCE-EQ", "SELL", "MODCONFIRMED", "CO"));
+
+            Assert.Contains(updates, u => u.OmsOrderId == leg && u.OrderStatus == "MODCONFIRMED");
+        }
+
+        [Fact]
         public void BracketOrderPlacesItsTargetAndStopLossLegs()
         {
             var updates = Updates(() =>
@@ -271,6 +307,30 @@ namespace M4.Tests
                 });
                 var order = Shown<frmOrder>();
                 Assert.Equal(price + " " + qty + " True NRML LIMIT", Ui.Run(() => order.txtPrice.Text + " " + order.txtQty.Text + " " + order.rboBuy.Checked + " " + order.cboProduct.Text + " " + order.cboOrderType.Text));
+            }
+            finally
+            {
+                CloseAll();
+            }
+        }
+
+        [Fact]
+        public void SnapQuoteShowsTheUsersPositionInItsContract()
+        {
+            try
+            {
+                BookTests.Place(Main, "NSE", "TCS-EQ", "BUY", 3, "MARKET");
+                Func<List<M4.DataFeed.Position>> held = () => ctlHoldings.PositionsMap.Values.Where(p => p.TradingSymbol == "TCS-EQ").ToList();
+                Ui.Run(() => ctlHoldings.GetInstance(Main, Watch));
+                Assert.True(Ui.WaitUntil(() => held().Sum(p => p.BuyQty) >= 3));
+                var positions = Ui.Run(held);
+                Select("NSE", "TCS-EQ");
+                Click(Watch, "ctmSnapQuote");
+                var quote = Shown<frmSnapQuote>();
+                var average = positions.Sum(p => p.BuyAvgPrice * p.BuyQty) / positions.Sum(p => p.BuyQty);
+                Assert.Equal("Qty:  " + positions.Sum(p => p.BuyQty - p.SellQty) + " Avg Buy Price:  " + average.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture),
+                    Ui.Run(() => F<Label>(quote, "QtyLabel").Text + " " + F<Label>(quote, "AvgBuyPriceLabel").Text));
+                Assert.StartsWith("MTM:  ", Ui.Run(() => F<Label>(quote, "MtmLabel").Text));
             }
             finally
             {

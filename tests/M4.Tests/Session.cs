@@ -105,6 +105,18 @@ namespace M4.Tests
             throw new MissingFieldException(owner.GetType().Name, name);
         }
 
+        /// <summary>
+        /// A key or mouse message (WM_KEYDOWN 0x100 with the key, WM_RBUTTONDOWN 0x204 with the point, ...)
+        /// as the control receives it from what the user does: the message loop's pre-processing (dialog
+        /// keys) first, then the control's window procedure.
+        /// </summary>
+        public static void Send(Control control, int message, int wParam, int lParam = 0)
+        {
+            var m = Message.Create(control.Handle, message, (IntPtr)wParam, (IntPtr)lParam);
+            if (!control.PreProcessMessage(ref m))
+                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
+        }
+
         /// <summary>Calls a method of an object, whatever its access, as the program's own code calls it.</summary>
         public static object Call(object owner, string name, params object[] args)
         {

@@ -540,6 +540,89 @@ namespace M4.Tests
         }
 
         [Fact]
+        public void SettingsWindowShowsSaveAndCancelInsideItAndCancelClosesIt()
+        {
+            var main = Session.Main;
+            var shown = new List<bool>();
+            OnDialogs(form =>
+            {
+                if (!(form is frmSettings)) return null;
+                foreach (var button in new[] { "btnSave", "btnCancel" })
+                {
+                    var control = Field<Button>(form, button);
+                    shown.Add(control.Visible && form.ClientRectangle.Contains(form.RectangleToClient(control.RectangleToScreen(control.ClientRectangle))));
+                }
+                return () => Click(form, "btnCancel");
+            });
+            try
+            {
+                Ui.Run(() => Field<NCommand>(main, "mnuUserSettings").PerformClick());
+            }
+            finally
+            {
+                Ui.OnDialog = null;
+            }
+            Assert.Equal(new[] { true, true }, shown);
+            Assert.False(Ui.Run(() => Application.OpenForms.OfType<frmSettings>().Any()));
+        }
+
+        [Fact]
+        public void SettingsWindowTakesOnlyANumberAsTheSessionTimeout()
+        {
+            var main = Session.Main;
+            var file = Ui.Run(() => Path.Combine(Application.StartupPath, "Res", "userSettings.xml"));
+            var before = File.Exists(file) ? File.ReadAllText(file) : null;
+            var settings = main.AppSettings;
+            var applied = main.UserApplicationSettings;
+            var timeout = Global.Timeout;
+            var values = new List<string>();
+            OnDialogs(form =>
+            {
+                if (!(form is frmSettings)) return null;
+                return () =>
+                {
+                    var tabs = Field<TabControl>(form, "tabSettings");
+                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == "General");
+                    var grid = tabs.SelectedTab.Controls.OfType<PropertyGrid>().Single();
+                    var general = (GeneralSettings)grid.SelectedObject;
+                    var root = grid.SelectedGridItem;
+                    while (root.Parent != null) root = root.Parent;
+                    var item = root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == "SessionExpiryTime");
+                    foreach (var text in new[] { "abc", "20" })
+                    {
+                        // the user picks the field, types and presses Enter
+                        grid.SelectedGridItem = item;
+                        var box = Field<TextBox>(Field<Control>(Field<Control>(grid, "property_grid_view"), "grid_textbox"), "textbox");
+                        box.Text = text;
+                        Session.Send(box, 0x100, (int)Keys.Enter);
+                        values.Add(general.SessionExpiryTime);
+                    }
+                    Click(form, "btnSave");
+                };
+            });
+            try
+            {
+                Ui.Run(() => main.AppSettings.GeneralSettings.SessionExpiryTime = "15");
+                Ui.ClearMessages();
+                Ui.Run(() => Field<NCommand>(main, "mnuUserSettings").PerformClick());
+                Assert.Equal(new[] { "15", "20" }, values);
+                Assert.Contains(Ui.Messages, m => m.StartsWith("Property value 'abc'"));
+                Assert.Equal(20 * 60000, Global.Timeout);
+            }
+            finally
+            {
+                Ui.OnDialog = null;
+                if (before == null) File.Delete(file); else File.WriteAllText(file, before);
+                Ui.Run(() =>
+                {
+                    main.AppSettings = settings;
+                    main.UserApplicationSettings = applied;
+                });
+                Global.Timeout = timeout;
+            }
+        }
+
+        [Fact]
         public void ThemeMenuRestylesTheWindowAndTheMarketWatches()
         {
             var main = Session.Main;

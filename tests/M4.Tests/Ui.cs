@@ -38,9 +38,13 @@ namespace M4.Tests
             StartDataServer();
         }
 
+        /// <summary>The shell that runs the data server; it ends the server once its input closes.</summary>
+        private static System.Diagnostics.Process _dataServer;
+
         /// <summary>
         /// Starts the stand-in data server (stubs/DataServer) on a free port of this machine for this
-        /// test run and points the program's DATA_SERVER setting at it.
+        /// test run and points the program's DATA_SERVER setting at it. The server ends with the run,
+        /// however the run ends: its shell's input is this process's pipe, closed when it exits.
         /// </summary>
         private static void StartDataServer()
         {
@@ -50,9 +54,9 @@ namespace M4.Tests
             listener.Start();
             var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("sh",
-                Path.Combine(dir.FullName, "stubs", "DataServer", "serve.sh") + " " + port) { UseShellExecute = false });
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch (InvalidOperationException) { } };
+            _dataServer = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("sh",
+                "-c \"sh \\\"$0\\\" $1 & cat >/dev/null; kill $!\" \"" + Path.Combine(dir.FullName, "stubs", "DataServer", "serve.sh") + "\" " + port)
+                { UseShellExecute = false, RedirectStandardInput = true });
             Global.data_server = new Uri("http://127.0.0.1:" + port + "/");
             var end = DateTime.Now.AddSeconds(10);
             while (DateTime.Now < end)

@@ -20,5 +20,10 @@ namespace M4.DataFeed
         public double AvgPrice;
 
         public double ClosingPrice;
+
+        /// <summary>Bought and sold quantities (today's and carried forward) and their average prices.</summary>
+        public int BuyQty, SellQty;
+
+        public double BuyAvgPrice, SellAvgPrice;
     }
 }

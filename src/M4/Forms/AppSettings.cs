@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Xml;
@@ -96,7 +97,17 @@ namespace M4.Forms
 
     public class GeneralSettings : SettingsSection
     {
+        /// <summary>Minutes of inactivity before the session locks, as the settings file holds them.</summary>
+        [Browsable(false)]
         public string SessionExpiryTime { get; set; }
+
+        /// <summary>The same minutes in the settings window: a number field, which refuses other text.</summary>
+        [DisplayName("SessionExpiryTime")]
+        public long? SessionExpiryMinutes
+        {
+            get { return long.TryParse(SessionExpiryTime, out var minutes) ? minutes : (long?)null; }
+            set { SessionExpiryTime = value?.ToString(); }
+        }
         public bool DeActivatePiLock { get; set; }
         public bool ReconcilePrompt { get; set; }
         public bool AlertPrompt { get; set; }

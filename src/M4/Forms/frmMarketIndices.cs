@@ -180,8 +180,8 @@ namespace M4.Forms
             // 
             // frmMarketIndices
             // 
-            AutoScaleDimensions = new SizeF(6F, 13F);
-            AutoScaleMode = AutoScaleMode.Font;
+            // not scaled when the settings' font is set after the size the user left it at
+            AutoScaleMode = AutoScaleMode.None;
             ClientSize = new Size(430, 140);
             Controls.Add(nDataGridView1);
             MaximizeBox = false;

@@ -151,11 +151,12 @@ namespace M4.Forms
             btnCancel.Name = "btnCancel";
             btnCancel.Size = new Size(80, 26);
             btnCancel.Text = "Cancel";
+            // as wide as the window before the buttons anchored to its right go in
+            pnlButtons.Dock = DockStyle.Bottom;
+            pnlButtons.Size = new Size(450, 42);
             pnlButtons.Controls.Add(btnColors);
             pnlButtons.Controls.Add(btnSave);
             pnlButtons.Controls.Add(btnCancel);
-            pnlButtons.Dock = DockStyle.Bottom;
-            pnlButtons.Height = 42;
             AcceptButton = btnSave;
             CancelButton = btnCancel;
             ClientSize = new Size(450, 460);

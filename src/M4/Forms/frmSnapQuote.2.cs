@@ -306,6 +306,7 @@ namespace M4.Forms {
             this._prevSymbol = objContractData.Token;
             this._prevExchange = objContractData.Exchange;
 
+            ShowPositions();
             this.timer1.Start();
         }
 

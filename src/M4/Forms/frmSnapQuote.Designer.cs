@@ -71,10 +71,11 @@ namespace M4.Forms
             yrlyHighValueLabel = Put(nuiPanel1, new NRichTextLabel(), "N.A.", 705, 90, 70, 18);
             yearLowlbl = Put(nuiPanel1, new NRichTextLabel(), "52 Wk Low", 615, 108, 90, 18);
             yrlyLowValueLabel = Put(nuiPanel1, new NRichTextLabel(), "N.A.", 705, 108, 70, 18);
-            QtyLabel = Put(nuiPanel1, new Label(), "Qty:", 780, 0, 125, 18);
-            AvgBuyPriceLabel = Put(nuiPanel1, new Label(), "Avg Buy Price", 780, 18, 125, 18);
-            AvgSellPriceLabel = Put(nuiPanel1, new Label(), "Avg Sell Price", 780, 36, 125, 18);
-            MtmLabel = Put(nuiPanel1, new Label(), "MTM:", 780, 54, 125, 18);
+            // two lines each, so that a price shows below its caption where it does not fit beside it
+            QtyLabel = Put(nuiPanel1, new Label(), "Qty:", 780, 0, 125, 34);
+            AvgBuyPriceLabel = Put(nuiPanel1, new Label(), "Avg Buy Price", 780, 34, 125, 34);
+            AvgSellPriceLabel = Put(nuiPanel1, new Label(), "Avg Sell Price", 780, 68, 125, 34);
+            MtmLabel = Put(nuiPanel1, new Label(), "MTM:", 780, 102, 125, 34);
 
             // Compact layout: prefixed labels above and below the side-by-side grids.
             Ltplbl = Compact(0, 0); Ltqlbl = Compact(1, 0); Atplbl = Compact(2, 0); PerChangelbl = Compact(3, 0);

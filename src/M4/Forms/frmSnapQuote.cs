@@ -192,6 +192,8 @@ namespace M4.Forms
             M4.DataFeed.SnapQuote ob = _main.DataApi.GetLatestSnapQuote(contract.Exchange, contract.Token);
             if (ob != null)
                 CallBackObj_OrderBookSnapUpdate(ob);
+            ShowPositions();
+            timer1.Start();
 
             int instrumentToken = 0;
             // The feed subscription needs a numeric token. A non-numeric token returns early,
@@ -421,8 +423,29 @@ namespace M4.Forms
         }
 
         /// <summary>
-        /// The four fill totals are reset to zero just below and never refilled before use. That
-        /// leaves netQty at 0, skips the average-price branches, and makes MTM come out as 0.
+        /// Fills the position dictionary, one entry a product, with the user's positions in the
+        /// contract shown (as the positions view last fetched them), then shows their quantity,
+        /// averages and MTM; the timer keeps the MTM up to date from it.
+        /// </summary>
+        private void ShowPositions()
+        {
+            _positionDictionary.Clear();
+            User_Controls.ctlHoldings.GetInstance(_main, _mCtlData);
+            foreach (var entry in User_Controls.ctlHoldings.PositionsMap.Where(p => p.Key.StartsWith(ContractData.Exchange + ":" + ContractData.Token + ":")))
+            {
+                var position = entry.Value;
+                _positionDictionary[position.Product] = new M4.DataFeed.SnapQuoteAvgPrice
+                {
+                    TradingSymbol = position.TradingSymbol, ProductCode = position.Product, NetQty = position.BuyQty - position.SellQty,
+                    BuyAvgQty = position.BuyQty, SellAvgQty = position.SellQty, BuyAvgPrice = position.BuyAvgPrice, SellAvgPrice = position.SellAvgPrice
+                };
+            }
+            ShowSnapQuotePositionValue();
+        }
+
+        /// <summary>
+        /// Sums the fill totals of the held positions (amounts in the feed's units) and shows the
+        /// net quantity, the average prices and MTM.
         /// </summary>
         public void ShowSnapQuotePositionValue()
         {
@@ -451,6 +474,13 @@ namespace M4.Forms
                 priceUpdate.Divisor = 100;
                 priceUpdate.Precision = 2;
                 priceUpdate.DivFormat = "{0:0.00}";
+            }
+            foreach (var position in _positionDictionary.Values)
+            {
+                _totalFillBuyQty += position.BuyAvgQty;
+                _totalFillSellQty += position.SellAvgQty;
+                _totalFillBuyAmt += position.BuyAvgPrice * position.BuyAvgQty * priceUpdate.Divisor * multiplier;
+                _totalFillSellAmt += position.SellAvgPrice * position.SellAvgQty * priceUpdate.Divisor * multiplier;
             }
 
             double ltp;

@@ -77,6 +77,9 @@ namespace M4.User_Controls
             if (_instance == null || _instance.IsDisposed)
             {
                 _instance = new ctlHoldings(main, ctlData);
+                // its handle is made at once, so that a view not shown yet (made for the snap quote
+                // or the PiBridge) still reloads on the broker's position updates
+                _instance.CreateControl();
             }
             return _instance;
         }
@@ -164,7 +167,11 @@ namespace M4.User_Controls
                     Product = product,
                     TradeType = netQty > 0 ? "B" : netQty < 0 ? "S" : "",
                     AvgPrice = netQty > 0 ? buyAvg : netQty < 0 ? sellAvg : 0,
-                    ClosingPrice = close
+                    ClosingPrice = close,
+                    BuyQty = (int)netBuyQty,
+                    SellQty = (int)netSellQty,
+                    BuyAvgPrice = buyAvg,
+                    SellAvgPrice = sellAvg
                 };
                 map[exchange + ":" + token + ":" + product] = position;
                 open[tradingSymbol] = position;
