@@ -343,8 +343,10 @@ namespace M4.Tests
             Field<NCommand>(watch, "cmdAdd").PerformClick();
         }
 
-        [Fact]
-        public void WorkspaceSavedFromTheToolbarIsLoadedBackAfterAChange()
+        [Theory]
+        [InlineData("cmdSaveWorkspace", "cmdLoadWorkspace")]           // the toolbar
+        [InlineData("mnuFileSaveWorkspace", "mnuFileLoadWorkspace")]   // the File menu
+        public void WorkspaceSavedFromTheToolbarOrMenuIsLoadedBackAfterAChange(string save, string load)
         {
             var main = Session.Main;
             var file = Path.Combine(Path.GetTempPath(), "i4-" + Guid.NewGuid().ToString("N") + ".workspace");
@@ -358,7 +360,7 @@ namespace M4.Tests
                     main.m_DocMan.ActiveDocument = main.m_DocMan.GetDocumentByText("Default MW");
                     AddBseReliance(watch);
                     watch.dgvPrices.Columns["Last"].Width = 91;
-                    Field<NCommand>(main, "cmdSaveWorkspace").PerformClick();
+                    Field<NCommand>(main, save).PerformClick();
                 });
                 var saved = Ui.Run(() => Symbols(watch));
                 Assert.Contains("BSE_500325", File.ReadAllLines(file));
@@ -367,7 +369,7 @@ namespace M4.Tests
                 {
                     watch.ZenberixRemove("BSE_500325", "BSE");
                     watch.dgvPrices.Columns["Last"].Width = 40;
-                    Field<NCommand>(main, "cmdLoadWorkspace").PerformClick();
+                    Field<NCommand>(main, load).PerformClick();
                 });
                 Ui.Run(() =>
                 {
@@ -375,34 +377,6 @@ namespace M4.Tests
                     Assert.Equal(91, watch.dgvPrices.Columns["Last"].Width);
                     Assert.Contains(watch.dgvPrices.Rows.Cast<DataGridViewRow>(), r => Convert.ToString(r.Cells["Token"].Value) == "500325");
                 });
-            }
-            finally
-            {
-                Ui.OnDialog = null;
-                File.Delete(file);
-                Ui.Run(() => watch.LoadSymbols(symbols));
-            }
-        }
-
-        [Fact]
-        public void WorkspaceSavedFromTheFileMenuIsLoadedBackFromIt()
-        {
-            var main = Session.Main;
-            var file = Path.Combine(Path.GetTempPath(), "i14-" + Guid.NewGuid().ToString("N") + ".workspace");
-            OnDialogs(form => AnswerFileDialog(form, file));
-            var watch = main._ddfUserMktWtchDictionary["Default"];
-            var symbols = Ui.Run(() => watch.m_symbols.ToList());
-            try
-            {
-                Ui.Run(() =>
-                {
-                    main.m_DocMan.ActiveDocument = main.m_DocMan.GetDocumentByText("Default MW");
-                    AddBseReliance(watch);
-                    Field<NCommand>(main, "mnuFileSaveWorkspace").PerformClick();
-                    watch.ZenberixRemove("BSE_500325", "BSE");
-                    Field<NCommand>(main, "mnuFileLoadWorkspace").PerformClick();
-                });
-                Assert.Contains("BSE_500325", Ui.Run(() => watch.m_symbols.ToList()));
             }
             finally
             {
