@@ -456,16 +456,44 @@ namespace M4.Tests
 
         #region Settings, colours, themes, inactivity
 
-        [Fact]
-        public void SettingsAndColoursAreSavedAppliedAndReadBack()
+        /// <summary>
+        /// Runs a test of the settings window, then puts back the settings file, the main window's
+        /// settings (applied again), the session timeout and the up price colour.
+        /// </summary>
+        private static void KeepingSettings(Action test)
         {
             var main = Session.Main;
             var file = Ui.Run(() => Path.Combine(Application.StartupPath, "Res", "userSettings.xml"));
             var before = File.Exists(file) ? File.ReadAllText(file) : null;
             var settings = main.AppSettings;
             var applied = main.UserApplicationSettings;
+            var expiry = settings.GeneralSettings.SessionExpiryTime;
             var timeout = Global.Timeout;
             var upPrice = Global.MwupPrice;
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Ui.OnDialog = null;
+                if (before == null) File.Delete(file); else File.WriteAllText(file, before);
+                Ui.Run(() =>
+                {
+                    settings.GeneralSettings.SessionExpiryTime = expiry;
+                    main.AppSettings = settings;
+                    main.UserApplicationSettings = applied;
+                    main.ApplyUserApplSettings(settings, true);
+                });
+                Global.Timeout = timeout;
+                Global.MwupPrice = upPrice;
+            }
+        }
+
+        [Fact]
+        public void SettingsAndColoursAreSavedAppliedAndReadBack()
+        {
+            var main = Session.Main;
             var chosen = Color.FromArgb(1, 2, 3);
             var picked = false;
             OnDialogs(form =>
@@ -488,7 +516,7 @@ namespace M4.Tests
                 picked = true;
                 return () => Click(colors, "okButton");
             });
-            try
+            KeepingSettings(() =>
             {
                 Ui.Run(() => Field<NCommand>(main, "mnuUserSettings").PerformClick());
                 Assert.True(picked);
@@ -497,20 +525,7 @@ namespace M4.Tests
                 var read = Ui.Run(() => (AppSettings)Session.Call(main, "UserSetting"));
                 Assert.Equal("15", read.GeneralSettings.SessionExpiryTime);
                 Assert.Equal(chosen.ToArgb(), read.FontSettings.UpPriceColor.ToArgb());
-            }
-            finally
-            {
-                Ui.OnDialog = null;
-                if (before == null) File.Delete(file); else File.WriteAllText(file, before);
-                Ui.Run(() =>
-                {
-                    main.AppSettings = settings;
-                    main.UserApplicationSettings = applied;
-                    main.ApplyUserApplSettings(settings, true);
-                });
-                Global.Timeout = timeout;
-                Global.MwupPrice = upPrice;
-            }
+            });
         }
 
         [Fact]
@@ -544,11 +559,6 @@ namespace M4.Tests
         public void SettingsWindowTakesOnlyANumberAsTheSessionTimeout()
         {
             var main = Session.Main;
-            var file = Ui.Run(() => Path.Combine(Application.StartupPath, "Res", "userSettings.xml"));
-            var before = File.Exists(file) ? File.ReadAllText(file) : null;
-            var settings = main.AppSettings;
-            var applied = main.UserApplicationSettings;
-            var timeout = Global.Timeout;
             var values = new List<string>();
             OnDialogs(form =>
             {
@@ -574,7 +584,7 @@ namespace M4.Tests
                     Click(form, "btnSave");
                 };
             });
-            try
+            KeepingSettings(() =>
             {
                 Ui.Run(() => main.AppSettings.GeneralSettings.SessionExpiryTime = "15");
                 Ui.ClearMessages();
@@ -582,18 +592,7 @@ namespace M4.Tests
                 Assert.Equal(new[] { "15", "20" }, values);
                 Assert.Contains(Ui.Messages, m => m.StartsWith("Property value 'abc'"));
                 Assert.Equal(20 * 60000, Global.Timeout);
-            }
-            finally
-            {
-                Ui.OnDialog = null;
-                if (before == null) File.Delete(file); else File.WriteAllText(file, before);
-                Ui.Run(() =>
-                {
-                    main.AppSettings = settings;
-                    main.UserApplicationSettings = applied;
-                });
-                Global.Timeout = timeout;
-            }
+            });
         }
 
         [Fact]
