@@ -237,6 +237,8 @@ namespace M4
             // is filled straight from the profile.
             if (!m_frmMain.SplashscreenLoad && m_frmMain.ContractDictionary.Count == 0)
             {
+                // the handle first, so that the broker's updates are handed to the UI thread
+                CreateHandle();
                 RegisterEvents();
             }
             else

@@ -1349,7 +1349,8 @@ namespace M4
                                     continue;
                                 }
 
-                                ctlHoldings positionLists = ctlHoldings.GetInstance(_oMain, _mCtlData);
+                                // the positions view is made on the UI thread, as the order book is
+                                ctlHoldings positionLists = (ctlHoldings)_oMain.Invoke(new Func<ctlHoldings>(() => ctlHoldings.GetInstance(_oMain, _mCtlData)));
 
                                 foreach (KeyValuePair<string, Position> posMap in ctlHoldings.PositionsMap)
                                 {

@@ -102,6 +102,12 @@ namespace M4
 
         public virtual void OnAlertGenerated(DataFeed.AlertDetails alert)
         {
+            // raised by the PiBridge's thread: the alerts log is made and filled on the UI thread
+            if (InvokeRequired)
+            {
+                BeginInvoke(new MethodInvoker(() => OnAlertGenerated(alert)));
+                return;
+            }
             AlertGeneratedEventHandler handler = AlertGenerated;
             handler?.Invoke(alert);
         }

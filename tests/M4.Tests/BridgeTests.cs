@@ -202,9 +202,10 @@ namespace M4.Tests
         {
             using (var client = new Client())
             {
-                Ui.Run(() => Session.Call(Main, "mnuRmsHoldings_Click", null, null));
+                // as before Positions was ever opened: no positions view
+                Ui.Run(() => { Main.m_DocMan.GetDocumentByText("Positions")?.Close(); ctlHoldings.GetInstance(Main, Main.m_ctlData).Dispose(); });
                 var oms = Text(client.Place(Order("HDFCBANK-EQ", "MKT", 0, "13"))._PiOrderId);
-                Assert.True(Ui.WaitUntil(() => Book._completeOrders.ContainsKey(oms) && ctlHoldings.PositionsMap.Values.Any(p => p.TradingSymbol == "HDFCBANK-EQ")));
+                Assert.True(Ui.WaitUntil(() => Book._completeOrders.ContainsKey(oms)));
 
                 client.Send(Packet(Trades));
                 var trade = client.ReadUntil(TradesEnd).Where(p => TypeOf(p) == TradeRow).Select(AsOrder).Single(o => Text(o._PiOrderId) == oms);
@@ -215,6 +216,9 @@ namespace M4.Tests
                 client.Send(Packet(Positions));
                 var positions = client.ReadUntil(PositionsEnd).Where(p => TypeOf(p) == PositionRow).Select(As<Bridge.Nposition>).ToList();
                 Assert.Contains(positions, p => Text(p._Exchagne) == "NSE" && Text(p._StrProductType) == "CNC" && p._QBuyAvg > 0);
+                // the view the request made belongs to the UI thread, which shows it
+                Ui.Run(() => Main.mnuRmsHoldings.PerformClick());
+                Assert.False(Ui.Run(() => ctlHoldings.GetInstance(Main, Main.m_ctlData).InvokeRequired));
             }
         }
 

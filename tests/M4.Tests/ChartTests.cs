@@ -348,8 +348,7 @@ namespace M4.Tests
                 var file = TempFile("chart.png");
                 Ui.OnDialog = FileDialog(file);
                 Ui.Run(() => Cmd("mnuFileSaveImage"));
-                using (var image = Image.FromFile(file))
-                    Assert.True(image.Width >= 640);
+                Assert.True(Ui.Run(() => { using (var image = Image.FromFile(file)) return image.Width; }) >= 640);
                 Ui.ClearMessages();
                 Ui.Run(() => Cmd("mnuFilePrint"));
                 Assert.Empty(Ui.Messages);
@@ -370,8 +369,7 @@ namespace M4.Tests
                     Ui.OnDialog = FileDialog(name + ".png");
                     Ui.Run(() => Cmd("mnuFileSaveImage"));
                     Assert.True(File.Exists(Path.Combine(folder, name + ".chart")));
-                    using (var image = Image.FromFile(Path.Combine(folder, name + ".png")))
-                        Assert.True(image.Width >= 640);
+                    Assert.True(Ui.Run(() => { using (var image = Image.FromFile(Path.Combine(folder, name + ".png"))) return image.Width; }) >= 640);
                 }
                 finally
                 {

@@ -355,7 +355,7 @@ namespace M4.Tests
                 });
                 try
                 {
-                    Assert.True(Ui.WaitUntil(() => form.Text == "ScripInfo: NSE, RELIANCE-EQ"), form.Text);
+                    Assert.True(Ui.WaitUntil(() => form.Text == "ScripInfo: NSE, RELIANCE-EQ"), Ui.Run(() => form.Text));
                     var values = Ui.Run(() => Session.Field<DataGridView>(form, "scriptPropertynGridView").Rows.Cast<DataGridViewRow>()
                         .Where(r => r.Cells[0].Value != null).ToDictionary(r => (string)r.Cells[0].Value, r => Convert.ToString(r.Cells[1].Value)));
                     Assert.Equal("RELIANCE-EQ", values["Trading symbol"]);

@@ -65,6 +65,7 @@ namespace M4.Tests
                     // shown without its Load handler, whose first step is the licence check
                     main.Load -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), main, "frmMain_Load");
                     Global.LatestCurrentTime = DateTime.Now; // what the licence check sets before it refuses
+                    _ = main.Handle; // made before the load steps, as when Load runs, for the feed's events
                     main.DataApi = M4.DataFeed.DataFeed.GetInstance(main, ObbetroApi.Instance(Global.data_server, Global.feed_server));
                     Call(main, "ChartTime");
                     Call(main, "RegisterEvents");

@@ -99,6 +99,9 @@ namespace M4.DataFeed
         {
             _main = main;
             _api = api;
+            // made before the broker's handlers are attached, so that InvokeRequired holds on the
+            // broker's threads
+            CreateHandle();
 
             _api.Broadcaster.MarketDataSource.PriceUpdateEvent += MarketDataSource_PriceUpdateEvent;
             _api.Broadcaster.MarketDataSource.ConnectionUpdateEvent += MarketDataSource_ConnectionUpdateEvent;

@@ -177,8 +177,11 @@ namespace M4.Forms
             if (frmMain.NevronPalette != null)
                 (this).ApplyPalette(frmMain.NevronPalette);
 
-            // The handlers are attached before the cached quote and order book are read. An update
-            // that arrives between the two steps is therefore still delivered, not lost.
+            // Its handle is made before the feed's handlers are attached, so that updates raised on
+            // the feed's thread are handed to the UI thread. The handlers are attached before the
+            // cached quote and order book are read. An update that arrives between the two steps
+            // is therefore still delivered, not lost.
+            CreateHandle();
             _main.DataApi.MarketDataUpdate += this.CallBackObj_MarketDataUpdate;
             _main.DataApi.OrderBookSnapUpdate += this.CallBackObj_OrderBookSnapUpdate;
             _main.DataApi.TrdUpdtEvent += DataApi_TrdUpdtEvent;

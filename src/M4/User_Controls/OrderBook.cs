@@ -154,7 +154,9 @@ namespace M4.User_Controls
             dgvPending.DataBindingComplete += (s, e) => LoadPendingDataGridProperties();
             dgvCompleted.DataBindingComplete += (s, e) => LoadCompletedDataGridProperties();
             #region custom events which require F2 functionality
-            // Order updates from the market data source reach this control from construction on.
+            // Order updates from the market data source reach this control from construction on,
+            // on the UI thread: its handle is made first.
+            CreateHandle();
             _main._octopusInstance.MarketDataSource.OrderUpdateEvent += MarketDataSource_OrderUpdateEvent;
             #endregion
             chooseColumnsToolStripMenuItem.Click += chooseColumns_ItemClicked;

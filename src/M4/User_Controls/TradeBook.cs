@@ -85,7 +85,9 @@ namespace M4.User_Controls
             writeToExceToolStripMenuItem.Click += writeToExceToolStripMenuItem_Click;
             bestFitAllToolStripMenuItem.Click += BestFitAllToolStripMenuItem_Click;
 
-            // Runs asynchronously; the constructor returns before trades arrive.
+            // Runs asynchronously; the constructor returns before trades arrive. It attaches the
+            // trade updates, which reach the UI thread through the handle made here first.
+            CreateHandle();
             FetchTrades();
 
             tradeBookDataGrid.DoubleBuffered(true);

@@ -21,9 +21,10 @@ namespace Obbetro.Forms
 
         public frmPledgeUnPledge(ctlDematHoldings ctlDematHoldings, frmMain frmMain, string pledge_unPledgeFlag)
         {
-
-            api1.MessageReply += Api1_MessageReply;
             InitializeComponent();
+            // the handle first, so that a reply from the broker's thread is handed to this one
+            CreateHandle();
+            api1.MessageReply += Api1_MessageReply;
             _ctlDematHoldings = ctlDematHoldings;
             _main = frmMain;
             _pledge_unPledgeFlag = pledge_unPledgeFlag;
