@@ -264,6 +264,7 @@ namespace M4
                 }
 
                 RegisterEvents();
+                LoadExcelTradingMenu();
 
                 if (length <= 0)
                 {

@@ -867,6 +867,36 @@ namespace M4
             }
         }
 
+        private void submnuMasterLink_Click(object sender, CommandEventArgs e)
+        {
+            System.Diagnostics.Process p = new System.Diagnostics.Process();
+            try
+            {
+                p.StartInfo.UseShellExecute = true;
+                p.StartInfo.FileName = Global._masterLink;
+                p.Start();
+            }
+            catch (System.Exception)
+            {
+                MessageBox.Show("Unable to proccess the request,please try again", Global.AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+        }
+
+        private void submnuOptionCalculator_Click(object sender, CommandEventArgs e)
+        {
+            System.Diagnostics.Process p = new System.Diagnostics.Process();
+            try
+            {
+                p.StartInfo.UseShellExecute = true;
+                p.StartInfo.FileName = Global._optcalc;
+                p.Start();
+            }
+            catch (System.Exception)
+            {
+                MessageBox.Show("Unable to proccess the request,please try again", Global.AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+        }
+
         #endregion
     }
 }

@@ -55,6 +55,21 @@ namespace M4
         }
 
 
+        /// <summary>Gives File > Excel Trading one command per workbook of the ExcelTrading folder, each opened by mnu_Click.</summary>
+        private void LoadExcelTradingMenu()
+        {
+            string folder = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "ExcelTrading");
+            if (!Directory.Exists(folder))
+                return;
+            foreach (string file in Directory.GetFiles(folder))
+            {
+                NCommand command = new NCommand();
+                command.Properties.Text = Path.GetFileName(file);
+                command.Click += new CommandEventHandler(mnu_Click);
+                mnuExcelTrading.Commands.Add(command);
+            }
+        }
+
         private void mnu_Click(object sender, CommandEventArgs e)
         {
             // The workbook name is taken from the sender's string form and joined to the

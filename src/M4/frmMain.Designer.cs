@@ -597,6 +597,7 @@ namespace M4
             this.submnuNSE.Click += new CommandEventHandler(this.submnuNSE_Click);
             this.submnuOptionCalculator.Name = "submnuOptionCalculator";
             this.submnuOptionCalculator.Properties.Text = "Option Calculator";
+            this.submnuOptionCalculator.Click += new CommandEventHandler(this.submnuOptionCalculator_Click);
             this.mnuShortcuts.Name = "mnuShortcuts";
             this.mnuShortcuts.Properties.Text = "Shortcuts";
             this.mnuVelviviaRegDetails.Name = "mnuVelviviaRegDetails";
@@ -657,11 +658,13 @@ namespace M4
             this.mnuT1Holdings.Click += new CommandEventHandler(this.mnuT1Holdings_Click);
             this.mnuPayIn.Name = "mnuPayIn";
             this.mnuPayIn.Properties.Text = "Pay In";
+            this.mnuPayIn.Click += (s, e) => this.OpenPayin(false);
             this.mnuBO.Name = "mnuBO";
             this.mnuBO.Properties.Text = "Back Office";
             this.mnuBO.Click += (s, e) => this.CallOpenBO();
             this.mnuPayOut.Name = "mnuPayOut";
             this.mnuPayOut.Properties.Text = "Pay Out";
+            this.mnuPayOut.Click += (s, e) => this.OpenPayout();
             this.submnuMCX.Name = "submnuMCX";
             this.submnuMCX.Properties.Text = "MCX";
             this.submnuMCX.Click += new CommandEventHandler(this.submnuMCX_Click);
@@ -673,6 +676,7 @@ namespace M4
             this.submnuCorporateActions.Click += new CommandEventHandler(this.submnuCorporateActions_Click);
             this.submnuMasterLink.Name = "submnuMasterLink";
             this.submnuMasterLink.Properties.Text = "Master Link";
+            this.submnuMasterLink.Click += new CommandEventHandler(this.submnuMasterLink_Click);
             this.mnuRemoveAllDrawing.Name = "mnuRemoveAllDrawing";
             this.mnuRemoveAllDrawing.Properties.Text = "Remove All Drawings";
             this.mnuSave.Name = "mnuSave";

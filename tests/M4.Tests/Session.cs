@@ -69,6 +69,7 @@ namespace M4.Tests
                     main.DataApi = M4.DataFeed.DataFeed.GetInstance(main, ObbetroApi.Instance(Global.data_server, Global.feed_server));
                     Call(main, "ChartTime");
                     Call(main, "RegisterEvents");
+                    Call(main, "LoadExcelTradingMenu");
                     main.m_ctlData = new DDFDataManager(main) { Dock = DockStyle.Fill };
                     var doc = new NUIDocument("Default MW", -1, main.m_ctlData);
                     main.m_ctlData.isdefaultmw = true;

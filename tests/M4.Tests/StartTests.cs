@@ -314,18 +314,30 @@ namespace M4.Tests
         }
 
         [Fact]
-        public void BackOfficeFromTheDataMenuOpensTheBackOfficePage()
+        public void BackOfficeAndThenPayInFromTheDataMenuOpenTheirPages()
         {
             var main = Session.Main;
             try
             {
                 Ui.Run(() => Field<NCommand>(main, "mnuBO").PerformClick());
                 Assert.True(Ui.WaitUntil(() => main.m_DocMan.GetDocumentByText("Back Office")?.Client is ctlWeb));
+                Ui.Run(() => Field<NCommand>(main, "mnuPayIn").PerformClick());
+                Assert.True(Ui.WaitUntil(() => (main.m_DocMan.GetDocumentByText("Pay In")?.Client as ctlWeb)?.URL == Global.PayInUrl));
             }
             finally
             {
-                Ui.Run(() => main.m_DocMan.Documents.Where(d => d.Text == "Back Office").ToList().ForEach(d => main.m_DocMan.CloseDocument(d)));
+                Ui.Run(() => main.m_DocMan.Documents.Where(d => d.Text == "Back Office" || d.Text == "Pay In").ToList().ForEach(d => main.m_DocMan.CloseDocument(d)));
             }
+        }
+
+        [Fact]
+        public void ExcelTradingListsTheShippedWorkbookWhoseCommandNeedsExcel()
+        {
+            var main = Session.Main;
+            Ui.ClearMessages();
+            Microsoft.Win32.Registry.ClassesRoot.DeleteSubKeyTree("Excel.Application", false);
+            Ui.Run(() => Field<NCommand>(main, "mnuExcelTrading").Commands.Single(c => c.Properties.Text == "Trading.xlsx").PerformClick());
+            Assert.True(Ui.WaitForMessage("Excel application not found"));
         }
 
         #endregion
