@@ -875,9 +875,7 @@ namespace M4
 
                             ct.LMultiplier = ct.LMultiplier > 0 ? ct.LMultiplier : 1;
                             int multiplier = (ct.LMultiplier > 0) ? ct.LMultiplier : 1;
-                            int originalMulipler = 100;
-                            if (orderObj.Exchange == "cde_fo")
-                                originalMulipler = 10000;
+                            int originalMulipler = 1;
 
                             Dictionary<String, Order> pendingOrders = OrderBook.GetInstance(_oMain, _mCtlData).PendingOrders;
 
@@ -1082,7 +1080,7 @@ namespace M4
                                     _header = new PiBrdgHeader()
                                 };
 
-                                if (pendingorder.Exchange.Equals("nse_fo"))
+                                if (pendingorder.Exchange.Equals("NFO"))
                                 {
                                     Contract ct = _mCtlData.ReturnContractGivenExcgAndTrdSymbol(pendingorder.Exchange, pendingorder.TrdSymbol);
                                     order._InitQuantity = pendingorder.InitQuantity / ct.LLotSize;
@@ -1232,7 +1230,7 @@ namespace M4
                                         _header = new PiBrdgHeader()
                                     };
 
-                                    if (completeO.Exchange.Equals("nse_fo"))
+                                    if (completeO.Exchange.Equals("NFO"))
                                     {
                                         order._InitQuantity = completeO.InitQuantity / ct.LLotSize;
                                         order._RemainingQuantity = completeO.RemQuantity / ct.LLotSize;

@@ -81,8 +81,9 @@ namespace M4
         }
 
         /// <summary>
-        /// The default market watch stays open. Another market watch drops its symbols; a chart
-        /// may refuse to close when its changes are not saved.
+        /// The default market watch stays open. Another market watch drops its symbols, and the
+        /// main window goes back to the default one when it was in use; a chart may refuse to
+        /// close when its changes are not saved.
         /// </summary>
         private void M_DocMan_OnDocumentClosing(object sender, DocumentCancelEventArgs e)
         {
@@ -98,6 +99,12 @@ namespace M4
                     marketWatch.ZenberixRemove(exngToken, exngToken.Split('_')[0]);
                 foreach (var key in _ddfUserMktWtchDictionary.Where(p => p.Value == marketWatch).Select(p => p.Key).ToList())
                     _ddfUserMktWtchDictionary.Remove(key);
+                if (m_ctlData == marketWatch)
+                {
+                    m_ctlData = _ddfUserMktWtchDictionary["Default"];
+                    activeMarketWatch = "Default MW";
+                    UpdateSaveWorkspaceEnabledStatus();
+                }
                 return;
             }
             var chart = e.Document.Client as ctlChart;

@@ -149,13 +149,10 @@ namespace M4
             catch (Exception)
             {
             }
-            // With saved charts on, the workspace loader is started on a background thread and is
-            // also called directly on this thread, so it runs twice.
+            // With saved charts on, the workspace loader opens them on this thread.
             if (AppSettings.FontSettings.SaveCharts)
             {
                 Logoutsavedchart = true;
-                var Workspacechart_Thread = new Thread(Loadworkspacechart) {IsBackground = true};
-                Workspacechart_Thread.Start();
                 Loadworkspacechart();
             }
             else

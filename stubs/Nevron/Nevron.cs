@@ -483,11 +483,16 @@ namespace Nevron.UI.WinForm.Docking
                 ActiveDocumentChanged?.Invoke(this, new DocumentEventArgs(doc));
                 DocumentActivated?.Invoke(this, new DocumentEventArgs(doc));
             };
-            // a right click on a tab makes its document the active one, for the tab menu
+            // a right click on a tab makes its document the active one and opens the tab menu
             Tabs.MouseDown += (s, e) =>
             {
                 for (var i = 0; e.Button == MouseButtons.Right && i < Tabs.TabCount; i++)
                     if (Tabs.GetTabRect(i).Contains(e.Location)) Tabs.SelectedIndex = i;
+            };
+            Tabs.MouseUp += (s, e) =>
+            {
+                for (var i = 0; e.Button == MouseButtons.Right && i < Tabs.TabCount; i++)
+                    if (Tabs.GetTabRect(i).Contains(e.Location)) _tabMenu?.Show(Tabs, e.Location);
             };
         }
         public event DocumentEventHandler ActiveDocumentChanged;
@@ -495,14 +500,16 @@ namespace Nevron.UI.WinForm.Docking
         public event DocumentCancelEventHandler DocumentClosing;
         public event DocumentEventHandler DocumentInserted;
 
-        /// <summary>A close button on each tab: here the Close of the tab strip's right-click menu, which closes the active document.</summary>
+        private ContextMenuStrip _tabMenu;
+
+        /// <summary>A close button on each tab: here the Close of a tab's right-click menu, which closes the active document.</summary>
         public bool ShowCloseOnEachTab
         {
-            get => Tabs.ContextMenuStrip != null;
+            get => _tabMenu != null;
             set
             {
-                Tabs.ContextMenuStrip = value ? new ContextMenuStrip() : null;
-                Tabs.ContextMenuStrip?.Items.Add("Close", null, (s, e) => { if (ActiveDocument != null) CloseDocument(ActiveDocument); });
+                _tabMenu = value ? new ContextMenuStrip() : null;
+                _tabMenu?.Items.Add("Close", null, (s, e) => { if (ActiveDocument != null) CloseDocument(ActiveDocument); });
             }
         }
 

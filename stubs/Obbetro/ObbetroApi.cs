@@ -378,7 +378,11 @@ namespace Obbetro
             return reply;
         }
 
-        /// <summary>Changes a pending order: the quantity given is the new open quantity.</summary>
+        /// <summary>
+        /// Changes a pending order: the quantity given is the new open quantity. A change the
+        /// broker refuses is reported as an order update with status MODREJECTED; the order stays
+        /// pending as it was.
+        /// </summary>
         public Task<string> ModifyOrder(string exchange, string loginId, int token, int quantity, int disclosedQuantity, decimal price,
             decimal triggerPrice, string omsOrderId, string product, string validity, string orderType, string executionType)
         {
@@ -397,7 +401,15 @@ namespace Obbetro
                 };
                 var reason = o.Parent == null ? Check(Broker.FindQuote(o.Exchange, o.Token), changed) : null;
                 if (reason != null)
+                {
+                    string status = o.Status, rejection = o.RejectionReason;
+                    o.Status = "MODREJECTED";
+                    o.RejectionReason = reason;
+                    Broker.Changed(o);
+                    o.Status = status;
+                    o.RejectionReason = rejection;
                     return Done(Reply(o, reason, "Order modified", false));
+                }
                 o.OrderType = changed.OrderType;
                 o.Quantity = changed.Quantity;
                 o.DisclosedQuantity = disclosedQuantity;

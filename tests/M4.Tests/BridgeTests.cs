@@ -22,7 +22,7 @@ namespace M4.Tests
     [Collection("Program")]
     public class BridgeTests
     {
-        const short NewOrder = 101, Confirmation = 102, Modify = 201, Cancel = 301, Positions = 501, PositionsEnd = 504,
+        const short NewOrder = 101, Confirmation = 102, Modify = 201, ModifyRejection = 203, Cancel = 301, Positions = 501, PositionsEnd = 504,
             PositionRow = 503, Trades = 601, TradeRow = 603, TradesEnd = 604, Pending = 701, PendingRow = 703, PendingEnd = 704,
             Error = 999;
 
@@ -186,7 +186,8 @@ namespace M4.Tests
             using (var client = new Client())
             {
                 var oms = Text(client.Place(Order("TCS-EQ", "L", 3310, "12"))._PiOrderId);
-                Ui.WaitUntil(() => Book.PendingOrders.ContainsKey(oms));
+                var nfo = Text(client.Place(Order("NIFTY26DECFUT", "L", 21000, "16", "NFO"))._PiOrderId);
+                Ui.WaitUntil(() => Book.PendingOrders.ContainsKey(oms) && Book.PendingOrders.ContainsKey(nfo));
 
                 client.Send(Packet(Pending));
                 var answer = client.ReadUntil(PendingEnd);
@@ -194,6 +195,8 @@ namespace M4.Tests
                 var listed = answer.Where(p => TypeOf(p) == PendingRow).Select(AsOrder).Single(o => Text(o._PiOrderId) == oms);
                 Assert.Equal("12", Text(listed._OrderID));
                 Assert.Equal(3310, listed._LimitPrice);
+                // an NFO order is listed in lots, as it was placed
+                Assert.Equal(7, answer.Where(p => TypeOf(p) == PendingRow).Select(AsOrder).Single(o => Text(o._PiOrderId) == nfo)._InitQuantity);
             }
         }
 
@@ -205,13 +208,17 @@ namespace M4.Tests
                 // as before Positions was ever opened: no positions view
                 Ui.Run(() => { Main.m_DocMan.GetDocumentByText("Positions")?.Close(); ctlHoldings.GetInstance(Main, Main.m_ctlData).Dispose(); });
                 var oms = Text(client.Place(Order("HDFCBANK-EQ", "MKT", 0, "13"))._PiOrderId);
-                Assert.True(Ui.WaitUntil(() => Book._completeOrders.ContainsKey(oms)));
+                var nfo = Text(client.Place(Order("NIFTY26DECFUT", "MKT", 0, "17", "NFO"))._PiOrderId);
+                Assert.True(Ui.WaitUntil(() => Book._completeOrders.ContainsKey(oms) && Book._completeOrders.ContainsKey(nfo)));
 
                 client.Send(Packet(Trades));
-                var trade = client.ReadUntil(TradesEnd).Where(p => TypeOf(p) == TradeRow).Select(AsOrder).Single(o => Text(o._PiOrderId) == oms);
+                var trades = client.ReadUntil(TradesEnd).Where(p => TypeOf(p) == TradeRow).Select(AsOrder).ToList();
+                var trade = trades.Single(o => Text(o._PiOrderId) == oms);
                 Assert.Equal("13", Text(trade._OrderID));
                 Assert.Equal(7, trade._TradedQuantity);
                 Assert.True(trade._AvgTradePrice > 0);
+                // an NFO trade in lots, as it was ordered
+                Assert.Equal(7, trades.Single(o => Text(o._PiOrderId) == nfo)._TradedQuantity);
 
                 client.Send(Packet(Positions));
                 var positions = client.ReadUntil(PositionsEnd).Where(p => TypeOf(p) == PositionRow).Select(As<Bridge.Nposition>).ToList();
@@ -232,6 +239,7 @@ namespace M4.Tests
                 Func<DataGridViewRow> row = () => Book.dgvPending.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => Convert.ToString(r.Cells["POmsOrderID"].Value) == oms);
                 Assert.True(Ui.WaitUntil(() => row() != null));
                 var log = Path.Combine(Application.StartupPath, "Logs", "Bridge_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+                var logged = File.Exists(log) ? File.ReadAllLines(log).Length : 0;
 
                 var modify = Order("TCS-EQ", "L", 3325, "14");
                 modify._InitQuantity = 9;
@@ -239,10 +247,17 @@ namespace M4.Tests
                 client.Send(Packet(Modify, modify));
                 Assert.True(Ui.WaitUntil(() => row() != null && Convert.ToDouble(row().Cells["PPrice"].Value) == 3325 && Convert.ToInt32(row().Cells["PTotalQuantity"].Value) == 9));
 
+                // a modify the broker refuses comes back as a modify rejection; the order keeps its price
+                modify._LimitPrice = 9999;
+                client.Send(Packet(Modify, modify));
+                var refused = AsOrder(client.ReadUntil(ModifyRejection).Last());
+                Assert.Equal(oms + " 3325", Text(refused._PiOrderId) + " " + refused._LimitPrice);
+
                 client.Send(Packet(Cancel, modify));
                 Assert.True(Ui.WaitUntil(() => row() == null && !Book.PendingOrders.ContainsKey(oms)));
-                var lines = File.ReadAllLines(log);
-                Assert.Contains(lines, l => l.Contains("Bridge modify order(") && l.Contains("TCS-EQ"));
+                var lines = File.ReadAllLines(log).Skip(logged).ToList();
+                // its prices are logged in rupees, as the client gave them
+                Assert.Contains(lines, l => l.Contains("Bridge modify order(") && l.Contains("TCS-EQ") && l.EndsWith(",9,3325,0"));
                 Assert.Contains(lines, l => l.Contains("Bridge cancel order(") && l.Contains(oms));
             }
         }

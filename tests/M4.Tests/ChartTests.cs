@@ -41,7 +41,7 @@ namespace M4.Tests
         }
 
         /// <summary>Opens a chart of the row through the market watch's Chart command, as the dialog proposes it.</summary>
-        private static ctlChart OpenChart(string exchange, string trdSymbol, int interval = 1)
+        internal static ctlChart OpenChart(string exchange, string trdSymbol, int interval = 1)
         {
             SelectRow(exchange, trdSymbol);
             ChartSelection proposed = null;
@@ -78,7 +78,7 @@ namespace M4.Tests
 
         private static List<ctlChart> Charts() => Ui.Run(() => Main.m_DocMan.Documents.Select(d => d.Client).OfType<ctlChart>().ToList());
 
-        private static void Close(ctlChart chart)
+        internal static void Close(ctlChart chart)
         {
             Assert.NotNull(Main);
             Ui.Answer = DialogResult.No;
@@ -417,6 +417,34 @@ namespace M4.Tests
             finally
             {
                 Close(loaded);
+            }
+
+            // the start, with the settings' SaveCharts on, loads the charts of the workspace once
+            // (a chart it can't read is reported once)
+            var workspace = Path.Combine(Ui.Run(() => Application.StartupPath), "default.workspace");
+            var before = File.Exists(workspace) ? File.ReadAllText(workspace) : null;
+            bool saveCharts = Main.AppSettings.FontSettings.SaveCharts, bridgeUser = Global.PUser;
+            var broken = TempFile("broken.chart");
+            count = Charts().Count;
+            try
+            {
+                File.WriteAllLines(broken, new[] { "Bars", "x,1,1,1,1,1" });
+                File.WriteAllLines(workspace, new[] { "Charts", file, broken });
+                Main.AppSettings.FontSettings.SaveCharts = true;
+                Global.PUser = false; // (the bridge tests start the bridge on a free port)
+                Ui.ClearMessages();
+                Ui.Run(() => Main.LoadingCustomWorkspacewithSavedCharts());
+                Func<int> reported = () => Ui.Messages.Count(m => m.StartsWith("Unable to load the chart"));
+                Assert.False(Ui.WaitUntil(() => reported() > 1 || Charts().Count > count + 1, 1000));
+                Assert.Equal((count + 1) + " 1", Charts().Count + " " + reported());
+            }
+            finally
+            {
+                Main.AppSettings.FontSettings.SaveCharts = saveCharts;
+                Global.PUser = bridgeUser;
+                if (before == null) File.Delete(workspace); else File.WriteAllText(workspace, before);
+                File.Delete(broken);
+                foreach (var opened in Charts().Skip(count)) Close(opened);
             }
         }
 

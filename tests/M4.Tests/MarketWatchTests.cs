@@ -295,28 +295,42 @@ namespace M4.Tests
         public void MarketWatchClosesFromItsTabMenuButTheDefaultOneStays()
         {
             var main = Session.Main;
+            // the watch opens next to a chart
+            var chart = ChartTests.OpenChart("NSE", "HDFCBANK-EQ");
             var mw = NewWatch("T15Close");
             try
             {
                 Ui.Run(() =>
                 {
                     var tabs = main.Controls.OfType<TabControl>().Single();
+                    var menu = Session.Field<ContextMenuStrip>(main.m_DocMan, "_tabMenu");
+                    // a right click in the watch (not on its tab) shows no Close
+                    Session.Send(mw.dgvPrices, 0x204, 2, 60 << 16 | 20);
+                    Session.Send(mw.dgvPrices, 0x205, 0, 60 << 16 | 20);
+                    Assert.False(menu.Visible);
                     foreach (var title in new[] { "Default MW", "T15Close MW" })
                     {
                         // a right click on the document's tab, then Close in its menu
                         var doc = main.m_DocMan.GetDocumentByText(title);
                         var tab = tabs.GetTabRect(tabs.TabPages.Cast<TabPage>().ToList().FindIndex(p => p.Tag == doc));
                         Session.Send(tabs, 0x204, 2, (tab.Top + tab.Height / 2) << 16 | (tab.Left + tab.Width / 2));
-                        tabs.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Close").PerformClick();
+                        Session.Send(tabs, 0x205, 0, (tab.Top + tab.Height / 2) << 16 | (tab.Left + tab.Width / 2));
+                        Assert.True(menu.Visible);
+                        menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Close").PerformClick();
                     }
                     Assert.NotNull(main.m_DocMan.GetDocumentByText("Default MW"));
                     Assert.Null(main.m_DocMan.GetDocumentByText("T15Close MW"));
                     Assert.False(main._ddfUserMktWtchDictionary.ContainsKey("T15Close"));
+                    // the main window is back on the default watch
+                    Assert.Same(main._ddfUserMktWtchDictionary["Default"], main.m_ctlData);
+                    Assert.Equal("Default MW", main.activeMarketWatch);
+                    Assert.True(Session.Field<NCommand>(main, "cmdNewChart").Enabled);
                 });
             }
             finally
             {
                 CloseWatch(mw);
+                ChartTests.Close(chart);
             }
         }
 

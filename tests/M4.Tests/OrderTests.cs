@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using M4.Forms;
@@ -156,6 +157,7 @@ namespace M4.Tests
         {
             var book = Ui.Run(() => OrderBook.GetInstance(Main, Watch));
             string leg = null;
+            double trigger = 0;
             var updates = Updates(() =>
             {
                 Select("NSE", "RELIANCE-EQ");
@@ -181,10 +183,17 @@ namespace M4.Tests
                     // a key in the window (its key handler reads the product)
                     Session.Send(F<TextBox>(modify, "txtCoTriggerPrice"), 0x100, (int)Keys.Decimal);
                 });
+                // a new trigger in the range the window shows
+                Assert.True(Ui.WaitUntil(() => F<Label>(modify, "txtTriggerPriceRange").Text.Contains("-")));
+                Ui.Run(() =>
+                {
+                    trigger = Math.Round(double.Parse(F<Label>(modify, "txtTriggerPriceRange").Text.Split('-')[0], CultureInfo.InvariantCulture) + 1, 2);
+                    F<TextBox>(modify, "txtCoTriggerPrice").Text = trigger.ToString(CultureInfo.InvariantCulture);
+                });
                 Submit(modify, "btnModify");
             }, u => Has(u, "RELIANCE-EQ", "SELL", "MODCONFIRMED", "CO"));
 
-            Assert.Contains(updates, u => u.OmsOrderId == leg && u.OrderStatus == "MODCONFIRMED");
+            Assert.Contains(updates, u => u.OmsOrderId == leg && u.OrderStatus == "MODCONFIRMED" && u.TriggerPrice == trigger);
         }
 
         [Fact]
@@ -331,6 +340,10 @@ namespace M4.Tests
                 Assert.Equal("Qty:  " + positions.Sum(p => p.BuyQty - p.SellQty) + " Avg Buy Price:  " + average.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture),
                     Ui.Run(() => F<Label>(quote, "QtyLabel").Text + " " + F<Label>(quote, "AvgBuyPriceLabel").Text));
                 Assert.StartsWith("MTM:  ", Ui.Run(() => F<Label>(quote, "MtmLabel").Text));
+                // a fill while the window is open shows in it
+                BookTests.Place(Main, "NSE", "TCS-EQ", "BUY", 1, "MARKET");
+                var qty = "Qty:  " + (positions.Sum(p => p.BuyQty - p.SellQty) + 1);
+                Assert.True(Ui.WaitUntil(() => F<Label>(quote, "QtyLabel").Text == qty));
             }
             finally
             {

@@ -131,6 +131,8 @@ namespace M4.DataFeed
                     return Status.Confirmed;
                 case "MODCONFIRMED": case "AMO_MODIFY_CONFIRMED":
                     return Status.ModifyConfirmed;
+                case "MODREJECTED":
+                    return Status.ModifyRejected;
                 case "COMPLETE": case "COMPLETED":
                     return Status.Filled;
                 case "PARTIALTRADE": case "PARTIAL_TRADE":

@@ -409,7 +409,8 @@ namespace M4.Forms
                         qt = Convert.ToInt32(txtQty.Text);
                     }
                     pr = Convert.ToDouble(txtPrice.Text);
-                    tp = Convert.ToDouble(txtTriggerPrice.Text);
+                    // a cover order's stop-loss leg takes its trigger from the cover-order box
+                    tp = Convert.ToDouble(OrderObjModifyOnly.ProdTypeStr == "CO" && cboOrderType.Text == "SLM" ? txtCoTriggerPrice.Text : txtTriggerPrice.Text);
                     dQty = Convert.ToInt32(txtDiscQty.Text);
                     switch (this.cboOrderType.Text.Trim())
                     {

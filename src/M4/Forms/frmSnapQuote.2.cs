@@ -211,9 +211,7 @@ namespace M4.Forms {
         }
 
         /// <summary>
-        /// The timer is stopped first so a tick cannot compute MTM from a half-cleared state.
-        /// Clearing the position dictionary also makes later ticks return early until it is filled
-        /// again.
+        /// The timer is stopped first so a tick cannot show positions from a half-cleared state.
         /// </summary>
         private void ClearSnapQuote()
         {
@@ -385,70 +383,18 @@ namespace M4.Forms {
         }
 
         /// <summary>
-        /// MTM is recomputed on each tick only while position data is held and a contract is shown.
+        /// Each tick takes the positions of the contract shown again (the positions view reloads
+        /// them on the broker's position updates), so that fills made while the window is open
+        /// show in its quantity, averages and MTM.
         /// </summary>
         private void timer1_Tick(object sender, EventArgs e)
         {
-            if (_positionDictionary == null || _positionDictionary.Count < 1)
-            {
-                return;
-            }
-
             if (this.ContractData == null)
             {
                 return;
             }
 
-            var dataObj = this._mCtlData.GetLastPriceAndVolume(this.ContractData);
-            // Feed prices arrive as scaled integers. Precision 4 divides by 10000, and anything
-            // else is treated as 2 decimals. For example, a raw 123450 at precision 2 gives an LTP
-            // of 1234.50.
-            if (this.ContractData.LPrecision == 4)
-            {
-                dataObj.Divisor = 10000;
-                dataObj.Precision = 4;
-                dataObj.DivFormat = "{0:0.0000}";
-            }
-            else
-            {
-                dataObj.Divisor = 100;
-                dataObj.Precision = 2;
-                dataObj.DivFormat = "{0:0.00}";
-            }
-
-            var dLastTradedPrice = Math.Round(dataObj.Price / dataObj.Divisor, dataObj.Precision);
-
-            // MTM is the realized part plus the open part. The realized part is (sell amount - buy
-            // amount) / divisor. The open part is net quantity * LMultiplier * LTP. For example,
-            // sells of 0, buys of 100000 (1000.00), net quantity 1, multiplier 1 and LTP 1234.50
-            // give -1000 + 1234.5 = 234.5.
-            var mtm = 0.0;
-            if (this.ContractData.Exchange.Contains("MCX"))
-            {
-                // MCX contracts also scale the open part by the symbol's lot-size ratio. Without a
-                // ratio entry, MTM stays 0.
-                if (_mCtlData.mcxRatios.ContainsKey(this.ContractData.StrSymbolName))
-                {
-                    mtm = Math.Round((_totalFillSellAmt - _totalFillBuyAmt) / dataObj.Divisor, dataObj.Precision) + (_totalFillBuyQty - _totalFillSellQty) * this.ContractData.LMultiplier * dLastTradedPrice * _mCtlData.mcxRatios[this.ContractData.StrSymbolName].LotSizeRatio;
-                }
-            }
-            else
-            {
-                mtm = Math.Round((_totalFillSellAmt - _totalFillBuyAmt) / dataObj.Divisor, dataObj.Precision) + (_totalFillBuyQty - _totalFillSellQty) * this.ContractData.LMultiplier * dLastTradedPrice;
-            }
-
-            // The resize flag selects the compact label set. Only the visible label is updated.
-            // Zero is shown in the loss colour.
-            if (Global.SnapQuoteResizeFlag)
-            {
-                this.MTMlbl.Text = "MTM:  " + mtm.ToString("N4");
-                this.MTMlbl.ForeColor = mtm > 0 ? Color.LimeGreen : Color.Tomato;
-            }
-            else
-            {
-                this.MtmLabel.Text = "MTM:  " + mtm.ToString("N4");
-                this.MtmLabel.ForeColor = mtm > 0 ? Color.LimeGreen : Color.Tomato;
-            }
+            ShowPositions();
         }
 
         private void frmSnapQuote_Load(object sender, EventArgs e)

@@ -40,8 +40,7 @@ namespace M4.Forms
         private string lastupdtime;
         private string lastchange;
         /// <summary>
-        /// Open positions of the shown contract by trading symbol; the MTM timer runs only while it
-        /// holds any.
+        /// Open positions of the shown contract by product; the timer takes them again at each tick.
         /// </summary>
         private readonly Dictionary<string, M4.DataFeed.SnapQuoteAvgPrice> _positionDictionary = new Dictionary<string, M4.DataFeed.SnapQuoteAvgPrice>();
 
@@ -428,7 +427,7 @@ namespace M4.Forms
         /// <summary>
         /// Fills the position dictionary, one entry a product, with the user's positions in the
         /// contract shown (as the positions view last fetched them), then shows their quantity,
-        /// averages and MTM; the timer keeps the MTM up to date from it.
+        /// averages and MTM; the timer calls it again at each tick.
         /// </summary>
         private void ShowPositions()
         {

@@ -150,9 +150,9 @@ namespace M4.User_Controls
                 // row. The completed branch never sets it, so completed rows are inserted at index
                 // 0 and appear newest first.
                 int i = 0;
-                // These statuses count as working orders and go to the pending table. Status
-                // matching is exact and case-sensitive.
-                if (ordStatus == "PENDING" || ordStatus == "TRIGGER PENDING" || ordStatus == "CONFIRMED" || ordStatus == "MODCONFIRMED" || ordStatus == "AMO_REQ_RECEIVED" || ordStatus == "AMO_MODIFY_CONFIRMED")
+                // These statuses count as working orders and go to the pending table (a refused
+                // modify leaves the order working). Status matching is exact and case-sensitive.
+                if (ordStatus == "PENDING" || ordStatus == "TRIGGER PENDING" || ordStatus == "CONFIRMED" || ordStatus == "MODCONFIRMED" || ordStatus == "MODREJECTED" || ordStatus == "AMO_REQ_RECEIVED" || ordStatus == "AMO_MODIFY_CONFIRMED")
                 {
                     DataRow r = pendingDatatable.NewRow();
                     // A new OmsOrderId gets an empty row placed at the top first; its cells are
