@@ -39,6 +39,8 @@ namespace M4
             Controls.Add(tabOutput);
             Name = "OutputWindow";
             Size = new Size(600, 120);
+            // the handle at once: the lists are filled from the broker's threads through it
+            CreateHandle();
         }
 
         private ListView AddList(string title)

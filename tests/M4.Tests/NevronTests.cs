@@ -10,18 +10,23 @@ namespace M4.Tests
         [Fact]
         public void CommandChosenFromMenuRaisesItsClick()
         {
-            var menu = new NMenuBar();
-            var file = new NCommand();
-            var open = new NCommand();
-            file.Commands.Add(open);
-            menu.Commands.Add(file);
-            NCommand chosen = null;
-            open.Click += (s, e) => chosen = e.Command;
-            file.Click += (s, e) => chosen = file;
+            // made and clicked on the UI thread, as every control
+            Ui.Run(() =>
+            {
+                var menu = new NMenuBar();
+                var file = new NCommand();
+                var open = new NCommand();
+                file.Commands.Add(open);
+                menu.Commands.Add(file);
+                NCommand chosen = null;
+                open.Click += (s, e) => chosen = e.Command;
+                file.Click += (s, e) => chosen = file;
 
-            open.PerformClick();
+                open.PerformClick();
 
-            Assert.Same(open, chosen);
+                Assert.Same(open, chosen);
+                menu.Dispose();
+            });
         }
     }
 }
