@@ -185,9 +185,10 @@ namespace M4.Tests
             WithChart("NSE", "HDFCBANK-EQ", chart =>
             {
                 var count = Ui.Run(() => chart.StockChartX1.RecordCount);
-                Bars(chart, new[] { 1620.0, 1625, 1610, 1622 }, new[] { 1622.0, 1630, 1621, 1628 });
                 Ui.Run(() =>
                 {
+                    // (in one step of the UI thread, before the feed's next tick edits the last bar)
+                    Bars(chart, new[] { 1620.0, 1625, 1610, 1622 }, new[] { 1622.0, 1630, 1621, 1628 });
                     Assert.Equal(count + 2, chart.StockChartX1.RecordCount);
                     var bar = chart.StockChartX1.Bars[count];
                     Assert.Equal(new[] { 1620.0, 1625, 1610, 1622 }, new[] { bar.Open, bar.High, bar.Low, bar.Close });
@@ -306,13 +307,13 @@ namespace M4.Tests
         {
             WithChart("NSE", "HDFCBANK-EQ", chart =>
             {
-                Bars(chart,
-                    new[] { 1610.0, 1611, 1600, 1601 },   // falling
-                    new[] { 1600.0, 1615, 1599, 1612 },   // bullish engulfing
-                    new[] { 1612.0, 1620, 1604, 1612.2 }, // doji
-                    new[] { 1605.0, 1611, 1590, 1610 });  // hammer
                 Ui.Run(() =>
                 {
+                    Bars(chart,
+                        new[] { 1610.0, 1611, 1600, 1601 },   // falling
+                        new[] { 1600.0, 1615, 1599, 1612 },   // bullish engulfing
+                        new[] { 1612.0, 1620, 1604, 1612.2 }, // doji
+                        new[] { 1605.0, 1611, 1590, 1610 });  // hammer
                     Cmd("mnuPatternRecognition");
                     var marks = chart.StockChartX1.Objects.Where(o => o.Key.StartsWith("Pattern:")).Select(o => o.Text).ToList();
                     Assert.Contains("Bullish Engulfing", marks);
@@ -473,9 +474,10 @@ namespace M4.Tests
             var template = TempFile("t8.sct");
             try
             {
-                Bars(first, new[] { 1610.0, 1611, 1600, 1601 }, new[] { 1600.0, 1615, 1599, 1612 });
                 Ui.Run(() =>
                 {
+                    // (recognised before the feed's next tick edits the last bar)
+                    Bars(first, new[] { 1610.0, 1611, 1600, 1601 }, new[] { 1600.0, 1615, 1599, 1612 });
                     Main.m_DocMan.ActiveDocument = first.document;
                     Cmd("mnuPatternRecognition");
                 });
