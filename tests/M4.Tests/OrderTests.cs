@@ -371,15 +371,17 @@ namespace M4.Tests
                 var trades = Ui.Run(() => TradeBook.GetInstance(Main, Watch));
                 var grid = F<DataGridView>(trades, "tradeBookDataGrid");
                 Assert.True(Ui.WaitUntil(() => grid.Rows.Cast<DataGridViewRow>().Any(r => Convert.ToString(r.Cells["tb_trdSymbol"].Value) == "HDFCBANK-EQ")));
-                Ui.Run(() =>
+                // the row is selected again for each key: a trade that comes in between moves the selection
+                Action<Keys> press = key => Ui.Run(() =>
                 {
                     grid.ClearSelection();
                     grid.Rows.Cast<DataGridViewRow>().First(r => Convert.ToString(r.Cells["tb_trdSymbol"].Value) == "HDFCBANK-EQ").Selected = true;
-                    Session.Call(trades, "TrappedKeyDown", new KeyEventArgs(Keys.F2));
+                    Session.Call(trades, "TrappedKeyDown", new KeyEventArgs(key));
                 });
+                press(Keys.F2);
                 var order = Shown<frmOrder>();
                 Assert.Equal("HDFCBANK True", Ui.Run(() => F<ComboBox>(order, "cboSymbol").Text + " " + order.rboSell.Checked));
-                Ui.Run(() => Session.Call(trades, "TrappedKeyDown", new KeyEventArgs(Keys.F6)));
+                press(Keys.F6);
                 Assert.Equal("SnapQuote: NSE, HDFCBANK-EQ", Ui.Run(() => Shown<frmSnapQuote>().Text));
                 CloseAll();
 

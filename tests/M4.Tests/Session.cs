@@ -136,6 +136,10 @@ namespace M4.Tests
 
     public class ProgramFixture : IDisposable
     {
-        public void Dispose() => Session.Close();
+        public void Dispose()
+        {
+            Session.Close();
+            Ui.Stop();
+        }
     }
 }

@@ -16,6 +16,7 @@ namespace M4.Tests
     public static class Ui
     {
         private static Form _host;
+        private static Thread _thread;
         private static readonly List<string> _messages = new List<string>();
         private static readonly HashSet<Form> _handled = new HashSet<Form>();
 
@@ -73,7 +74,7 @@ namespace M4.Tests
             // each run starts as on a new machine: the contract cache is downloaded again, with its csv
             foreach (var cache in Directory.GetFiles(".", "*_contract.bin*")) File.Delete(cache);
             var ready = new ManualResetEventSlim();
-            var thread = new Thread(() =>
+            var thread = _thread = new Thread(() =>
             {
                 created = new Form { ShowInTaskbar = false };
                 var sweep = new System.Windows.Forms.Timer { Interval = 50 };
@@ -97,6 +98,17 @@ namespace M4.Tests
         public static void ClearMessages()
         {
             lock (_messages) _messages.Clear();
+        }
+
+        /// <summary>
+        /// Ends the UI thread's message loop before the run ends, so that the runtime's shutdown
+        /// does not abort it in the middle of a window or drawing call.
+        /// </summary>
+        public static void Stop()
+        {
+            if (_host == null) return;
+            _host.Invoke(new Action(_host.Close));
+            _thread.Join(10000);
         }
 
         public static void Run(Action action)
