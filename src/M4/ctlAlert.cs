@@ -192,7 +192,12 @@ namespace M4
 
         public void PriceUpdate(string Symbol, DateTime TradeDate, double LastPrice, long Volume)
         {
-            Post(() => ShowPrice(TradeDate, LastPrice, Volume));
+            // a price queued for the contract watched before another was picked is not shown
+            Post(() =>
+            {
+                if (m_WatchContract != null && string.Equals(Symbol, m_WatchContract.StrTrdSymbol, StringComparison.OrdinalIgnoreCase))
+                    ShowPrice(TradeDate, LastPrice, Volume);
+            });
         }
 
         public void NewTimeStamp(DateTime TimeStamp)

@@ -130,6 +130,9 @@ namespace M4.Tests
             {
                 Assert.True(Ui.WaitUntil(() => Text(alert, "Text3") != ""), "the alert window shows no live price");
                 var ltp = double.Parse(Text(alert, "Text3"), CultureInfo.InvariantCulture);
+                // a price the feed queued for another contract (the one shown before INFY was picked) is not shown
+                Ui.Run(() => alert.PriceUpdate("HDFCBANK-EQ", DateTime.Now, 9999, 1));
+                Assert.NotEqual("9999.00", Text(alert, "Text3"));
                 var price = Math.Round(ltp * 0.99, 1).ToString(CultureInfo.InvariantCulture);
                 var log = Ui.Run(() => ctlAlertsLog.GetInstance(Main, Main.m_ctlData));
                 var count = Rows(log, "dgvAlerts").Count;

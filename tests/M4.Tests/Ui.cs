@@ -78,7 +78,21 @@ namespace M4.Tests
             {
                 created = new Form { ShowInTaskbar = false };
                 var sweep = new System.Windows.Forms.Timer { Interval = 50 };
-                sweep.Tick += (s, e) => Sweep();
+                var ticks = 0;
+                sweep.Tick += (s, e) =>
+                {
+                    Sweep();
+                    // Mono's finalizer thread frees the fonts, graphics and window buffers left to it
+                    // (its own message boxes and forms leave some) in libgdiplus, cairo and Xlib; beside
+                    // this thread's drawing, the native heap was found corrupted now and then. The
+                    // garbage is collected here, each second, and finalized while this thread waits
+                    // (test.runsettings sizes the nursery so that nothing else starts a collection).
+                    if (++ticks % 20 == 0)
+                    {
+                        GC.Collect();
+                        GC.WaitForPendingFinalizers();
+                    }
+                };
                 sweep.Start();
                 created.Load += (s, e) => ready.Set();
                 Application.Run(created);
