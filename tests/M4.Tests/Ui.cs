@@ -78,22 +78,20 @@ namespace M4.Tests
             {
                 created = new Form { ShowInTaskbar = false };
                 var sweep = new System.Windows.Forms.Timer { Interval = 50 };
-                var ticks = 0;
-                sweep.Tick += (s, e) =>
-                {
-                    Sweep();
-                    // Mono's finalizer thread frees the fonts, graphics and window buffers left to it
-                    // (its own message boxes and forms leave some) in libgdiplus, cairo and Xlib; beside
-                    // this thread's drawing, the native heap was found corrupted now and then. The
-                    // garbage is collected here, each second, and finalized while this thread waits
-                    // (test.runsettings sizes the nursery so that nothing else starts a collection).
-                    if (++ticks % 20 == 0)
-                    {
-                        GC.Collect();
-                        GC.WaitForPendingFinalizers();
-                    }
-                };
+                sweep.Tick += (s, e) => Sweep();
                 sweep.Start();
+                // Mono's finalizer thread frees the fonts, graphics and window buffers left to it
+                // (its own message boxes and forms leave some) in libgdiplus, cairo and Xlib; beside
+                // this thread's drawing, the native heap was found corrupted now and then. The
+                // garbage is collected here, each second, and finalized while this thread waits
+                // (test.runsettings sizes the nursery so that nothing else starts a collection).
+                var collect = new System.Windows.Forms.Timer { Interval = 1000 };
+                collect.Tick += (s, e) =>
+                {
+                    GC.Collect();
+                    GC.WaitForPendingFinalizers();
+                };
+                collect.Start();
                 created.Load += (s, e) => ready.Set();
                 Application.Run(created);
             }) { IsBackground = true };
