@@ -1356,6 +1356,16 @@ namespace M4
                                     pos._Exchagne = posMap.Value.Exchange.PadRight(10, '\0').ToCharArray();
                                     pos._StrAccId = posMap.Value.ClientId.PadRight(10, '\0').ToCharArray();
                                     pos._StrProductType = posMap.Value.Product.PadRight(10, '\0').ToCharArray();
+                                    pos._StrSymbol = posMap.Value.Symbol.PadRight(10, '\0').ToCharArray();
+                                    pos._StrTrdSymbol = posMap.Value.TradingSymbol.PadRight(64, '\0').ToCharArray();
+                                    pos._FillBuyQty = posMap.Value.FillBuyQty;
+                                    pos._FillSellQty = posMap.Value.FillSellQty;
+                                    pos._FillBuyAmount = posMap.Value.FillBuyAmount;
+                                    pos._FillSellAmount = posMap.Value.FillSellAmount;
+                                    pos._CfBuyQty = posMap.Value.CfBuyQty;
+                                    pos._CfSellQty = posMap.Value.CfSellQty;
+                                    pos._QBuyAvg = posMap.Value.BuyAvgPrice;
+                                    pos._QSellAvg = posMap.Value.SellAvgPrice;
 
                                     string tradingsymbol = posMap.Value.TradingSymbol;
 
@@ -1374,6 +1384,15 @@ namespace M4
                                             pos._CfSellAmount = (positionLists._openPositionsList[tradingsymbol].ClosingPrice) * pos._CfSellQty;
                                             pos._QSellAvg = positionLists._openPositionsList[tradingsymbol].AvgPrice;
                                         }
+                                    }
+
+                                    if (posMap.Value.Exchange.Equals("NFO"))
+                                    {
+                                        Contract ct = _mCtlData.ReturnContractGivenExcgAndTrdSymbol(posMap.Value.Exchange, tradingsymbol);
+                                        pos._FillBuyQty = posMap.Value.FillBuyQty / ct.LLotSize;
+                                        pos._FillSellQty = posMap.Value.FillSellQty / ct.LLotSize;
+                                        pos._CfBuyQty = posMap.Value.CfBuyQty / ct.LLotSize;
+                                        pos._CfSellQty = posMap.Value.CfSellQty / ct.LLotSize;
                                     }
 
                                     Array.Resize(ref pos._Exchagne, 10);

@@ -223,6 +223,10 @@ namespace M4.Tests
                 client.Send(Packet(Positions));
                 var positions = client.ReadUntil(PositionsEnd).Where(p => TypeOf(p) == PositionRow).Select(As<Bridge.Nposition>).ToList();
                 Assert.Contains(positions, p => Text(p._Exchagne) == "NSE" && Text(p._StrProductType) == "CNC" && p._QBuyAvg > 0);
+                // a row names its contract and holds the quantity bought, an NFO one in lots, as it was ordered
+                var future = positions.Single(p => Text(p._StrTrdSymbol) == "NIFTY26DECFUT" && Text(p._StrProductType) == "CNC");
+                Assert.Equal("NIFTY 7", Text(future._StrSymbol) + " " + future._FillBuyQty);
+                Assert.Equal(7 * 50 * future._QBuyAvg, future._FillBuyAmount, 2);
                 // the view the request made belongs to the UI thread, which shows it
                 Ui.Run(() => Main.mnuRmsHoldings.PerformClick());
                 Assert.False(Ui.Run(() => ctlHoldings.GetInstance(Main, Main.m_ctlData).InvokeRequired));

@@ -9,6 +9,8 @@ namespace M4.DataFeed
 
         public string TradingSymbol;
 
+        public string Symbol;
+
         public string ClientId;
 
         public string Product;
@@ -25,5 +27,10 @@ namespace M4.DataFeed
         public int BuyQty, SellQty;
 
         public double BuyAvgPrice, SellAvgPrice;
+
+        /// <summary>Today's bought and sold quantities and amounts, and the carried-forward quantities.</summary>
+        public int FillBuyQty, FillSellQty, CfBuyQty, CfSellQty;
+
+        public double FillBuyAmount, FillSellAmount;
     }
 }

@@ -163,6 +163,7 @@ namespace M4.User_Controls
                 {
                     Exchange = exchange,
                     TradingSymbol = tradingSymbol,
+                    Symbol = (string)p["symbol"],
                     ClientId = (string)p["client_id"],
                     Product = product,
                     TradeType = netQty > 0 ? "B" : netQty < 0 ? "S" : "",
@@ -171,7 +172,13 @@ namespace M4.User_Controls
                     BuyQty = (int)netBuyQty,
                     SellQty = (int)netSellQty,
                     BuyAvgPrice = buyAvg,
-                    SellAvgPrice = sellAvg
+                    SellAvgPrice = sellAvg,
+                    FillBuyQty = (int)buyQty,
+                    FillSellQty = (int)sellQty,
+                    FillBuyAmount = buyValue,
+                    FillSellAmount = sellValue,
+                    CfBuyQty = (int)cfBuyQty,
+                    CfSellQty = (int)cfSellQty
                 };
                 map[exchange + ":" + token + ":" + product] = position;
                 open[tradingSymbol] = position;
