@@ -23,14 +23,16 @@ namespace M4.DataFeed
 
         public double ClosingPrice;
 
-        /// <summary>Bought and sold quantities (today's and carried forward) and their average prices.</summary>
-        public int BuyQty, SellQty;
-
-        public double BuyAvgPrice, SellAvgPrice;
-
         /// <summary>Today's bought and sold quantities and amounts, and the carried-forward quantities.</summary>
         public int FillBuyQty, FillSellQty, CfBuyQty, CfSellQty;
 
         public double FillBuyAmount, FillSellAmount;
+
+        /// <summary>Bought and sold quantities (today's and carried forward) and their average prices.</summary>
+        public int BuyQty => FillBuyQty + CfBuyQty;
+
+        public int SellQty => FillSellQty + CfSellQty;
+
+        public double BuyAvgPrice, SellAvgPrice;
     }
 }

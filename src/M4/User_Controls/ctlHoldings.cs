@@ -169,8 +169,6 @@ namespace M4.User_Controls
                     TradeType = netQty > 0 ? "B" : netQty < 0 ? "S" : "",
                     AvgPrice = netQty > 0 ? buyAvg : netQty < 0 ? sellAvg : 0,
                     ClosingPrice = close,
-                    BuyQty = (int)netBuyQty,
-                    SellQty = (int)netSellQty,
                     BuyAvgPrice = buyAvg,
                     SellAvgPrice = sellAvg,
                     FillBuyQty = (int)buyQty,
