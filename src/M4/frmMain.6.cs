@@ -790,6 +790,8 @@ namespace M4
 
             var doc1 = new NUIDocument("Positions", -1, ctlHoldings);
             m_DockManager.DocumentManager.AddDocument(doc1);
+            // a view made before it had a parent (for the PiBridge) lays its grid's scrollbars out only now
+            ctlHoldings.AdminPositionDataGridView.PerformLayout();
             mnuRmsHoldings.Enabled = true;
         }
 

@@ -230,6 +230,9 @@ namespace M4.Tests
                 // the view the request made belongs to the UI thread, which shows it
                 Ui.Run(() => Main.mnuRmsHoldings.PerformClick());
                 Assert.False(Ui.Run(() => ctlHoldings.GetInstance(Main, Main.m_ctlData).InvokeRequired));
+                // laid out in its tab: the grid's horizontal scrollbar lies along the grid's bottom edge
+                var grid = Ui.Run(() => ctlHoldings.GetInstance(Main, Main.m_ctlData).AdminPositionDataGridView);
+                Assert.Equal(Ui.Run(() => grid.Height - 1), Ui.Run(() => grid.Controls.OfType<HScrollBar>().Single().Bottom));
             }
         }
 
