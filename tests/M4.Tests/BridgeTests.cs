@@ -229,9 +229,10 @@ namespace M4.Tests
                 Assert.Equal(7 * 50 * future._QBuyAvg, future._FillBuyAmount, 2);
                 // the view the request made belongs to the UI thread, which shows it
                 Ui.Run(() => Main.mnuRmsHoldings.PerformClick());
-                Assert.False(Ui.Run(() => ctlHoldings.GetInstance(Main, Main.m_ctlData).InvokeRequired));
+                var view = Ui.Run(() => ctlHoldings.GetInstance(Main, Main.m_ctlData));
+                Assert.False(Ui.Run(() => view.InvokeRequired));
                 // laid out in its tab: the grid's horizontal scrollbar lies along the grid's bottom edge
-                var grid = Ui.Run(() => ctlHoldings.GetInstance(Main, Main.m_ctlData).AdminPositionDataGridView);
+                var grid = view.AdminPositionDataGridView;
                 Assert.Equal(Ui.Run(() => grid.Height - 1), Ui.Run(() => grid.Controls.OfType<HScrollBar>().Single().Bottom));
             }
         }
