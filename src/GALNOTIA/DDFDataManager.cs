@@ -78,10 +78,9 @@ namespace M4
             m_frmMain.UpdateSaveWorkspaceEnabledStatus();
             for (int i = 0; i < dgvPrices.RowCount; i++)
             {
-                // This builds the row key from TradingSymbol, not Exchange, so it matches only
-                // when the passed key uses that form; a row with an empty TradingSymbol or Token
-                // cell throws here.
-                if (string.Compare(dgvPrices.Rows[i].Cells["TradingSymbol"].Value.ToString() + "_" + dgvPrices.Rows[i].Cells["Token"].Value.ToString(), ExchangeToken,
+                // This builds the row key from Exchange and Token; a row with an empty Exchange
+                // or Token cell throws here.
+                if (string.Compare(dgvPrices.Rows[i].Cells["Exchange"].Value.ToString() + "_" + dgvPrices.Rows[i].Cells["Token"].Value.ToString(), ExchangeToken,
                         StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     dgvPrices.Rows.RemoveAt(i);
