@@ -35,7 +35,7 @@ namespace Obbetro
         public int InstrumentToken;
         public int[] BidPrice = new int[5], AskPrice = new int[5];
         public int[] BidQty = new int[5], AskQty = new int[5], Buyers = new int[5], Sellers = new int[5];
-        public long ExchangeTimestamp;
+        public long ExchangeTimestamp, LastTradeTime;
     }
 
     public class ExchangeMessage

@@ -209,7 +209,7 @@ namespace M4.DataFeed
                 _snapQuote.StrExchTimeStamp = Global.ExchangeBaseTime[_snapQuote.StrExchange].AddSeconds(exchtimeStamp).ToLongTimeString();
             }
             double lastTradeTime = 0;
-            if (Double.TryParse(sq.LastTradeTime, out lastTradeTime))
+            if (Double.TryParse(quote.LastTradeTime.ToString(), out lastTradeTime))
             {
                 _snapQuote.LastTradeTime = Global.ExchangeBaseTime[_snapQuote.StrExchange].AddSeconds(lastTradeTime).ToLongTimeString();
             }
@@ -280,7 +280,7 @@ namespace M4.DataFeed
             // the cached object.
             if (!_marketDataDictionary.ContainsKey(_msgType))
                 _marketDataDictionary[_msgType] = priceUpdate;
-            string tradingSymbol = _main.ContractDictionary[priceUpdate.Exchange][priceUpdate.StrSymbol].StrTrdSymbol;
+            string tradingSymbol = _main.ContractDictionary[priceUpdate.Exchange][priceUpdate.StrSymbol]?.StrTrdSymbol;
             priceUpdate = _marketDataDictionary[_msgType];
             priceUpdate.TradingSymbol = tradingSymbol;
 
