@@ -93,7 +93,7 @@ namespace M4
 				int idx1 = ret.IndexOf("[");
 				if (idx1 < 0)
 					break;
-				int idx2 = ret.IndexOf("]");
+				int idx2 = ret.IndexOf("]", idx1 + 1);
 				if (idx2 < 0)
 					break;
 				string txt = ret.Substring(idx1 + 1, idx2 - idx1 - 1);
