@@ -59,21 +59,29 @@ namespace M4.Forms
             // Raw feed prices are integers scaled by 10^LPrecision * LMultiplier. For example,
             // LPrecision 2 and LMultiplier 1 give Divisor 100, so 12345 is shown as 123.45. CDS
             // contracts show four decimals and all others show two.
+            int divisor, precision;
+            string divFormat;
             if (String.Compare(exch, "CDS", StringComparison.OrdinalIgnoreCase) == 0)
             {
-                // Divisor, Precision and DivFormat are written onto snap, so every formatting call
-                // below depends on this block running first.
-                snap.Divisor = Convert.ToInt32(Math.Pow(10, currentCt.LPrecision)) * currentCt.LMultiplier;
-                snap.Precision = 4;
-                snap.DivFormat = "{0:0.0000}";
+                // Divisor, Precision and DivFormat are set here and copied onto snap when there is
+                // one, so every formatting call below depends on this block running first.
+                divisor = Convert.ToInt32(Math.Pow(10, currentCt.LPrecision)) * currentCt.LMultiplier;
+                precision = 4;
+                divFormat = "{0:0.0000}";
             }
             else
             {
-                snap.Divisor = Convert.ToInt32(Math.Pow(10, currentCt.LPrecision)) * currentCt.LMultiplier;
-                snap.Precision = 2;
-                snap.DivFormat = "{0:0.00}";
+                divisor = Convert.ToInt32(Math.Pow(10, currentCt.LPrecision)) * currentCt.LMultiplier;
+                precision = 2;
+                divFormat = "{0:0.00}";
             }
-            if (snap.DivFormat == null)
+            if (snap != null)
+            {
+                snap.Divisor = divisor;
+                snap.Precision = precision;
+                snap.DivFormat = divFormat;
+            }
+            if (divFormat == null)
                 return;
 
 
@@ -100,7 +108,7 @@ namespace M4.Forms
                     // they are zero.
                     if (quote.BestBuyPrice[i] > 0)
                     {
-                        BuySideOrderBookGridView.Rows[i].Cells["BestBuyPrice"].Value = String.Format(snap.DivFormat, Math.Round(quote.BestBuyPrice[i] / snap.Divisor, snap.Precision));
+                        BuySideOrderBookGridView.Rows[i].Cells["BestBuyPrice"].Value = String.Format(divFormat, Math.Round(quote.BestBuyPrice[i] / divisor, precision));
                     }
 
                     if (quote.BestBuyQuan[i] > 0)
@@ -115,7 +123,7 @@ namespace M4.Forms
 
                     if (quote.BestSellPrice[i] > 0)
                     {
-                        SellSideOrderBookGridView.Rows[i].Cells["BestSellPrice"].Value = String.Format(snap.DivFormat, Math.Round( quote.BestSellPrice[i] / snap.Divisor, snap.Precision));
+                        SellSideOrderBookGridView.Rows[i].Cells["BestSellPrice"].Value = String.Format(divFormat, Math.Round( quote.BestSellPrice[i] / divisor, precision));
                     }
 
                     if (quote.BestSellQuan[i] > 0)
@@ -350,6 +358,7 @@ namespace M4.Forms
                 Double quantity = 0;
                 Double mtmVal = 0;
                 Double totAvgbuyPrice = 0, totAvgsellPrice = 0;
+                Double buyLongQty = 0, sellLongQty = 0;
                 int totallcount = 0;
                 foreach (SnapQuoteAvgPrice ssp in _main._SnapQuoteAvgPriceList)
                 {
@@ -364,12 +373,13 @@ namespace M4.Forms
                         noOfcontract++;
                         
                         // Long positions add price times quantity. For example, a buy average of
-                        // 100 on 10 units and 110 on 30 units, with a net of 40, gives 4300 / 40 =
-                        // 107.5.
+                        // 100 on 10 units and 110 on 30 units gives 4300 / 40 bought = 107.5.
                         if (ssp.NetQty > 0)
                         {
                             buymultplAvgQty += ssp.BuyAvgPrice * buyTotalAvgQty;  
                             sellmultplAvgQty += ssp.SellAvgPrice * sellTotalAvgQty;
+                            buyLongQty += buyTotalAvgQty;
+                            sellLongQty += sellTotalAvgQty;
 
                         }
                         else if (ssp.NetQty <= 0)
@@ -384,8 +394,8 @@ namespace M4.Forms
                 // used.
                 if (quantity > 0)
                 {
-                    buyAvgPrice = (buymultplAvgQty) / quantity;
-                    sellAvgPrice = (sellmultplAvgQty) / quantity;
+                    buyAvgPrice = buyLongQty > 0 ? (buymultplAvgQty) / buyLongQty : 0;
+                    sellAvgPrice = sellLongQty > 0 ? (sellmultplAvgQty) / sellLongQty : 0;
                 }
                 else
                 {
