@@ -827,6 +827,11 @@ namespace M4.Forms
                         }
                         else
                         {
+                            bool flag20 = this.cboTrdSymbol.SelectedItem == null;
+                            if (flag20)
+                            {
+                                return;
+                            }
                             this.CtlChart._changedchart = -1;
                             this.CtlChart.pivotCalculate = -1.0;
                             this.CtlChart.pivotdrawn = false;
@@ -862,7 +867,11 @@ namespace M4.Forms
                             {
                                 this.CtlChart.exchange = this.cboExng.SelectedItem.ToString();
                                 this.CtlChart.m_Symbol = this.cboTrdSymbol.SelectedItem.ToString();
-                                this.CtlChart.m_Token = contract2.Token;
+                                Contract contract3 = this.CtlChart.m_ctlData.ReturnContractGivenExcgAndTrdSymbol(this.CtlChart.exchange, this.CtlChart.m_Symbol);
+                                if (contract3 != null)
+                                {
+                                    this.CtlChart.m_Token = contract3.Token;
+                                }
                                 // This is the LINQ array Contains, so a whole token must equal
                                 // "Min", "Hour", "Daily" and so on. A title that matches none of
                                 // them leaves the previous periodicity, bar size and ChartDays
