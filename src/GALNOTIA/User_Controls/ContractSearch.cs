@@ -398,7 +398,9 @@ namespace M4.User_Controls
             string srEx = cboExng.Text;
             if (_main.ContractDictionary.ContainsKey(srEx) && _main.ContractDictionary[srEx].ContainsKey(strToken))
                 Contract = _main.ContractDictionary[srEx][strToken];
-            // When the token has no contract, Contract keeps the value from an earlier selection.
+            else
+                Contract = null;
+            // When the token has no contract, Contract is cleared.
             if (Contract == null)
                 return;
             if (cboInstName.Text.Contains("FUT") || cboInstName.Text.Contains("OPT"))
