@@ -572,7 +572,7 @@ namespace M4
 				DataGridView.HitTestInfo hti = dgvPrices.HitTest(e.X, e.Y);
 				// Spacer rows have an empty TradingSymbol, and this check keeps them from opening
 				// the menu.
-				if (hti.RowIndex < 0 || dgvPrices.Rows[hti.RowIndex].Cells["TradingSymbol"].Value == "")
+				if (hti.RowIndex < 0 || Convert.ToString(dgvPrices.Rows[hti.RowIndex].Cells["TradingSymbol"].Value) == "")
 				{
 					return;
 				}
@@ -590,8 +590,8 @@ namespace M4
 				if (hti.Type == DataGridViewHitTestType.Cell)
 				{
 
-					symbolToTrade = dgvPrices.Rows[hti.RowIndex].Cells["TradingSymbol"].Value.ToString();
-					exchange = dgvPrices.Rows[hti.RowIndex].Cells["Exchange"].Value.ToString();
+					symbolToTrade = Convert.ToString(dgvPrices.Rows[hti.RowIndex].Cells["TradingSymbol"].Value);
+					exchange = Convert.ToString(dgvPrices.Rows[hti.RowIndex].Cells["Exchange"].Value);
 					m_RowIndex = hti.RowIndex;
 					dgvPrices.Rows[m_RowIndex].Selected = true;
 				}
@@ -601,9 +601,9 @@ namespace M4
 					// lookup gets an empty exchange.
 					symbolToTrade = dgvPrices.SelectedRows[0].Cells["TradingSymbol"].Value.ToString();
 				}
-				if (symbolToTrade.Trim() != "")
+				var cont = symbolToTrade.Trim() != "" ? ReturnContractGivenExcgAndTrdSymbol(exchange, symbolToTrade) : null;
+				if (cont != null)
 				{
-					var cont = ReturnContractGivenExcgAndTrdSymbol(exchange, symbolToTrade);
 					if(cont.Exchange.Contains("NSE"))
                     {
                         ctmSpreadOrder.Enabled=false;
