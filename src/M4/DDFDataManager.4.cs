@@ -110,9 +110,11 @@ namespace M4
             string trdSymbol = GetSelectedTrdSymbolFromGrid();
             string exchange = GetSelectedExchangeFromGrid();
             Contract contract = ReturnContractGivenExcgAndTrdSymbol(exchange, trdSymbol);
+            if (contract == null)
+                return;
             Forms.frmSnapQuote frmSnapQuote = new Forms.frmSnapQuote(this, contract, m_frmMain);
-            // This assumes a contract was found and its exchange is in ExchangeMap. Otherwise the
-            // lookup throws before the window is shown.
+            // This assumes the contract's exchange is in ExchangeMap. Otherwise the lookup throws
+            // before the window is shown.
             frmSnapQuote.Text = "SnapQuote: " + Global.ExchangeMap[contract.Exchange] + ", " + trdSymbol;
             frmSnapQuote.ContractData = contract;
 
@@ -332,6 +334,7 @@ namespace M4
             {
                 chartInitiated = 1;
                 MessageBox.Show("Maximum limit of opening charts has reached. Please close an opened chart to create a new chart.", Global.AppName);
+                onCompleted?.Invoke(null);
                 return;
             }
             displaystatus = StartupChartTitle;
@@ -349,6 +352,7 @@ namespace M4
             this.m_frmMain.m_DockManager.DocumentManager.AddDocument(document);
             chartModule.document = document;
             m_frmMain.ShowStatus("");
+            onCompleted?.Invoke(chartModule);
 
         }
 
