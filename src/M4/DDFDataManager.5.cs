@@ -45,14 +45,14 @@ namespace M4
                         case "NSE":
                         myContract.StrSeries = obj.symbol.Contains(" FUT") ? "FUT" : (obj.symbol.EndsWith(" CE") || obj.symbol.EndsWith(" PE")) ? "OPT" : "EQ";
 
-                        if (string.Compare(myContract.StrExpiryDate, "FUT") == 0)
+                        if (string.Compare(myContract.StrSeries, "FUT") == 0)
                         {
                             myContract.StrSeries = "FUT";
                             myContract.StrExpiryDate = tmpSymbolName[1];
                             myContract.StrTrdSymbol = obj.symbol.Trim().Replace(" ", "");
                             myContract.StrTrdSymbol = obj.trading_symbol;
                         }
-                        else if (string.Compare(myContract.StrExpiryDate, "OPT") == 0)
+                        else if (string.Compare(myContract.StrSeries, "OPT") == 0)
                         {
                             if (tmpSymbolName.Length == 4)
                             {
