@@ -105,13 +105,15 @@ namespace M4
                 // PopulateDictionariesForExchange drops an exchange whose contract dictionary is
                 // empty.
                 PopulateDictionariesForExchange(exc);
+                if (!m_frmMain.ContractDictionary.ContainsKey(exc))
+                    continue;
                 string path = exc + "_contract.bin";
 
                 FileInfo fi = new FileInfo(path);
 
-                // FileMode.Create replaces any existing file. If the exchange has no entry in
-                // ContractDictionary, or was just removed for being empty, the indexer on the next
-                // line throws inside the open stream, leaving a truncated file.
+                // FileMode.Create replaces any existing file. An exchange with no entry in
+                // ContractDictionary, or just removed for being empty, is skipped above, so the
+                // indexer below always finds its entry.
                 using (Stream stream = File.Open(Path.Combine(Directory.GetCurrentDirectory(), path), FileMode.Create))
                 {
                     BinaryFormatter bin = new BinaryFormatter();
