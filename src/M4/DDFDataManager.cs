@@ -441,12 +441,14 @@ namespace M4
             else
             {
                 // Every existing cache file is renamed to .bk before the download, including the
-                // ones that loaded correctly. File.Move throws if a .bk file with that name
-                // already exists.
+                // ones that loaded correctly. An older .bk file with that name is replaced.
                 foreach (string exchange in UserProfile.Exchanges)
                 {
                     if (File.Exists(exchange + "_contract.bin"))
+                    {
+                        File.Delete(exchange + "_contract.bin.bk");
                         File.Move(exchange + "_contract.bin", exchange + "_contract.bin.bk");
+                    }
                 }
                 this.DownloadContracts();
                 foreach (string str in UserProfile.Exchanges)
@@ -484,10 +486,9 @@ namespace M4
                 if (line != "")
                 {
                     string[] values = line.Split('\t');
-                    // The duplicate check uses the trimmed key before it is upper-cased, but
-                    // entries are stored upper-cased. A later line that differs only in case
-                    // passes this check, and the Add then throws on the duplicate key.
-                    if(!mcxRatios.ContainsKey(values[0].Trim())){
+                    // The duplicate check uses the trimmed, upper-cased key under which entries
+                    // are stored, so a later line that differs only in case is skipped.
+                    if(!mcxRatios.ContainsKey(values[0].Trim().ToUpper())){
                         if (values[0] != null && values[0].Trim() != "")
                         {
                             string key = values[0].Trim().ToUpper();
