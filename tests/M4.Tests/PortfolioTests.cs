@@ -83,7 +83,8 @@ namespace M4.Tests
         [InlineData("", "Quantity cannot be null or empty")]
         [InlineData("0", "Quantity cannot be zero.")]
         [InlineData("+1", "Quantity cannot be greater than available intra-day quantity.")]
-        public void AConversionOfAnEmptyZeroOrTooLargeQuantityIsRefused(string quantity, string message)
+        [InlineData("+1", "Quantity cannot be greater than available intra-day quantity.", true)]
+        public void AConversionOfAnEmptyZeroOrTooLargeQuantityIsRefused(string quantity, string message, bool inLots = false)
         {
             var view = OpenPositions();
             var form = OpenConvert(view, 3);
@@ -91,7 +92,16 @@ namespace M4.Tests
             int mis = NetQty(view, "RELIANCE", "MIS");
             Ui.ClearMessages();
 
-            Convert(form, quantity);
+            bool wasInLots = Global.InLotsFlag;
+            Global.InLotsFlag = inLots;
+            try
+            {
+                Convert(form, quantity);
+            }
+            finally
+            {
+                Global.InLotsFlag = wasInLots;
+            }
             Assert.StartsWith(message, Assert.Single(Ui.Messages));
             Assert.False(Ui.Run(() => form.IsDisposed));
             Ui.Run(() => form.Close());

@@ -166,9 +166,8 @@ namespace M4.Forms
                     if (Global.InLotsFlag)
                     {
                         // With InLotsFlag the box holds lots, e.g. 3 lots × lot size 50 = 150
-                        // units. _quantity is set to the same number.
+                        // units.
                         quantity = quantity * _contract.LLotSize;
-                        _quantity = quantity;
                     }
                     // Integer division drops the remainder, e.g. 120 / 50 = 2, and 120 − 2×50 = 20
                     // > 0, so 120 is rejected.
@@ -215,12 +214,14 @@ namespace M4.Forms
             var prodToChng = cboNewProductType.Text.Trim();
 
             // Called outside the try block, so failures in the request are not caught by the catch
-            // above. PositionConversion is async void, so this call does not wait for it.
+            // above but in PositionConversion, which is async void: this call does not wait for it.
             PositionConversion(_contract.Exchange, _contract.Token, UserProfile.LoginId, _srcProduct, prodToChng, quantity.ToString(), validity, txnType);
         }
         async private void PositionConversion(string Exchange, string Token, string LoginId, string _srcProduct, string prodToChng, string quantity, string validity, string txnType)
         {
             // The reply is read as dynamic JSON and needs "status" and "message" keys.
+            try
+            {
             dynamic response = JsonConvert.DeserializeObject<object>(await _main.api1.ConvertPositionRequest(Exchange, Token, LoginId, _srcProduct, prodToChng, quantity, validity, txnType));
             if (response["status"] == "success")
             {
@@ -244,6 +245,11 @@ namespace M4.Forms
                 {
                     MessageBox.Show(msg, Global.AppName);
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, Global.AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             // The dialog closes after every reply, success or failure.
             this.Close();
