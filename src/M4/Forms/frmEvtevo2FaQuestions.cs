@@ -125,14 +125,19 @@ namespace M4.Forms
 
             var ReturnedData = await _api.RequesettoSet2Fa(AnsIDpairs, UserProfile.LoginId);
             var apiAnsID = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(ReturnedData);
-            // A reply without a "status" key throws here, and any status other than "success"
-            // leaves the form open with no message.
-            if (apiAnsID["status"] == "success")
+            // A reply without a "status" key, or with any status other than "success", leaves
+            // the form open with a message.
+            dynamic status;
+            if (apiAnsID.TryGetValue("status", out status) && status == "success")
             {
                 DialogResult = DialogResult.OK;
                 // set modify2Fa to true if Evtevo2Fa successful.
                 modify2Fa = true;
                 Close();
+            }
+            else
+            {
+                MessageBox.Show("Unable to save the security questions. Please try again.", Global.AppName);
             }
         }
     
