@@ -226,7 +226,7 @@ namespace M4.Forms
             rboAfterMarketOrder.Enabled = false;
             rboCoverOrder.Enabled = false;
             rbo3lOrder.Checked = true;
-            cboValidity.SelectedText = "IOC";
+            cboValidity.SelectedItem = "IOC";
     
             // Both extra legs start at one lot each.
             txtQty2Leg.Text = ContractObj.LLotSize.ToString("", CultureInfo.InvariantCulture);
