@@ -19,7 +19,7 @@ namespace M4.Forms
 		#region Dispose
 		/// <summary>
 		/// Saves the bracket order inputs and the window position into user settings so the next
-		/// order window starts with them. The form is hidden rather than torn down, and the
+		/// order window starts with them. The form is hidden and then released, and the
 		/// single-instance reference is cleared.
 		/// </summary>
 		protected override void Dispose(bool disposing)
@@ -65,6 +65,9 @@ namespace M4.Forms
 			// Stopped because the timer runs only while a cover order is selected.
 			this.timer1.Stop();
             this.Owner.Focus();
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
 		}
 
 		#endregion
@@ -118,7 +121,7 @@ namespace M4.Forms
                         // string and is scaled back down. For example, strike "1950000" with
                         // multiplier 1 and precision 2 gives 19500, which must match the text of
                         // an item in cboStrike.
-                        strikePrice = (Convert.ToInt32(c.StrikePrice) / (c.LMultiplier * Math.Pow(10, c.LPrecision))).ToString(CultureInfo.InvariantCulture);
+                        strikePrice = (Convert.ToInt32(c.StrikePrice) / ((c.LMultiplier > 0 ? c.LMultiplier : 1) * Math.Pow(10, c.LPrecision))).ToString(CultureInfo.InvariantCulture);
                     }
                     if (strikePrice != null)
 					{
@@ -1043,6 +1046,8 @@ namespace M4.Forms
 			this.Size = new System.Drawing.Size(this.Size.Width, pnlOrderType.Size.Height + pnlNormalOrder.Size.Height + pnlCoverOrder.Size.Height + 35);
             // Quantity is reset to 1 before the cover order is built from the text box.
             txtQty.Text = "1";
+            if (_lorberelOrderType == LorberelOrderType.BracketOrder)
+                _lorberelOrderType = LorberelOrderType.NormalOrder;
             if (_lorberelOrderType == LorberelOrderType.NormalOrder)
 			{
 				FrmCoverOrder(ContractObj, TransType, (Convert.ToInt32(txtQty.Text)));
