@@ -125,8 +125,8 @@ namespace M4.Forms {
                     {
                         var strTrnType = "BUY";
                         var ordObj = frmOrder.GetInstance(this._mCtlData, _main);
-                        var strSymbol = cboTrdSymbol.SelectedItem.ToString();
-                        var strExchange = cboExng.SelectedItem.ToString();
+                        var strSymbol = Convert.ToString(cboTrdSymbol.SelectedItem);
+                        var strExchange = Convert.ToString(cboExng.SelectedItem);
                         // Without an exchange the contract cannot be resolved, so no ticket is
                         // opened.
                         if (string.IsNullOrEmpty(strExchange))
@@ -150,8 +150,8 @@ namespace M4.Forms {
                     {
                         string strTrnType = "SELL";
                         var ordObj = frmOrder.GetInstance(this._mCtlData, _main);
-                        var strSymbol = cboTrdSymbol.SelectedItem.ToString();
-                        var strExchange = cboExng.SelectedItem.ToString();
+                        var strSymbol = Convert.ToString(cboTrdSymbol.SelectedItem);
+                        var strExchange = Convert.ToString(cboExng.SelectedItem);
                         if (string.IsNullOrEmpty(strExchange))
                         {
                             return;
@@ -184,21 +184,21 @@ namespace M4.Forms {
             if (e.KeyCode == Keys.F6 && e.Modifiers == Keys.Alt)
             {
                 // The filter is set before the menu click so the opened view can read it.
-                _main.PositionSymbolForFilter = cboSymbol.SelectedItem.ToString();
+                _main.PositionSymbolForFilter = cboSymbol.Text;
                 _main.mnuRmsHoldings.PerformClick();
                 e.SuppressKeyPress = true;
             }
 
             if (e.KeyCode == Keys.F3 && e.Modifiers != Keys.Shift)
             {
-                _main.OrderSymbolForFilter = cboSymbol.SelectedItem.ToString();
+                _main.OrderSymbolForFilter = cboSymbol.Text;
                 _main.mnuOrderbook.PerformClick();
                 e.SuppressKeyPress = true;
             }
 
             if (e.KeyCode == Keys.F8 && e.Modifiers != Keys.Shift)
             {
-                _main.TradingSymbolForFilter = cboSymbol.SelectedItem.ToString();
+                _main.TradingSymbolForFilter = cboSymbol.Text;
                 _main.mnuTradebook.PerformClick();
                 e.SuppressKeyPress = true;
             }
