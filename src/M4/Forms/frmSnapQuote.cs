@@ -271,10 +271,9 @@ namespace M4.Forms
                             }
                             if (tradeObj.trdPrice.ToString() != null && tradeObj.filledQty.ToString() != null && tradeObj.filledQty > 0)
                             {
-                                // Divides this one trade's price by the running quantity; it does
-                                // not divide a running amount. Example: with 10 already filled, a
-                                // fill of 5 at 200 gives 200 / 15 ≈ 13.33.
-                                snapQuoteAvgPrice.BuyAvgPrice = Convert.ToDouble(tradeObj.trdPrice) / snapQuoteAvgPrice.BuyAvgQty;
+                                // Weighted average of the previous average and this fill. Example:
+                                // 10 filled at 100 plus a fill of 5 at 200 gives 2000 / 15 ≈ 133.33.
+                                snapQuoteAvgPrice.BuyAvgPrice = (snapQuoteAvgPrice.BuyAvgPrice * (snapQuoteAvgPrice.BuyAvgQty - tradeObj.filledQty) + Convert.ToDouble(tradeObj.trdPrice) * tradeObj.filledQty) / snapQuoteAvgPrice.BuyAvgQty;
                             }
                         }
                         else
@@ -288,7 +287,7 @@ namespace M4.Forms
                             // fails.
                             if (tradeObj.trdPrice.ToString() != null && tradeObj.filledQty > 0)
                             {
-                                snapQuoteAvgPrice.SellAvgPrice = Convert.ToDouble(tradeObj.trdPrice) / snapQuoteAvgPrice.SellAvgQty;
+                                snapQuoteAvgPrice.SellAvgPrice = (snapQuoteAvgPrice.SellAvgPrice * (snapQuoteAvgPrice.SellAvgQty - tradeObj.filledQty) + Convert.ToDouble(tradeObj.trdPrice) * tradeObj.filledQty) / snapQuoteAvgPrice.SellAvgQty;
                             }
                         }
                         if (tradeObj.filledQty.ToString() != null)
@@ -325,11 +324,11 @@ namespace M4.Forms
             M4.DataFeed.SnapQuote lastOrderBk = _main.DataApi.GetLatestSnapQuote(quote.Exchange, quote.StrSymbol);
             UpdateSnapQuote(lastOrderBk, quote);
 
-            // Only refreshes averages when a trading symbol is chosen. SelectedItem can still be
-            // null when Text was typed rather than picked, and then ToString() would throw.
+            // Only refreshes averages when a trading symbol is chosen. The symbol is read from Text,
+            // which also holds it when it was typed rather than picked.
             if (cboTrdSymbol.Items.Count > 0 && !string.IsNullOrEmpty(cboTrdSymbol.Text))
             {
-                UpdateAvgValues(cboTrdSymbol.SelectedItem.ToString());
+                UpdateAvgValues(cboTrdSymbol.Text);
             }
         }
 
