@@ -602,7 +602,7 @@ namespace M4
             { "Positive Volume Index", "indPositiveVolumeIndex"},
             { "Pretty Good Oscillator", "indPrettyGoodOscillator"},
             { "Price Oscillator", "indPriceOscillator"},
-            { "Price ROC", "indVolumeROC"},
+            { "Price ROC", "indPriceROC"},
             { "Price Volume Trend", "indPriceVolumeTrend"},
             { "Prime Number Bands", "indPrimeNumberBands"},
             { "Prime Number Oscillator", "indPrimeNumberOscillator"},
