@@ -93,6 +93,16 @@ namespace M4.Tests
             Place(_main, "NSE", "HDFCBANK-EQ", "BUY", 5, "LIMIT", "1500");
             Assert.True(Ui.WaitUntil(() => Row(book.dgvPending, "PTradingSymbol", "HDFCBANK-EQ", 5, "PTotalQuantity") != null));
 
+            // a capital A typed into the filter box is text, not the cancel-all key
+            Ui.Run(() =>
+            {
+                var filter = Session.Field<TextBox>(book, "txtFilter");
+                filter.Focus();
+                Pressed(book, Keys.Shift | Keys.A);
+                filter.Text = "";
+            });
+            Assert.False(Ui.WaitUntil(() => Row(book.dgvPending, "PTradingSymbol", "HDFCBANK-EQ", 5, "PTotalQuantity") == null, 2000));
+
             Ui.Run(() => Session.Call(book, "CancelAllButton_Click", null, EventArgs.Empty));
             Assert.True(Ui.WaitUntil(() => book.dgvPending.Rows.Cast<DataGridViewRow>()
                 .All(r => new[] { "CO", "BO" }.Contains(Convert.ToString(r.Cells["PProductType"].Value)))));

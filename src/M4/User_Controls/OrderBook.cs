@@ -515,25 +515,25 @@ namespace M4.User_Controls
                 e.SuppressKeyPress = true;
             }
             //Cancel order [Shift+K / Delete]
-            if ((e.KeyCode == Keys.K && e.Modifiers == Keys.Shift) || (e.KeyCode == Keys.Delete))
+            if (((e.KeyCode == Keys.K && e.Modifiers == Keys.Shift) || (e.KeyCode == Keys.Delete)) && !txtFilter.ContainsFocus)
             {
                 btnCancel.PerformClick();
                 e.SuppressKeyPress = true;
             }
             //Modify order [Shift+M / Shift+F2]
-            if ((e.KeyCode == Keys.M && e.Modifiers == Keys.Shift) || ((e.Modifiers == Keys.Shift) && (e.KeyCode == Keys.F2)))
+            if ((e.KeyCode == Keys.M && e.Modifiers == Keys.Shift && !txtFilter.ContainsFocus) || ((e.Modifiers == Keys.Shift) && (e.KeyCode == Keys.F2)))
             {
                 btnModify.PerformClick();
                 e.SuppressKeyPress = true;
             }
             //Cancel all order [Shift+A]
-            if (e.KeyCode == Keys.A && e.Modifiers == Keys.Shift)
+            if (e.KeyCode == Keys.A && e.Modifiers == Keys.Shift && !txtFilter.ContainsFocus)
             {
                 CancelAllButton.PerformClick();
                 e.SuppressKeyPress = true;
             }
             //Exit [Shift+E]
-            if (e.KeyCode == Keys.E && e.Modifiers == Keys.Shift)
+            if (e.KeyCode == Keys.E && e.Modifiers == Keys.Shift && !txtFilter.ContainsFocus)
             {
                 ExitButton.PerformClick();
                 e.SuppressKeyPress = true;
