@@ -482,7 +482,8 @@ namespace M4.Zenberix
             this.AutoScaleDimensions = new SizeF(6F, 15F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = Color.FromArgb(68, 68, 68);
-            this.ClientSize = new Size(247, 230);
+            this.ClientSize = new Size(247, 275);
+            this.Controls.Add(this.cmdCancel);
             this.Controls.Add(this.chkContract);
             this.Controls.Add(this.forgetPasswordLinkLabel);
             this.Controls.Add(this.stsLb);
