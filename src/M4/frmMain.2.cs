@@ -74,6 +74,7 @@ namespace M4
             // assign global instance
             GInstance = this;
 
+            m_DocMan = m_DockManager.DocumentManager;
             m_CmdArg = LoadChart;
             m_DocMan.ActiveDocumentChanged += new DocumentEventHandler(M_DocMan_OnActiveDocumentChanged);
             m_DocMan.DocumentActivated += new DocumentEventHandler(M_DocMan_OnDocumentActivated);
