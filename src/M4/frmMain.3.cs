@@ -27,10 +27,15 @@ namespace M4
             string status = Convert.ToString(Global.JsonDeserialize<dynamic>(message)["status"]);
             string omsOrderId = Convert.ToString(Global.JsonDeserialize<dynamic>(message)["data"]["oms_order_id"]);
             string statusText = "Order status :" + status + " Oms order ID:" + omsOrderId + " " + orderMessage;
-            // Only replies whose status equals "success", ignoring case, reach the status display;
-            // any other status is dropped silently.
+            // Replies whose status equals "success", ignoring case, reach the status display;
+            // any other status is shown in red.
             if (string.Compare(status, "success", StringComparison.OrdinalIgnoreCase) == 0)
             {
+                ShowStatus(statusText, color);
+            }
+            else
+            {
+                color = Color.Red;
                 ShowStatus(statusText, color);
             }
         }
