@@ -73,11 +73,14 @@ namespace M4
 				// suffix for the template and with ".hrz" for the horizontal and vertical lines.
 				_drawingpathName = _savefolder + "\\" + "LD_" + m_ActiveChart._contract.Exchange + "_" + m_ActiveChart._contract.Token;
 				graphpath = _drawingpath;
-				// If no bar-size template exists, _templateName keeps whatever value it already
-				// had.
+				// If no bar-size template exists, _templateName is cleared so nothing is applied.
 				if (File.Exists(_drawingpathName + "_" + m_ActiveChart.m_BarSize + ".sct"))
 				{
 					_templateName = _drawingpathName + "_" + m_ActiveChart.m_BarSize + ".sct";
+				}
+				else
+				{
+					_templateName = "";
 				}
 			}
 
