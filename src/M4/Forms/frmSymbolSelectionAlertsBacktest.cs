@@ -75,8 +75,7 @@ namespace M4.Forms
             while (enumerator.MoveNext())
             {
                 string current = enumerator.Current;
-                bool flag = !this.cboExng.Items.Contains(Global.ExchangeMap[current]);
-                if (flag)
+                if (!this.cboExng.Items.Contains(Global.ExchangeMap[current]))
                 {
                     this.cboExng.Items.Add(Global.ExchangeMap[current]);
                 }
@@ -106,8 +105,7 @@ namespace M4.Forms
             while (enumerator.MoveNext())
             {
                 string current = enumerator.Current;
-                bool flag = !this.cboExng.Items.Contains(Global.ExchangeMap[current]);
-                if (flag)
+                if (!this.cboExng.Items.Contains(Global.ExchangeMap[current]))
                 {
                     this.cboExng.Items.Add(Global.ExchangeMap[current]);
                 }
@@ -135,8 +133,7 @@ namespace M4.Forms
             while (enumerator.MoveNext())
             {
                 string current = enumerator.Current;
-                bool flag = !this.cboExng.Items.Contains(Global.ExchangeMap[current]);
-                if (flag)
+                if (!this.cboExng.Items.Contains(Global.ExchangeMap[current]))
                 {
                     this.cboExng.Items.Add(Global.ExchangeMap[current]);
                 }
@@ -152,11 +149,10 @@ namespace M4.Forms
         /// </summary>
         private void PopulateStrikePrice()
         {
-            bool flag = this.cboSymbol.Text == "";
-            if (!flag)
+            if (this.cboSymbol.Text != "")
             {
                 this.cboStrike.Items.Clear();
-                bool flag2 = this._main.Strike.ContainsKey(string.Concat(new string[]
+                if (this._main.Strike.ContainsKey(string.Concat(new string[]
                 {
                     this.cboExng.Text,
                     "_",
@@ -167,8 +163,7 @@ namespace M4.Forms
                     this.cboSymbol.Text,
                     "_",
                     this.cboExpiry.Text
-                }));
-                if (flag2)
+                })))
                 {
                     this.cboStrike.Items.AddRange(this._main.Strike[string.Concat(new string[]
                     {
@@ -184,8 +179,7 @@ namespace M4.Forms
                     })].ToArray());
                 }
                 this.cboStrike.ResetText();
-                bool flag3 = this.cboStrike.Items.Count > 0;
-                if (flag3)
+                if (this.cboStrike.Items.Count > 0)
                 {
                     this.cboStrike.SelectedIndex = 0;
                 }
@@ -198,8 +192,7 @@ namespace M4.Forms
         /// </summary>
         private void PopulateExpiry()
         {
-            bool flag = this.cboSymbol.Text == "";
-            if (!flag)
+            if (this.cboSymbol.Text != "")
             {
                 this.cboExpiry.Items.Clear();
                 string key = string.Concat(new string[]
@@ -212,14 +205,12 @@ namespace M4.Forms
                     "_",
                     this.cboSymbol.Text
                 });
-                bool flag2 = this._main.Expiry.ContainsKey(key);
-                if (flag2)
+                if (this._main.Expiry.ContainsKey(key))
                 {
                     this.cboExpiry.Items.AddRange(this._main.Expiry[this.cboExng.Text + "_" + this.cboNormOrSpread.Text + "_" + this.cboInstName.Text + "_" + this.cboSymbol.Text].ToArray());
                 }
                 this.cboExpiry.ResetText();
-                bool flag3 = this.cboExpiry.Items.Count > 0;
-                if (flag3)
+                if (this.cboExpiry.Items.Count > 0)
                 {
                     this.cboExpiry.SelectedIndex = 0;
                 }
@@ -241,21 +232,18 @@ namespace M4.Forms
             this.cboType.SelectedText = "CE";
             this.cboInstName.Items.Clear();
             this.cboSymbol.Items.Clear();
-            bool flag = this._main.InstName.ContainsKey(this.cboExng.Text + "_" + this.cboNormOrSpread.Text);
-            if (flag)
+            if (this._main.InstName.ContainsKey(this.cboExng.Text + "_" + this.cboNormOrSpread.Text))
             {
                 this.cboInstName.Items.AddRange(this._main.InstName[this.cboExng.Text + "_" + this.cboNormOrSpread.Text].ToArray());
             }
             // For NSE and BSE nothing is selected when "EQ" is absent from the list.
-            bool flag2 = this.cboExng.Text == "NSE" || this.cboExng.Text == "BSE";
-            if (flag2)
+            if (this.cboExng.Text == "NSE" || this.cboExng.Text == "BSE")
             {
                 this.cboInstName.SelectedItem = "EQ";
             }
             else
             {
-                bool flag3 = this.cboInstName.Items.Count > 0;
-                if (flag3)
+                if (this.cboInstName.Items.Count > 0)
                 {
                     this.cboInstName.SelectedIndex = 0;
                 }
@@ -269,8 +257,7 @@ namespace M4.Forms
         private void PopulateNormOrSpreadCombobox()
         {
             this.cboNormOrSpread.Items.Clear();
-            bool flag = this._main.NormOrSpread.ContainsKey(this.cboExng.Text);
-            if (flag)
+            if (this._main.NormOrSpread.ContainsKey(this.cboExng.Text))
             {
                 this.cboNormOrSpread.Items.AddRange(this._main.NormOrSpread[this.cboExng.Text].ToArray());
             }
@@ -283,8 +270,7 @@ namespace M4.Forms
         /// </summary>
         private void FillTrdSymbolComboBox()
         {
-            bool flag = this.cboSymbol.Text == null || this.cboSymbol.Text.Trim() == "";
-            if (!flag)
+            if (!(this.cboSymbol.Text == null || this.cboSymbol.Text.Trim() == ""))
             {
                 this.cboTrdSymbol.Items.Clear();
                 string key = string.Concat(new string[]
@@ -297,18 +283,15 @@ namespace M4.Forms
                     "_",
                     this.cboSymbol.Text
                 });
-                bool flag2 = this._main.TrdSymbols.ContainsKey(key);
-                if (flag2)
+                if (this._main.TrdSymbols.ContainsKey(key))
                 {
                     this.cboTrdSymbol.Items.AddRange(this._main.TrdSymbols[this.cboExng.Text + "_" + this.cboNormOrSpread.Text + "_" + this.cboInstName.Text + "_" + this.cboSymbol.Text].ToArray());
                 }
-                bool flag3 = this.cboTrdSymbol.Items.Count > 0;
-                if (flag3)
+                if (this.cboTrdSymbol.Items.Count > 0)
                 {
                     this.cboTrdSymbol.SelectedIndex = 0;
                 }
-                bool flag4 = this.cboInstName.Text.StartsWith("FUT") || this.cboInstName.Text.StartsWith("OPT");
-                if (flag4)
+                if (this.cboInstName.Text.StartsWith("FUT") || this.cboInstName.Text.StartsWith("OPT"))
                 {
                     this.PopulateExpiry();
                 }
@@ -336,22 +319,18 @@ namespace M4.Forms
 
         private void cboExng_SelectedIndexChanged(object sender, EventArgs e)
         {
-            bool flag = string.IsNullOrEmpty(this.cboExng.Text);
-            if (!flag)
+            if (!string.IsNullOrEmpty(this.cboExng.Text))
             {
                 // Setting cboNormOrSpread.SelectedIndex below fires both its TextChanged and
                 // SelectedIndexChanged handlers, and each of them rebuilds the instrument list.
                 this.cboNormOrSpread.Items.Clear();
                 this.ClearAndDisablecbs();
-                bool flag2 = this._main == null;
-                if (!flag2)
+                if (this._main != null)
                 {
-                    bool flag3 = this._main.NormOrSpread.ContainsKey(this.cboExng.Text);
-                    if (flag3)
+                    if (this._main.NormOrSpread.ContainsKey(this.cboExng.Text))
                     {
                         this.cboNormOrSpread.Items.AddRange(this._main.NormOrSpread[this.cboExng.Text].ToArray());
-                        bool flag4 = this.cboNormOrSpread.Items.Count > 0;
-                        if (flag4)
+                        if (this.cboNormOrSpread.Items.Count > 0)
                         {
                             this.cboNormOrSpread.Enabled = true;
                             this.cboNormOrSpread.SelectedIndex = 0;
@@ -367,8 +346,7 @@ namespace M4.Forms
         /// </summary>
         private void cboInstName_SelectedIndexChanged(object sender, EventArgs e)
         {
-            bool flag = string.IsNullOrEmpty(this.cboInstName.Text);
-            if (!flag)
+            if (!string.IsNullOrEmpty(this.cboInstName.Text))
             {
                 this.cboSymbol.Items.Clear();
                 this.cboExpiry.Items.Clear();
@@ -377,12 +355,10 @@ namespace M4.Forms
                 this.cboStrike.Enabled = false;
                 this.cboType.Enabled = false;
                 string key = this.cboExng.Text + "_" + this.cboNormOrSpread.Text + "_" + this.cboInstName.Text;
-                bool flag2 = this._main.Symbols.ContainsKey(key);
-                if (flag2)
+                if (this._main.Symbols.ContainsKey(key))
                 {
                     this.cboSymbol.Items.AddRange(this._main.Symbols[key].ToArray());
-                    bool flag3 = this.cboSymbol.Items.Count > 0;
-                    if (flag3)
+                    if (this.cboSymbol.Items.Count > 0)
                     {
                         this.cboSymbol.Enabled = true;
                         // Selecting the first symbol runs cboSymbol_SelectedIndexChanged, which
@@ -391,8 +367,7 @@ namespace M4.Forms
                         this.cboSymbol.SelectedIndex = 0;
                     }
                 }
-                bool flag4 = this.cboInstName.Text.Contains("OPT") || this.cboInstName.Text.Contains("IO") || this.cboInstName.Text.Contains("SO");
-                if (flag4)
+                if (this.cboInstName.Text.Contains("OPT") || this.cboInstName.Text.Contains("IO") || this.cboInstName.Text.Contains("SO"))
                 {
                     this.cboStrike.Enabled = true;
                     this.cboType.Enabled = true;
@@ -403,8 +378,7 @@ namespace M4.Forms
                 }
                 else
                 {
-                    bool flag5 = this.cboInstName.Text.Contains("FUT") || this.cboInstName.Text.Contains("IF") || this.cboInstName.Text.Contains("SF");
-                    if (flag5)
+                    if (this.cboInstName.Text.Contains("FUT") || this.cboInstName.Text.Contains("IF") || this.cboInstName.Text.Contains("SF"))
                     {
                         this.cboStrike.Enabled = false;
                         this.cboType.Enabled = false;
@@ -412,8 +386,7 @@ namespace M4.Forms
                     }
                     else
                     {
-                        bool flag6 = this.cboInstName.Text.Contains("INDICES");
-                        if (flag6)
+                        if (this.cboInstName.Text.Contains("INDICES"))
                         {
                             this.cboStrike.Enabled = false;
                             this.cboExpiry.Enabled = false;
@@ -421,8 +394,7 @@ namespace M4.Forms
                         }
                         else
                         {
-                            bool flag7 = this.cboInstName.Text.Contains("UND");
-                            if (flag7)
+                            if (this.cboInstName.Text.Contains("UND"))
                             {
                                 this.cboStrike.Enabled = false;
                                 this.cboType.Enabled = false;
@@ -436,8 +408,7 @@ namespace M4.Forms
 
         private void cboSymbol_SelectedIndexChanged(object sender, EventArgs e)
         {
-            bool flag = string.IsNullOrEmpty(this.cboSymbol.Text);
-            if (!flag)
+            if (!string.IsNullOrEmpty(this.cboSymbol.Text))
             {
                 this.cboTrdSymbol.Items.Clear();
                 this.cboExpiry.Items.Clear();
@@ -445,28 +416,23 @@ namespace M4.Forms
                 // Key format is Exchange_Segment_Instrument_Symbol. Trading symbols and expiries
                 // are both stored under this same key.
                 string key = this.cboExng.Text + "_" + this.cboNormOrSpread.Text + "_" + this.cboInstName.Text + "_" + this.cboSymbol.Text;
-                bool flag2 = this._main.TrdSymbols.ContainsKey(key);
-                if (flag2)
+                if (this._main.TrdSymbols.ContainsKey(key))
                 {
                     this.cboTrdSymbol.Items.AddRange(this._main.TrdSymbols[key].ToArray());
                 }
-                bool flag3 = this.cboTrdSymbol.Items.Count > 0;
-                if (flag3)
+                if (this.cboTrdSymbol.Items.Count > 0)
                 {
                     this.cboTrdSymbol.Enabled = true;
                     this.cboTrdSymbol.SelectedIndex = 0;
                 }
-                bool flag4 = this._main.Expiry.ContainsKey(key);
-                if (flag4)
+                if (this._main.Expiry.ContainsKey(key))
                 {
                     // Expiries are loaded only for instruments whose name contains "OPT" or "FUT".
                     // For other instruments cboExpiry stays empty even when Expiry holds the key.
-                    bool flag5 = this.cboInstName.Text.Contains("OPT") || this.cboInstName.Text.Contains("FUT");
-                    if (flag5)
+                    if (this.cboInstName.Text.Contains("OPT") || this.cboInstName.Text.Contains("FUT"))
                     {
                         this.cboExpiry.Items.AddRange(this._main.Expiry[key].ToArray());
-                        bool flag6 = this.cboExpiry.Items.Count > 0;
-                        if (flag6)
+                        if (this.cboExpiry.Items.Count > 0)
                         {
                             this.cboExpiry.Enabled = true;
                             // Selecting the first expiry runs cboExpiry_SelectedIndexChanged,
@@ -480,11 +446,9 @@ namespace M4.Forms
 
         private void cboExpiry_SelectedIndexChanged(object sender, EventArgs e)
         {
-            bool flag = string.IsNullOrEmpty(this.cboExpiry.Text);
-            if (!flag)
+            if (!string.IsNullOrEmpty(this.cboExpiry.Text))
             {
-                bool flag2 = this.cboInstName.Text.Contains("OPT");
-                if (flag2)
+                if (this.cboInstName.Text.Contains("OPT"))
                 {
                     this.cboStrike.Items.Clear();
                     string key = string.Concat(new string[]
@@ -502,8 +466,7 @@ namespace M4.Forms
                     // Strike must contain this key; unlike the populate methods, the indexer here
                     // throws KeyNotFoundException when the key is absent.
                     this.cboStrike.Items.AddRange(this._main.Strike[key].ToArray());
-                    bool flag3 = this.cboStrike.Items.Count > 0;
-                    if (flag3)
+                    if (this.cboStrike.Items.Count > 0)
                     {
                         this.cboStrike.Enabled = true;
                         this.cboStrike.SelectedIndex = 0;
@@ -516,13 +479,11 @@ namespace M4.Forms
                 // future name is built as "ABC24MARFUT".
                 string oldValue = this.cboExpiry.Text.Substring(2, 3);
                 string text = this.cboExpiry.Text.Substring(5, 2);
-                bool flag4 = this.cboInstName.Text.Contains("FUT");
-                if (flag4)
+                if (this.cboInstName.Text.Contains("FUT"))
                 {
                     string text2 = this.cboSymbol.Text + text + oldValue + "FUT";
                     text2 = text2.ToUpper();
-                    bool flag5 = this.cboTrdSymbol.Items.Contains(text2);
-                    if (flag5)
+                    if (this.cboTrdSymbol.Items.Contains(text2))
                     {
                         this.cboTrdSymbol.Text = text2;
                     }
@@ -561,14 +522,12 @@ namespace M4.Forms
                 // dictionary keys are unique.
                 foreach (string current in trdSymbols.Keys)
                 {
-                    bool flag = current == key;
-                    if (flag)
+                    if (current == key)
                     {
                         this.cboTrdSymbol.Items.AddRange(trdSymbols[key].ToArray());
                     }
                 }
-                bool flag2 = this.cboTrdSymbol.Items.Count > 0;
-                if (flag2)
+                if (this.cboTrdSymbol.Items.Count > 0)
                 {
                     this.cboTrdSymbol.SelectedIndex = 0;
                 }
@@ -605,14 +564,12 @@ namespace M4.Forms
                 Dictionary<string, List<string>> trdSymbols = this._main.TrdSymbols;
                 foreach (string current in trdSymbols.Keys)
                 {
-                    bool flag = current == key;
-                    if (flag)
+                    if (current == key)
                     {
                         this.cboTrdSymbol.Items.AddRange(trdSymbols[key].ToArray());
                     }
                 }
-                bool flag2 = this.cboTrdSymbol.Items.Count > 0;
-                if (flag2)
+                if (this.cboTrdSymbol.Items.Count > 0)
                 {
                     this.cboTrdSymbol.SelectedIndex = 0;
                 }
@@ -636,8 +593,7 @@ namespace M4.Forms
             string text2 = this.cboExpiry.Text.Substring(this.cboExpiry.Text.Length - 2, 2) + text;
             foreach (string text3 in this.cboTrdSymbol.Items)
             {
-                bool flag = text3.Length <= 21 && text3.Contains((text2 + this.cboStrike.Text).ToUpper()) && text3.Substring(text3.Length - 2).Equals(this.cboType.Text.ToUpper());
-                if (flag)
+                if (text3.Length <= 21 && text3.Contains((text2 + this.cboStrike.Text).ToUpper()) && text3.Substring(text3.Length - 2).Equals(this.cboType.Text.ToUpper()))
                 {
                     this.cboTrdSymbol.SelectedItem = text3;
                     break;
@@ -658,9 +614,8 @@ namespace M4.Forms
             int day = dateTime.Day;
             int month = dateTime.Month;
             DateTime now = DateTime.Now;
-            bool flag = now.Month != month;
             int result;
-            if (flag)
+            if (now.Month != month)
             {
                 result = 5;
             }
@@ -670,8 +625,7 @@ namespace M4.Forms
                 for (int i = 0; i < day; i++)
                 {
                     DateTime dateTime2 = new DateTime(now.Year, now.Month, i + 1);
-                    bool flag2 = dateTime2.DayOfWeek == DayOfWeek.Thursday;
-                    if (flag2)
+                    if (dateTime2.DayOfWeek == DayOfWeek.Thursday)
                     {
                         num++;
                     }
@@ -683,8 +637,7 @@ namespace M4.Forms
 
         private void cboSymbol_KeyPress(object sender, KeyPressEventArgs e)
         {
-            bool flag = !(sender is ComboBox);
-            if (!flag)
+            if (sender is ComboBox)
             {
                 this.AutoSearch(sender as ComboBox, e, false);
             }
@@ -698,24 +651,20 @@ namespace M4.Forms
         public void AutoSearch(ComboBox xcb, KeyPressEventArgs e, bool blnLimitToList)
         {
             string searchString = "";
-            bool flag = e.KeyChar == '\b';
-            if (flag)
+            if (e.KeyChar == '\b')
             {
                 // With the caret at position 0 or 1, backspace clears the whole text. The key is
                 // not marked handled, so default backspace processing still runs.
-                bool flag2 = xcb.SelectionStart <= 1;
-                if (flag2)
+                if (xcb.SelectionStart <= 1)
                 {
                     xcb.Text = "";
                 }
             }
             else
             {
-                bool flag3 = xcb.Text.Length >= xcb.SelectionStart && xcb.SelectionStart >= 0;
-                if (flag3)
+                if (xcb.Text.Length >= xcb.SelectionStart && xcb.SelectionStart >= 0)
                 {
-                    bool flag4 = xcb.SelectionLength == 0;
-                    if (flag4)
+                    if (xcb.SelectionLength == 0)
                     {
                         searchString = xcb.Text + e.KeyChar.ToString();
                     }
@@ -729,8 +678,7 @@ namespace M4.Forms
                     // FindString does a case-insensitive prefix match and returns -1 when no item
                     // starts with the string.
                     num = xcb.FindString(searchString);
-                    bool flag5 = num != -1;
-                    if (flag5)
+                    if (num != -1)
                     {
                         xcb.SelectedText = "";
                         xcb.SelectedIndex = num;
@@ -750,11 +698,9 @@ namespace M4.Forms
         {
             // Targets are checked in a fixed order: backtest, then alert, then chart. Without a
             // selected trading symbol the dialog stays open.
-            bool flag = this._BackTest != null;
-            if (flag)
+            if (this._BackTest != null)
             {
-                bool flag2 = this.cboTrdSymbol.SelectedItem == null;
-                if (!flag2)
+                if (this.cboTrdSymbol.SelectedItem != null)
                 {
                     this._BackTest.txtSymbol.Clear();
                     this._BackTest.txtExchange.Text = this.cboExng.SelectedItem.ToString();
@@ -765,11 +711,9 @@ namespace M4.Forms
             }
             else
             {
-                bool flag3 = this._alerts != null;
-                if (flag3)
+                if (this._alerts != null)
                 {
-                    bool flag4 = this.cboTrdSymbol.SelectedItem == null;
-                    if (!flag4)
+                    if (this.cboTrdSymbol.SelectedItem != null)
                     {
                         this._alerts.txtSymbol.Clear();
                         this._alerts.ExchangeTextBox.Text = this.cboExng.SelectedItem.ToString();
@@ -777,8 +721,7 @@ namespace M4.Forms
                         this._alerts.btnAlertSelectSymbol.Text = this._alerts.txtSymbol.Text.Trim();
                         // Derivative exchanges (MCX, NFO, BFO, CDS) get MIS and NRML; all other
                         // exchanges get MIS and CNC. MIS is preselected in both cases.
-                        bool flag5 = this.cboExng.SelectedItem.ToString().Contains("MCX") || this.cboExng.SelectedItem.ToString().Contains("NFO") || this.cboExng.SelectedItem.ToString().Contains("BFO") || this.cboExng.SelectedItem.ToString().Contains("CDS");
-                        if (flag5)
+                        if (this.cboExng.SelectedItem.ToString().Contains("MCX") || this.cboExng.SelectedItem.ToString().Contains("NFO") || this.cboExng.SelectedItem.ToString().Contains("BFO") || this.cboExng.SelectedItem.ToString().Contains("CDS"))
                         {
                             this._alerts.ProdTypeCb.Items.Clear();
                             this._alerts.ProdTypeCb.Items.Add("MIS");
@@ -797,8 +740,7 @@ namespace M4.Forms
                 }
                 else
                 {
-                    bool flag6 = this.CtlChart != null;
-                    if (flag6)
+                    if (this.CtlChart != null)
                     {
                         // Splitting with an empty separator array splits on whitespace. Token 0 is
                         // the symbol now charted, the last token is the interval unit and the one
@@ -809,8 +751,7 @@ namespace M4.Forms
                         // Read before any of the switch steps run. This value is the one later
                         // passed to ApplyTemplateMtFnViewScrip.
                         Contract contract = this.CtlChart._contract;
-                        bool flag7 = this.CtlChart._contract.StrSeries == "INDEX";
-                        if (flag7)
+                        if (this.CtlChart._contract.StrSeries == "INDEX")
                         {
                             // The title is split on whitespace, so its first token can never
                             // contain a space. Stripping whitespace from an index name lets the
@@ -819,16 +760,14 @@ namespace M4.Forms
                         }
                         // Picking the symbol already charted shows a warning and leaves the chart
                         // untouched.
-                        bool flag8 = intervalstr[0] == text;
-                        if (flag8)
+                        if (intervalstr[0] == text)
                         {
                             MessageBox.Show("You are fetching the same scrip.", Global.AppName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             this.cboSymbol.Select();
                         }
                         else
                         {
-                            bool flag20 = this.cboTrdSymbol.SelectedItem == null;
-                            if (flag20)
+                            if (this.cboTrdSymbol.SelectedItem == null)
                             {
                                 return;
                             }
@@ -843,8 +782,7 @@ namespace M4.Forms
                             this.CtlChart.CheckDaySepnPivot();
                             // The template is saved while the old indicators and drawings still
                             // exist. That is why it comes before the line lists are cleared.
-                            bool flag9 = this.CtlChart.addedIndicatorMap.Count != 0 || this.CtlChart.StockChartX1.GetObjectEndRecord(ObjectType.Trendline, "key") > 0;
-                            if (flag9)
+                            if (this.CtlChart.addedIndicatorMap.Count != 0 || this.CtlChart.StockChartX1.GetObjectEndRecord(ObjectType.Trendline, "key") > 0)
                             {
                                 this._main.SaveTemplateMtFnViesScrip();
                                 this.CtlChart.m_horzLines.Clear();
@@ -855,15 +793,13 @@ namespace M4.Forms
                             // symbol. It must run before m_Symbol is overwritten below, or the
                             // watch and subscription removal would target the new symbol instead.
                             Contract contract2 = this.CtlChart.m_ctlData.ReturnContractGivenExcgAndTrdSymbol(this.CtlChart._contract.Exchange, this.CtlChart.m_Symbol);
-                            bool flag10 = contract2 != null;
-                            if (flag10)
+                            if (contract2 != null)
                             {
                                 string clsKey = contract2.Exchange + "_" + contract2.Token;
                                 this.CtlChart.m_ctlData.RemoveSymbolWatch(clsKey, this.CtlChart);
                                 this.CtlChart.m_ctlData.RemoveAllsubscriptionsChart(clsKey);
                             }
-                            bool flag11 = this.cboTrdSymbol.SelectedItem == null;
-                            if (!flag11)
+                            if (this.cboTrdSymbol.SelectedItem != null)
                             {
                                 this.CtlChart.exchange = this.cboExng.SelectedItem.ToString();
                                 this.CtlChart.m_Symbol = this.cboTrdSymbol.SelectedItem.ToString();
@@ -876,8 +812,7 @@ namespace M4.Forms
                                 // "Min", "Hour", "Daily" and so on. A title that matches none of
                                 // them leaves the previous periodicity, bar size and ChartDays
                                 // unchanged.
-                                bool flag12 = intervalstr.Contains("Min");
-                                if (flag12)
+                                if (intervalstr.Contains("Min"))
                                 {
                                     this.CtlChart.m_Periodicity = DataManager.Periodicity.Minutely;
                                     // The token before the unit must be an integer;
@@ -890,8 +825,7 @@ namespace M4.Forms
                                 }
                                 else
                                 {
-                                    bool flag13 = intervalstr.Contains("Hour");
-                                    if (flag13)
+                                    if (intervalstr.Contains("Hour"))
                                     {
                                         this.CtlChart.m_Periodicity = DataManager.Periodicity.Hourly;
                                         this.CtlChart.m_BarSize = Convert.ToInt32(intervalstr[intervalstr.Length - 2]);
@@ -899,8 +833,7 @@ namespace M4.Forms
                                     }
                                     else
                                     {
-                                        bool flag14 = intervalstr.Contains("Daily");
-                                        if (flag14)
+                                        if (intervalstr.Contains("Daily"))
                                         {
                                             this.CtlChart.m_Periodicity = DataManager.Periodicity.Daily;
                                             this.CtlChart.m_BarSize = 1;
@@ -908,8 +841,7 @@ namespace M4.Forms
                                         }
                                         else
                                         {
-                                            bool flag15 = intervalstr.Contains("Weekly");
-                                            if (flag15)
+                                            if (intervalstr.Contains("Weekly"))
                                             {
                                                 this.CtlChart.m_Periodicity = DataManager.Periodicity.Weekly;
                                                 this.CtlChart.m_BarSize = 1;
@@ -917,8 +849,7 @@ namespace M4.Forms
                                             }
                                             else
                                             {
-                                                bool flag16 = intervalstr.Contains("Monthly");
-                                                if (flag16)
+                                                if (intervalstr.Contains("Monthly"))
                                                 {
                                                     this.CtlChart.m_Periodicity = DataManager.Periodicity.Monthly;
                                                     this.CtlChart.m_BarSize = 1;
@@ -933,16 +864,14 @@ namespace M4.Forms
                                 // The reload, loading label and template steps run only when
                                 // CAsync is false. The dialog closes either way once a trading
                                 // symbol is selected.
-                                bool flag17 = !this.CtlChart.CAsync;
-                                if (flag17)
+                                if (!this.CtlChart.CAsync)
                                 {
                                     this.CtlChart.RealTimeUpdates = false;
                                     // Places the label at 90% of half the chart width, using
                                     // integer arithmetic. For a width of 1000 that is 500 - 50 =
                                     // 450.
                                     int num = this.CtlChart.StockChartX1.Width / 2 - 10 * (this.CtlChart.StockChartX1.Width / 2) / 100;
-                                    bool flag18 = this.CtlChart.m_Periodicity == DataManager.Periodicity.Daily || this.CtlChart.m_Periodicity == DataManager.Periodicity.Monthly || this.CtlChart.m_Periodicity == DataManager.Periodicity.Weekly;
-                                    if (flag18)
+                                    if (this.CtlChart.m_Periodicity == DataManager.Periodicity.Daily || this.CtlChart.m_Periodicity == DataManager.Periodicity.Monthly || this.CtlChart.m_Periodicity == DataManager.Periodicity.Weekly)
                                     {
                                         this.CtlChart.lblLoading.Text = "Requesting..." + this.CtlChart.m_Symbol + " " + intervalstr[intervalstr.Length - 1];
                                     }
@@ -978,8 +907,7 @@ namespace M4.Forms
                                         this.CtlChart.ToolbarMenuLocation();
                                     }
                                     this.CtlChart.TemplatePath();
-                                    bool flag19 = Directory.Exists(this._main.Pathdrawing) || this.CtlChart.StockChartX1.GetObjectEndRecord(ObjectType.Trendline, "key") > 0;
-                                    if (flag19)
+                                    if (Directory.Exists(this._main.Pathdrawing) || this.CtlChart.StockChartX1.GetObjectEndRecord(ObjectType.Trendline, "key") > 0)
                                     {
                                         this._main.ApplyTemplateMtFnViewScrip(contract);
                                     }
@@ -1038,25 +966,20 @@ namespace M4.Forms
         /// </summary>
         private void cboNormOrSpread_TextChanged(object sender, EventArgs e)
         {
-            bool flag = string.IsNullOrEmpty(this.cboExng.Text);
-            if (!flag)
+            if (!string.IsNullOrEmpty(this.cboExng.Text))
             {
                 this.ClearAndDisablecbs();
-                bool flag2 = this._main.InstName.ContainsKey(this.cboExng.Text + "_" + this.cboNormOrSpread.Text);
-                if (flag2)
+                if (this._main.InstName.ContainsKey(this.cboExng.Text + "_" + this.cboNormOrSpread.Text))
                 {
                     string[] array = this._main.InstName[this.cboExng.Text + "_" + this.cboNormOrSpread.Text].ToArray();
                     for (int i = 0; i < array.Length; i++)
                     {
                         string text = array[i];
-                        bool flag3 = !text.Equals("INDEX");
-                        if (flag3)
+                        if (!text.Equals("INDEX"))
                         {
-                            bool flag4 = this.cboExng.Text.Equals("MCX") && this.cboNormOrSpread.Text.Equals("NORMAL");
-                            if (flag4)
+                            if (this.cboExng.Text.Equals("MCX") && this.cboNormOrSpread.Text.Equals("NORMAL"))
                             {
-                                bool flag5 = text.StartsWith("FUT") || text.StartsWith("OPT");
-                                if (flag5)
+                                if (text.StartsWith("FUT") || text.StartsWith("OPT"))
                                 {
                                     this.cboInstName.Items.Add(text);
                                 }
@@ -1067,18 +990,15 @@ namespace M4.Forms
                             }
                         }
                     }
-                    bool flag6 = this.cboInstName.Items.Count > 0;
-                    if (flag6)
+                    if (this.cboInstName.Items.Count > 0)
                     {
                         this.cboInstName.Enabled = true;
                         // Compares against the enum member's name. For NSE, "EQ" is chosen only if
                         // present and nothing is chosen otherwise. Every other exchange takes the
                         // first item.
-                        bool flag7 = this.cboExng.Text == Obbetro.Exchange.NSE.ToString();
-                        if (flag7)
+                        if (this.cboExng.Text == Obbetro.Exchange.NSE.ToString())
                         {
-                            bool flag8 = this.cboInstName.Items.Contains("EQ");
-                            if (flag8)
+                            if (this.cboInstName.Items.Contains("EQ"))
                             {
                                 this.cboInstName.Text = "EQ";
                             }
@@ -1102,36 +1022,29 @@ namespace M4.Forms
             string trdsymbol = this._main.TradingSymbolTokenMapDictionary[this.cboExng.Text][this.cboTrdSymbol.Text];
             string text = this.cboExng.Text;
             Contract contract = null;
-            bool flag = this._main.ContractDictionary.ContainsKey(text) && this._main.ContractDictionary[text].ContainsKey(trdsymbol);
-            if (flag)
+            if (this._main.ContractDictionary.ContainsKey(text) && this._main.ContractDictionary[text].ContainsKey(trdsymbol))
             {
                 contract = this._main.ContractDictionary[text][trdsymbol];
             }
-            bool flag2 = contract == null;
-            if (!flag2)
+            if (contract != null)
             {
                 // Only futures and options carry an expiry, strike and type to sync back. Each
                 // field is set only when the contract's value already appears in that combo's
                 // list.
-                bool flag3 = !this.cboInstName.Text.Contains("FUT") && !this.cboInstName.Text.Contains("OPT");
-                if (!flag3)
+                if (this.cboInstName.Text.Contains("FUT") || this.cboInstName.Text.Contains("OPT"))
                 {
-                    bool flag4 = this.cboExpiry.Items.Contains(contract.StrExpiryDate);
-                    if (flag4)
+                    if (this.cboExpiry.Items.Contains(contract.StrExpiryDate))
                     {
                         this.cboExpiry.Text = contract.StrExpiryDate;
                     }
-                    bool flag5 = contract.StrInstType.Contains("OPT");
-                    if (flag5)
+                    if (contract.StrInstType.Contains("OPT"))
                     {
                         string text2 = contract.StrikePrice;
-                        bool flag6 = this.cboStrike.Items.Contains(text2);
-                        if (flag6)
+                        if (this.cboStrike.Items.Contains(text2))
                         {
                             this.cboStrike.Text = text2;
                         }
-                        bool flag7 = this.cboType.Items.Contains(contract.StrOptionType);
-                        if (flag7)
+                        if (this.cboType.Items.Contains(contract.StrOptionType))
                         {
                             this.cboType.Text = contract.StrOptionType;
                         }
