@@ -428,7 +428,7 @@ namespace M4.Forms
             // Window size and location are saved into settings so they can be restored on the next
             // open.
             Properties.Settings.Default.SnapQuoteSize = new System.Drawing.Size(this.Width, this.Height);
-            this.KeyDown -= new System.Windows.Forms.KeyEventHandler(frmOrder_KeyDown);
+            this.KeyDown -= new System.Windows.Forms.KeyEventHandler(frmSnapQuote_KeyDown);
             // Unsubscribing from the feed events stops the data API from calling into this form
             // after it is disposed.
             _main.DataApi.MarketDataUpdate -= CallBackObj_MarketDataUpdate;

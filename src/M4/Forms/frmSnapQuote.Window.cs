@@ -102,7 +102,7 @@ namespace M4.Forms {
             }
         }
 
-        private void frmOrder_KeyDown(object sender, KeyEventArgs e)
+        private void frmSnapQuote_KeyDown(object sender, KeyEventArgs e)
         {
             switch (e.KeyCode)
             {

@@ -160,7 +160,7 @@ namespace M4.Forms
             ContractData = contract;
 
             KeyPreview = true;
-            this.KeyDown += new KeyEventHandler(frmOrder_KeyDown);
+            this.KeyDown += new KeyEventHandler(frmSnapQuote_KeyDown);
             this.Owner = main;
             this._totalFillBuyQty = 0;
             this._totalFillSellQty = 0;
