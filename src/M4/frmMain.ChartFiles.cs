@@ -136,7 +136,7 @@ namespace M4
         /// ApplyTemplateMtFnViewScrip reads them back: MF_ files for a multiframe chart, else
         /// Template.sct and the SC_ files of the old contract.
         /// </summary>
-        internal void SaveTemplateMtFnViesScrip()
+        internal void SaveTemplateMtFnViewScrip()
         {
             if (m_ActiveChart == null || m_ActiveChart._contract == null)
                 return;

@@ -784,7 +784,7 @@ namespace M4.Forms
                             // exist. That is why it comes before the line lists are cleared.
                             if (this.CtlChart.addedIndicatorMap.Count != 0 || this.CtlChart.StockChartX1.GetObjectEndRecord(ObjectType.Trendline, "key") > 0)
                             {
-                                this._main.SaveTemplateMtFnViesScrip();
+                                this._main.SaveTemplateMtFnViewScrip();
                                 this.CtlChart.m_horzLines.Clear();
                                 this.CtlChart.m_vertLines.Clear();
                             }
