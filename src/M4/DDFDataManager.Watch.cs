@@ -225,7 +225,7 @@ namespace M4
                 // symbols.
                 if (ExngToken[i].Contains("space"))
                 {
-                    AddGridRecord(ExngToken[i].ToString(), (Contract)null, i);
+                    AddGridRecord(ExngToken[i].ToString(), null, i);
                     continue;
                 }
                 // The shared count is raised here, so ZenberixWatch below finds the key already

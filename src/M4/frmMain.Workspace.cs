@@ -169,7 +169,7 @@ namespace M4
                 var oldfilesPath = _defaultWorkSpaceNames.Select(file => new { file, oldfilepath = file.Split('\\', '/') }).Where(a => !newDefaultworkspacelist.Contains(a.oldfilepath[a.oldfilepath.Length - 1])).Select(a => a.file);
                 foreach (var file in oldfilesPath)
                 {
-                    File.Delete((string)file);
+                    File.Delete(file);
                 }
                 SaveLayout();
             }
@@ -181,7 +181,7 @@ namespace M4
                 var oldfilesPath = _defaultWorkSpaceNames.Select(file => new { file, oldfilepath = file.Split('\\', '/') }).Select(e => new { a = e, oldfilename = e.oldfilepath[e.oldfilepath.Length - 1] }).Where(a => a.oldfilename != "default.workspace").Select(a => a.a.file);
                 foreach (var file in oldfilesPath)
                 {
-                    File.Delete((string)file);
+                    File.Delete(file);
                 }
                 if (File.Exists("Layout"))
                     Clearlayout();

@@ -1001,7 +1001,7 @@ namespace M4.Forms
                 decimal temptext = (decimal)tickSize;
                 // The remainder is taken before the switch so both arrow keys snap an off-tick
                 // price onto the tick grid. Example: tick 0.05, price 100.12, remainder 0.02.
-                decimal remain = txtprice % (decimal)temptext;
+                decimal remain = txtprice % temptext;
 
                 switch (e.KeyCode)
                 {

@@ -469,7 +469,7 @@ namespace M4.Forms
 				priceValue = Convert.ToDouble(this.txtPrice.Text);
 				PriceObj.HighPriceRange = ContractObj.Hpr;
 				PriceObj.LowPriceRange = ContractObj.Lpr;
-				double tickSize = (double)ContractObj.LTickSize;
+				double tickSize = ContractObj.LTickSize;
 				if (txtPrice.Enabled == true)
 				{
 					// This write changes the contract object itself: a multiplier that is 0 or

@@ -174,7 +174,7 @@ namespace M4.Forms
                     {
                         // Price and PrevClose are both raw scaled values, so the divisor cancels
                         // out. For example, Price 10500 and PrevClose 10000 give 5.00 percent.
-                        PerChangelbl.Text = "%Change: " + String.Format(snap.DivFormat, Math.Round(((((double)snap.Price - snap.PrevClose) / snap.PrevClose) * 100), snap.Precision));
+                        PerChangelbl.Text = "%Change: " + String.Format(snap.DivFormat, Math.Round((((snap.Price - snap.PrevClose) / snap.PrevClose) * 100), snap.Precision));
                         lastchange = PerChangelbl.Text;
                     }
 
@@ -270,7 +270,7 @@ namespace M4.Forms
                     this.percChangeValueLabel.Text = lastchange;
                     if (Math.Abs(snap.PrevClose - 0) > 0.0001)
                     {
-                        this.percChangeValueLabel.Text = String.Format(snap.DivFormat, Math.Round(((((double)snap.Price - snap.PrevClose) / snap.PrevClose) * 100), snap.Precision));
+                        this.percChangeValueLabel.Text = String.Format(snap.DivFormat, Math.Round((((snap.Price - snap.PrevClose) / snap.PrevClose) * 100), snap.Precision));
                         lastchange = percChangeValueLabel.Text;
                     }
 
@@ -308,7 +308,7 @@ namespace M4.Forms
                     if (snap.CurrentOpenInterest > 0 &&
                         this.LastOpenInterest > 0
                         && this.LastOpenInterest != snap.CurrentOpenInterest)
-                        this.percChangeOpnIntLabel.Text = "% Change Open Interest:  " + Math.Round((((double)(snap.CurrentOpenInterest - this.LastOpenInterest)) / this.LastOpenInterest) * 100, 4);
+                        this.percChangeOpnIntLabel.Text = "% Change Open Interest:  " + Math.Round(((snap.CurrentOpenInterest - this.LastOpenInterest) / this.LastOpenInterest) * 100, 4);
 
 
                     if (snap.CurrentOpenInterest > 0)

@@ -283,7 +283,7 @@ namespace M4.Forms {
             if (this._prevSymbol != "" && this._prevExchange != "" && int.TryParse(this._prevSymbol, out var intToken))
             {
                 var prevToken = new List<Tuple<int, int>>();
-                prevToken.Add(Tuple.Create((int) Global.ExchangeCodeMap[this._prevExchange], Convert.ToInt32(intToken)));
+                prevToken.Add(Tuple.Create(Global.ExchangeCodeMap[this._prevExchange], intToken));
                 api.Broadcaster.MarketDataSource.UnSubSnapQuoteFeed(prevToken);
                 api.Broadcaster.MarketDataSource.UnSubMktPriceFeed(prevToken);
             }
@@ -294,7 +294,7 @@ namespace M4.Forms {
             if (objContractData.StrSeries != "INDEX" && int.TryParse(objContractData.Token, out var intToken2))
             {
                 var optUnd = new List<Tuple<int, int>>();
-                optUnd.Add(Tuple.Create((int) Global.ExchangeCodeMap[objContractData.Exchange], Convert.ToInt32(objContractData.Token)));
+                optUnd.Add(Tuple.Create(Global.ExchangeCodeMap[objContractData.Exchange], Convert.ToInt32(objContractData.Token)));
                 api.Broadcaster.MarketDataSource.SubscribeSnapQuoteFeed(optUnd);
                 api.Broadcaster.MarketDataSource.SubscribeMktPriceFeed(optUnd, false);
             }

@@ -616,7 +616,7 @@ tradeBookDataGrid.SelectedRows.Cast<DataGridViewRow>().Select(row => Convert.ToS
             if (!(M4.Properties.Settings.Default.LastPositionSnapQuote.IsEmpty))
             {
                 frmSnapQuote.StartPosition = FormStartPosition.Manual;
-                frmSnapQuote.Location = (System.Drawing.Point)M4.Properties.Settings.Default.LastPositionSnapQuote;
+                frmSnapQuote.Location = M4.Properties.Settings.Default.LastPositionSnapQuote;
             }
             frmSnapQuote.Show();
             frmSnapQuote.cboSymbol.Focus();
