@@ -86,8 +86,7 @@ namespace M4
 							count = dataGridViewRow1.Index;
 						}
 					}
-					DataGridViewRow dataGridViewRow2 = new DataGridViewRow();
-					this.dgvPrices.Rows.Insert(count, dataGridViewRow2);
+					this.dgvPrices.Rows.Insert(count, new DataGridViewRow());
 					if (pu == null)
 					{
 						this.dgvPrices.Rows[count].Cells["Token"].Value = string.Concat("space",count);
@@ -143,11 +142,9 @@ namespace M4
 							this.dgvPrices.Rows[count].Cells["OptionType"].Value = contract.StrOptionType;
 							this.dgvPrices.Rows[count].Cells["SeriesExpiry"].Value = pu.SeriesExpiry;
 							DataGridViewCell item = this.dgvPrices.Rows[count].Cells["StrikePrice"];
-							double? strikePrice = pu.StrikePrice;
-							double num = 0;
 							// The strike is blank when it is null or exactly 0; any other value is
 							// formatted from the contract's strike, not the update's.
-							item.Value = (strikePrice.GetValueOrDefault() == num ? strikePrice.HasValue : false) || pu.StrikePrice == null ? "" : string.Format(pu.DivFormat, contract.StrikePrice);
+							item.Value = pu.StrikePrice == 0 || pu.StrikePrice == null ? "" : string.Format(pu.DivFormat, contract.StrikePrice);
 							this.dgvPrices.Rows[count].Cells["InstrumentName"].Value = pu.InstrumentName;
 							if (pu.Exchange != null && Global.ExchangeMap.ContainsKey(pu.Exchange))
 							{
@@ -438,7 +435,6 @@ namespace M4
 			if (!fileInfo.Exists)
 			{
 				this.ReadSavedContractAndUpdateUi(str, exchange, false);
-				string str1 = string.Concat(DateTime.Now, " : Read Contract for Exchange ", exchange);
 				this.PopulateDictionariesForExchange(exchange);
 			}
 		}

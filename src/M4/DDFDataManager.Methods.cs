@@ -771,8 +771,7 @@ namespace M4
 
         {
 
-            string exng = exchange;
-            cboExng.SelectedItem = exng;
+            cboExng.SelectedItem = exchange;
             if (cboNormOrSpread.Enabled)
                 cboNormOrSpread.SelectedItem = normalOrSpread;
             if (cboInstName.Enabled)

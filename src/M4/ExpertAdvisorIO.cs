@@ -80,8 +80,7 @@ namespace M4
 					if (ren[i].StartsWith("Expert Advisor: "))
 					{
 						ea = new ExpertAdvisor();
-						string nm = ren[i].Replace("Expert Advisor: ", "");
-						ea.Name = nm;
+						ea.Name = ren[i].Replace("Expert Advisor: ", "");
 						if (ea != null)
 							ret[ea.Name] = ea; // always keep lastest!
 					}
@@ -97,8 +96,7 @@ namespace M4
 					if (repr[i].StartsWith("Expert Advisor: "))
 					{
 						ea = new ExpertAdvisor();
-						string nm = repr[i].Replace("Expert Advisor: ", "");
-						ea.Name = nm;
+						ea.Name = repr[i].Replace("Expert Advisor: ", "");
 						ea.License = "Public";
 						if (ea != null)
 							ret[ea.Name] = ea; // always keep lastest!

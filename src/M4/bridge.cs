@@ -390,8 +390,7 @@ namespace M4
             pibdg_debug = 0;
             try
             {
-                string environmentVariable = Environment.GetEnvironmentVariable("SRV_DEBUG");
-                pibdg_debug = Convert.ToInt32(environmentVariable);
+                pibdg_debug = Convert.ToInt32(Environment.GetEnvironmentVariable("SRV_DEBUG"));
             }
             catch (Exception)
             {
@@ -634,7 +633,7 @@ namespace M4
                                 Marshal.FreeHGlobal(Buffer);
 
                                 UTF8Encoding utf8 = new UTF8Encoding();
-                                Order orderO = new Order
+                                orderObj = new Order
                                 {
                                     OrderId = Encoding.UTF8.GetString(utf8.GetBytes(myStruct._OrderID)).Split('\0')[0],
                                     Exchange = Encoding.UTF8.GetString(utf8.GetBytes(myStruct._Exchange)).Split('\0')[0],
@@ -650,7 +649,6 @@ namespace M4
                                     AccountId = Encoding.UTF8.GetString(utf8.GetBytes(myStruct._ClientCode)).Split('\0')[0],
                                     Validity = Encoding.UTF8.GetString(utf8.GetBytes(myStruct._Validity)).Split('\0')[0]
                                 };
-                                orderObj = orderO;
                                 bool validorder = true;
 
                                 while (orderObj.OrderId.Length > 30)

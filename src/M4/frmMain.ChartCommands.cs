@@ -287,8 +287,7 @@ namespace M4
 			// Takes the file name from the last segment after '\' or '/'. For example, "C:\T\my.sct"
 			// gives "my.sct".
 			var t = _templateName.Split('\\', '/');
-			var strLastValue = t.Length - 1;
-			var filePath = Application.StartupPath + @"\Res\Data\Draw\" + t[strLastValue];
+			var filePath = Application.StartupPath + @"\Res\Data\Draw\" + t[t.Length - 1];
 			if ((sTemplateFiles.Count > 0))
 			{
 				m_ActiveChart.StockChartX1.LoadGeneralTemplate(_templateName);

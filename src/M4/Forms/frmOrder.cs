@@ -207,8 +207,7 @@ namespace M4.Forms
         /// </summary>
         private frmOrder(DDFDataManager ctlData)
         {
-            var executionType = DataFeed.ExecutionType.REGULAR;
-            ExecType = executionType.ToString();
+            ExecType = DataFeed.ExecutionType.REGULAR.ToString();
             _enabled = new Dictionary<string, bool>();
             // Keeps a handle to the feed API built from the configured data and feed servers.
             api1 = ObbetroApi.Instance(Global.data_server, Global.feed_server);

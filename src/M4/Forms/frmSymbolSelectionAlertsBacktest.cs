@@ -63,8 +63,7 @@ namespace M4.Forms
             this._BackTest = backTest;
             this.InitializeComponent();
             FileInfo fileInfo = new FileInfo(Global.IconPath);
-            bool exists = fileInfo.Exists;
-            if (exists)
+            if (fileInfo.Exists)
             {
                 this.Icon = Icon.ExtractAssociatedIcon(Global.IconPath);
             }
@@ -96,8 +95,7 @@ namespace M4.Forms
             this._main = main;
             this.InitializeComponent();
             FileInfo fileInfo = new FileInfo(Global.IconPath);
-            bool exists = fileInfo.Exists;
-            if (exists)
+            if (fileInfo.Exists)
             {
                 this.Icon = Icon.ExtractAssociatedIcon(Global.IconPath);
             }
@@ -124,8 +122,7 @@ namespace M4.Forms
             this._main = frmMain;
             this.InitializeComponent();
             FileInfo fileInfo = new FileInfo(Global.IconPath);
-            bool exists = fileInfo.Exists;
-            if (exists)
+            if (fileInfo.Exists)
             {
                 this.Icon = Icon.ExtractAssociatedIcon(Global.IconPath);
             }
@@ -674,14 +671,13 @@ namespace M4.Forms
                         // typed key replaces the highlighted remainder.
                         searchString = xcb.Text.Substring(0, xcb.SelectionStart) + e.KeyChar.ToString();
                     }
-                    int num = -1;
                     // FindString does a case-insensitive prefix match and returns -1 when no item
                     // starts with the string.
-                    num = xcb.FindString(searchString);
-                    if (num != -1)
+                    int index = xcb.FindString(searchString);
+                    if (index != -1)
                     {
                         xcb.SelectedText = "";
-                        xcb.SelectedIndex = num;
+                        xcb.SelectedIndex = index;
                         xcb.SelectionStart = searchString.Length;
                         xcb.SelectionLength = xcb.Text.Length;
                         e.Handled = true;
@@ -900,8 +896,7 @@ namespace M4.Forms
                                     this._main.ShowStatus("");
                                     this.RestoreChartSettings();
                                     this.CtlChart.ChangeChartName();
-                                    bool floatingToolbar = this._main.AppSettings.ChartColorSettings.FloatingToolbar;
-                                    if (floatingToolbar)
+                                    if (this._main.AppSettings.ChartColorSettings.FloatingToolbar)
                                     {
                                         this.CtlChart.ToolbarChartMenu.Location = new Point(5, 20);
                                         this.CtlChart.ToolbarMenuLocation();
@@ -929,8 +924,7 @@ namespace M4.Forms
         private void RestoreChartSettings()
         {
             this.CtlChart.EnableDefTemp = this._main.AppSettings.ChartColorSettings.DefaultTemplate;
-            bool enableDefTemp = this.CtlChart.EnableDefTemp;
-            if (enableDefTemp)
+            if (this.CtlChart.EnableDefTemp)
             {
                 this.CtlChart.ApplyTemplate();
                 this._main.UpdateStyle(true);

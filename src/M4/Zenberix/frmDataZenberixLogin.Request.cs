@@ -25,9 +25,7 @@ namespace M4.Zenberix
 				Settings.Default.Username = this.txtUsername.Text.Trim();
 				UserProfile.LoginId = Settings.Default.Username;
 				Settings.Default.Password = this.txtPassword.Text.Trim();
-				var loginTask = obbetroApi.LoginAsync(Settings.Default.Username, Settings.Default.Password, "web");
-				var result = await loginTask;
-				string response = result;
+				string response = await obbetroApi.LoginAsync(Settings.Default.Username, Settings.Default.Password, "web");
 				if (response.ToLower().Contains("502 bad"))
 				{
 					MessageBox.Show("502 Bad Gateway, please retry.", Global.AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
