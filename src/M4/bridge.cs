@@ -326,7 +326,7 @@ namespace M4
             order._OrderType = orderObjcopy.OrdTypeStr.PadRight(12, '\0').ToCharArray();
             order._ProdTypeStr = orderObjcopy.ProdTypeStr.PadRight(12, '\0').ToCharArray();
             order._ClientCode = orderObjcopy.AccountId.PadRight(12, '\0').ToCharArray();
-            order._ExecTime = (int)orderObjcopy.ExecTime.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
+            order._ExecTime = (int)orderObjcopy.ExecTime.Subtract(Global.UnixBaseTime).TotalSeconds;
             order._header = new PiBrdgHeader();
 
             byte[] packet = Enumerable.Repeat((byte)0x00, 1024).ToArray();
@@ -638,7 +638,7 @@ namespace M4
                                     OrderId = Encoding.UTF8.GetString(utf8.GetBytes(myStruct._OrderID)).Split('\0')[0],
                                     Exchange = Encoding.UTF8.GetString(utf8.GetBytes(myStruct._Exchange)).Split('\0')[0],
                                     TrdSymbol = Encoding.UTF8.GetString(utf8.GetBytes(myStruct._TrdSymbol)).Split('\0')[0],
-                                    OrdSide = myStruct._OrderSide == 1 ? Order.Side.BUY : Order.Side.SELL,
+                                    OrdSide = myStruct._OrderSide == (short)Order.Side.BUY ? Order.Side.BUY : Order.Side.SELL,
                                     InitQuantity = myStruct._InitQuantity,
                                     RemQuantity = myStruct._RemainingQuantity,
                                     LimitPrice = myStruct._LimitPrice,
@@ -1074,7 +1074,7 @@ namespace M4
                                     _OrderType = pendingorder.OrdTypeStr.PadRight(12, '\0').ToCharArray(),
                                     _ProdTypeStr = pendingorder.ProdTypeStr.PadRight(12, '\0').ToCharArray(),
                                     _ClientCode = pendingorder.AccountId.PadRight(12, '\0').ToCharArray(),
-                                    _ExecTime = (int)pendingorder.ExecTime.Subtract(new DateTime(1970, 1, 1)).TotalSeconds,
+                                    _ExecTime = (int)pendingorder.ExecTime.Subtract(Global.UnixBaseTime).TotalSeconds,
                                     _header = new PiBrdgHeader()
                                 };
 
@@ -1224,7 +1224,7 @@ namespace M4
                                         _OrderType = completeO.OrdTypeStr.PadRight(12, '\0').ToCharArray(),
                                         _ProdTypeStr = completeO.ProdTypeStr.PadRight(12, '\0').ToCharArray(),
                                         _ClientCode = completeO.AccountId.PadRight(12, '\0').ToCharArray(),
-                                        _ExecTime = (int)completeO.ExecTime.Subtract(new DateTime(1970, 1, 1)).TotalSeconds,
+                                        _ExecTime = (int)completeO.ExecTime.Subtract(Global.UnixBaseTime).TotalSeconds,
                                         _header = new PiBrdgHeader()
                                     };
 

@@ -907,7 +907,7 @@ namespace M4.Forms
         public void AutoSearch(ComboBox xcb, KeyPressEventArgs e, bool blnLimitToList)
         {
             string strFindStr = "";
-            if (e.KeyChar == (char)8)
+            if (e.KeyChar == '\b')
             {
                 // Backspace with the caret at or before position 1 clears the whole text.
                 if (xcb.SelectionStart <= 1)

@@ -35,10 +35,9 @@ namespace M4.Forms {
             string strTochk = "";
             int intIndex = -1;
 
-            // Character 8 is backspace. With the caret at position 0 or 1, nothing meaningful
-            // would remain, so the text is cleared outright. Otherwise the key falls through to
-            // the default editing.
-            if (e.KeyChar == (char) 8)
+            // With the caret at position 0 or 1, backspace would leave nothing meaningful, so the
+            // text is cleared outright. Otherwise the key falls through to the default editing.
+            if (e.KeyChar == '\b')
             {
                 if (xcb.SelectionStart <= 1)
                 {

@@ -520,7 +520,7 @@ namespace M4.User_Controls
         {
             // Only letters, digits and backspace (char 8) are accepted, so a typed filter holds no
             // spaces, punctuation or LIKE wildcard characters.
-            e.Handled = !Char.IsLetter(e.KeyChar) && e.KeyChar != (char)8 && !char.IsNumber(e.KeyChar);
+            e.Handled = !Char.IsLetter(e.KeyChar) && e.KeyChar != '\b' && !char.IsNumber(e.KeyChar);
         }
         private void txtFilter_KeyUp(object sender, KeyEventArgs e)
         {

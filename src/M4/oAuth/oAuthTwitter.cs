@@ -42,7 +42,7 @@ namespace M4.oAuth
                 "oauth_consumer_key=" + UrlEncode(ConsumerKey),
                 "oauth_nonce=" + Guid.NewGuid().ToString("N"),
                 "oauth_signature_method=HMAC-SHA1",
-                "oauth_timestamp=" + (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds,
+                "oauth_timestamp=" + (long)(DateTime.UtcNow - Global.UnixBaseTime).TotalSeconds,
                 "oauth_token=" + UrlEncode(Token),
                 "oauth_version=1.0"
             };
