@@ -346,25 +346,25 @@ namespace M4
                 // Quantity. The COMPLETE and PARTIALTRADE branch below is the only one that uses
                 // o.Quantity.
                 int qty = o.RemainingQuantity + o.FilledQuantity;
-                var orderStaus = o.Exchange.ToUpper() + " | " + o.OrderSide.ToString() + " | " + o.Product.ToString() + " | " + o.OrderType.ToString() + " | " + o.TradingSymbol + " | DisQty: " + o.DisclosedQuantity + " | TotalQty: " + qty + " | OpenQty: " + o.RemainingQuantity + " | FilledQty: " + o.FilledQuantity + " at ( " + price + " ) for ClientId " + o.ClientId + " | " + o.OrderStatus.ToString() + " | " + o.RejectionReason.ToString();
+                var message = o.Exchange.ToUpper() + " | " + o.OrderSide.ToString() + " | " + o.Product.ToString() + " | " + o.OrderType.ToString() + " | " + o.TradingSymbol + " | DisQty: " + o.DisclosedQuantity + " | TotalQty: " + qty + " | OpenQty: " + o.RemainingQuantity + " | FilledQty: " + o.FilledQuantity + " at ( " + price + " ) for ClientId " + o.ClientId + " | " + o.OrderStatus.ToString() + " | " + o.RejectionReason.ToString();
                 // Only the literal "BUY" is coloured blue. In this branch every other side value
                 // is shown in firebrick.
-                if (o.OrderSide == "BUY") { OutputWindow1.DisplayOrdStsMessage(orderStaus, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), Color.Blue); this.m_frmMain.ShowStatus(orderStaus, Color.Blue); }
-                else { OutputWindow1.DisplayOrdStsMessage(orderStaus, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), Color.Firebrick); this.m_frmMain.ShowStatus(orderStaus, Color.Firebrick); }
+                if (o.OrderSide == "BUY") { OutputWindow1.DisplayOrdStsMessage(message, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), Color.Blue); this.m_frmMain.ShowStatus(message, Color.Blue); }
+                else { OutputWindow1.DisplayOrdStsMessage(message, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), Color.Firebrick); this.m_frmMain.ShowStatus(message, Color.Firebrick); }
             }
             else if (orderStatus == Order.StatusNew.COMPLETE.ToString() || orderStatus == Order.StatusNew.COMPLETED.ToString() || orderStatus == Order.StatusNew.PARTIALTRADE.ToString() || orderStatus == Order.StatusNew.PARTIAL_TRADE.ToString())
             {
                 // Fills are reported at the average trade price. The other branches report the
                 // order or trigger price.
-                var orderStauz = o.Exchange.ToUpper() + " | " + o.OrderSide.ToString() + " | " + o.Product.ToString() + " | " + o.OrderType.ToString() + " | " + o.TradingSymbol + " | DisQty: " + o.DisclosedQuantity + " | TotalQty: " + o.Quantity + " | OpenQty: " + o.RemainingQuantity + " | FilledQty: " + o.FilledQuantity + " at ( " + AvgTradePrice + " ) for ClientId " + o.ClientId + " | " + o.OrderStatus.ToString() + " | " + o.RejectionReason.ToString();
-                if (o.OrderSide == "BUY") { OutputWindow1.DisplayOrdStsMessage(orderStauz, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), Color.Blue); this.m_frmMain.ShowStatus(orderStauz, Color.Blue); }
-                else if (o.OrderSide == "SELL") { OutputWindow1.DisplayOrdStsMessage(orderStauz, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), Color.Firebrick); this.m_frmMain.ShowStatus(orderStauz, Color.Firebrick); }
+                var message = o.Exchange.ToUpper() + " | " + o.OrderSide.ToString() + " | " + o.Product.ToString() + " | " + o.OrderType.ToString() + " | " + o.TradingSymbol + " | DisQty: " + o.DisclosedQuantity + " | TotalQty: " + o.Quantity + " | OpenQty: " + o.RemainingQuantity + " | FilledQty: " + o.FilledQuantity + " at ( " + AvgTradePrice + " ) for ClientId " + o.ClientId + " | " + o.OrderStatus.ToString() + " | " + o.RejectionReason.ToString();
+                if (o.OrderSide == "BUY") { OutputWindow1.DisplayOrdStsMessage(message, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), Color.Blue); this.m_frmMain.ShowStatus(message, Color.Blue); }
+                else if (o.OrderSide == "SELL") { OutputWindow1.DisplayOrdStsMessage(message, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), Color.Firebrick); this.m_frmMain.ShowStatus(message, Color.Firebrick); }
             }
             else if (orderStatus == Order.StatusNew.REJECTED.ToString() || orderStatus == Order.StatusNew.REJECTEDBYOMS.ToString() || orderStatus == Order.StatusNew.REJECTEDBYRMS.ToString())
             {
                 int qty = o.RemainingQuantity + o.FilledQuantity;
-                var orderStaus = o.Exchange.ToUpper() + " | " + o.OrderSide.ToString() + " | " + o.Product.ToString() + " | " + o.OrderType.ToString() + " | " + o.TradingSymbol + " | DisQty: " + o.DisclosedQuantity + " | TotalQty: " + qty + " | OpenQty: " + o.RemainingQuantity + " | FilledQty: " + o.FilledQuantity + " at ( " + price + " ) for ClientId " + o.ClientId + " | " + o.OrderStatus.ToString() + " | " + o.RejectionReason.ToString();
-                OutputWindow1.DisplayOrdStsMessage(orderStaus, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), SystemColors.ControlText); this.m_frmMain.ShowStatus(orderStaus, SystemColors.ControlText);
+                var message = o.Exchange.ToUpper() + " | " + o.OrderSide.ToString() + " | " + o.Product.ToString() + " | " + o.OrderType.ToString() + " | " + o.TradingSymbol + " | DisQty: " + o.DisclosedQuantity + " | TotalQty: " + qty + " | OpenQty: " + o.RemainingQuantity + " | FilledQty: " + o.FilledQuantity + " at ( " + price + " ) for ClientId " + o.ClientId + " | " + o.OrderStatus.ToString() + " | " + o.RejectionReason.ToString();
+                OutputWindow1.DisplayOrdStsMessage(message, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), SystemColors.ControlText); this.m_frmMain.ShowStatus(message, SystemColors.ControlText);
             }
             else if (orderStatus == Order.StatusNew.CANCEL_CONFIRMED.ToString() || orderStatus == Order.StatusNew.CANCONFIRMED.ToString())
             {
@@ -372,8 +372,8 @@ namespace M4
                 // zero is dropped without any output.
                 if (o.RemainingQuantity == 0 && o.FilledQuantity == 0 && o.DisclosedQuantity == 0) { return; }
                 int qty = o.RemainingQuantity + o.FilledQuantity;
-                var orderStaus = o.Exchange.ToUpper() + " | " + o.OrderSide.ToString() + " | " + o.Product.ToString() + " | " + o.OrderType.ToString() + " | " + o.TradingSymbol + " | DisQty: " + o.DisclosedQuantity + " | TotalQty: " + qty + " | OpenQty: " + o.RemainingQuantity + " | FilledQty: " + o.FilledQuantity + " at ( " + price + " ) for ClientId " + o.ClientId + " | " + o.OrderStatus.ToString() + " | " + o.RejectionReason.ToString();
-                OutputWindow1.DisplayOrdStsMessage(orderStaus, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), SystemColors.ControlText); this.m_frmMain.ShowStatus(orderStaus, SystemColors.ControlText);
+                var message = o.Exchange.ToUpper() + " | " + o.OrderSide.ToString() + " | " + o.Product.ToString() + " | " + o.OrderType.ToString() + " | " + o.TradingSymbol + " | DisQty: " + o.DisclosedQuantity + " | TotalQty: " + qty + " | OpenQty: " + o.RemainingQuantity + " | FilledQty: " + o.FilledQuantity + " at ( " + price + " ) for ClientId " + o.ClientId + " | " + o.OrderStatus.ToString() + " | " + o.RejectionReason.ToString();
+                OutputWindow1.DisplayOrdStsMessage(message, OutputWindow.OutputIcon.CheckMark, String.Empty, DateTime.Now.ToString(), SystemColors.ControlText); this.m_frmMain.ShowStatus(message, SystemColors.ControlText);
             }
         }
         async Task Initialize()

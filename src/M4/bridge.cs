@@ -703,7 +703,7 @@ namespace M4
                                 }
 
                                 int multiplier = ct.LMultiplier > 0 ? ct.LMultiplier : 1;                       //Multiplier of the contract
-                                int originalMulipler = 1;
+                                int originalMultiplier = 1;
 
                                 orderObj.Symbol = ct.Token;
 
@@ -751,8 +751,8 @@ namespace M4
                                         orderObj.OrderId, orderObj.ExecType, "web");
 
                                     DataManager.LogFile("[" + DateTime.Now + "] [PiBridge New Order] [" + orderObj.Exchange + " ] [" + orderObj.TrdSymbol + "] [" + orderObj.AccountId + "] [" + orderObj.ProdTypeStr + "] [" + orderObj.OrdSide +
-                                                          "] [" + orderObj.InitQuantity + "] [" + orderObj.LimitPrice / (multiplier * originalMulipler) + "] [" +
-                                                        orderObj.TriggerPrice / (multiplier * originalMulipler) + "] [" + orderObj.DiscQuantity + "] [" + orderObj.OrderId + "]", "OrderLogFile");
+                                                          "] [" + orderObj.InitQuantity + "] [" + orderObj.LimitPrice / (multiplier * originalMultiplier) + "] [" +
+                                                        orderObj.TriggerPrice / (multiplier * originalMultiplier) + "] [" + orderObj.DiscQuantity + "] [" + orderObj.OrderId + "]", "OrderLogFile");
                                     //-----------------------
                                     //Order Throttling logic
                                     //-----------------------
@@ -785,8 +785,8 @@ namespace M4
                                             AlertName = orderObj.OrderId,
                                             Exchange = Global.ExchangeMap[orderObj.Exchange],
                                             TradingSymbol = orderObj.TrdSymbol,
-                                            Price = orderObj.LimitPrice / (multiplier * originalMulipler),
-                                            TriggerPrice = orderObj.TriggerPrice / (multiplier * originalMulipler),
+                                            Price = orderObj.LimitPrice / (multiplier * originalMultiplier),
+                                            TriggerPrice = orderObj.TriggerPrice / (multiplier * originalMultiplier),
                                             Quantity = qty,
                                             OrderType = orderObj.OrdTypeStr,
                                             ProductType = orderObj.ProdTypeStr,
@@ -799,8 +799,8 @@ namespace M4
                                 }
                                 DataManager.LogFile("["+DateTime.Now.ToString("HH:mm:ss")+"],[" + DateTime.Now.ToString("dd MM yyyy") + "],Bridge new order(" + _oMain.AppSettings.PiBridgeSetting.Mode + "," + Encoding.UTF8.GetString(utf8.GetBytes(myStruct._StrategyName)).Split('\0')[0] + "," +
                                     orderObj.Exchange + "," + orderObj.AccountId + "," + orderObj.ProdTypeStr + "," + orderObj.OrdTypeStr + "," + orderObj.Validity + "," +
-                                    orderObj.OrderId + "," + orderObj.TrdSymbol + "," + orderObj.OrdSide + "," + orderObj.InitQuantity + "," + (orderObj.LimitPrice / (multiplier * originalMulipler))
-                                    + "," + (orderObj.TriggerPrice / (multiplier * originalMulipler)) + ")", "Bridge");
+                                    orderObj.OrderId + "," + orderObj.TrdSymbol + "," + orderObj.OrdSide + "," + orderObj.InitQuantity + "," + (orderObj.LimitPrice / (multiplier * originalMultiplier))
+                                    + "," + (orderObj.TriggerPrice / (multiplier * originalMultiplier)) + ")", "Bridge");
 
                                 LogBridgeUsage();
                             }
@@ -873,7 +873,7 @@ namespace M4
 
                             ct.LMultiplier = ct.LMultiplier > 0 ? ct.LMultiplier : 1;
                             int multiplier = (ct.LMultiplier > 0) ? ct.LMultiplier : 1;
-                            int originalMulipler = 1;
+                            int originalMultiplier = 1;
 
                             Dictionary<String, Order> pendingOrders = OrderBook.GetInstance(_oMain, _mCtlData).PendingOrders;
 
@@ -952,11 +952,11 @@ namespace M4
                                     Convert.ToDecimal(orderObjCurrent.LimitPrice), Convert.ToDecimal(orderObjCurrent.TriggerPrice), orderObjCurrent.OmsOrderId,
                                     orderObjCurrent.ProdTypeStr, orderObjCurrent.Validity, orderObjCurrent.OrdTypeStr, orderObjCurrent.ExecType);
                             DataManager.LogFile("[" + DateTime.Now + "] [PiBridge Modify Order] [" + orderObjCurrent.Exchange + " ] [" + orderObjCurrent.TrdSymbol + "] [" + orderObjCurrent.AccountId + "] [" + orderObjCurrent.ProdTypeStr + "] [" + orderObjCurrent.OrdSide +
-                                               "] [" + orderObjCurrent.InitQuantity + "] [" + orderObjCurrent.LimitPrice / (originalMulipler * multiplier) + "] [" +
-                                                 orderObjCurrent.TriggerPrice / (originalMulipler * multiplier) + "] [" + orderObjCurrent.DiscQuantity + "] [" + orderObjCurrent.OrderId + "]", "OrderLogFile");
+                                               "] [" + orderObjCurrent.InitQuantity + "] [" + orderObjCurrent.LimitPrice / (originalMultiplier * multiplier) + "] [" +
+                                                 orderObjCurrent.TriggerPrice / (originalMultiplier * multiplier) + "] [" + orderObjCurrent.DiscQuantity + "] [" + orderObjCurrent.OrderId + "]", "OrderLogFile");
 
                             DataManager.LogFile("["+DateTime.Now.ToString("HH:mm:ss")+"],[" + DateTime.Now.ToString("dd MM yyyy") + "],Bridge modify order(" + _oMain.AppSettings.PiBridgeSetting.Mode + "," + Encoding.UTF8.GetString(utf8.GetBytes(modifyObj._StrategyName)).Split('\0')[0] + "," + orderObj.Exchange + "," + orderObj.AccountId + "," + orderObj.ProdTypeStr + "," + orderObj.OrdTypeStr
-                                + "," + orderObj.Validity + "," + orderObj.OrderId + "," + orderObj.TrdSymbol + "," + orderObj.OrdSide + "," + orderObj.InitQuantity + "," + (orderObj.LimitPrice / (originalMulipler * multiplier)) + "," + (orderObj.TriggerPrice / (originalMulipler * multiplier)), "Bridge");
+                                + "," + orderObj.Validity + "," + orderObj.OrderId + "," + orderObj.TrdSymbol + "," + orderObj.OrdSide + "," + orderObj.InitQuantity + "," + (orderObj.LimitPrice / (originalMultiplier * multiplier)) + "," + (orderObj.TriggerPrice / (originalMultiplier * multiplier)), "Bridge");
                         }
                         catch
                         {

@@ -184,7 +184,7 @@ namespace M4.DataFeed
             SnapQuote sq = new SnapQuote(5);
             sq.StrSymbol = quote.InstrumentToken.ToString();
             sq.StrExchange = ((Obbetro.Exchange)quote.Exchange).ToString();
-            string _msgType = sq.StrExchange + "_" + sq.StrSymbol;
+            string key = sq.StrExchange + "_" + sq.StrSymbol;
             for (int i = 0; i < 5; i++)
             {
                 sq.BestBuyPrice[i] = quote.BidPrice[i];
@@ -196,8 +196,8 @@ namespace M4.DataFeed
             }
             // Each snapshot replaces the previous one for the same exchange_token key, so only the
             // latest is kept.
-            _snapQuoteDictionary[_msgType] = sq;
-            var _snapQuote = _snapQuoteDictionary[_msgType];
+            _snapQuoteDictionary[key] = sq;
+            var _snapQuote = _snapQuoteDictionary[key];
             string tradingSymbol = _main.ContractDictionary[sq.StrExchange][sq.StrSymbol].StrTrdSymbol;
             _snapQuote.TrdSymbol = tradingSymbol;
 
@@ -225,11 +225,11 @@ namespace M4.DataFeed
             DDFDataManager.PriceUpdate priceUpdate = new DDFDataManager.PriceUpdate();
             priceUpdate.Exchange = ((Obbetro.Exchange) tick.Exchange).ToString();
             priceUpdate.StrSymbol = tick.InstrumentToken.ToString();
-            string _msgType = priceUpdate.Exchange + "_" + priceUpdate.StrSymbol;
+            string key = priceUpdate.Exchange + "_" + priceUpdate.StrSymbol;
             // After the first tick for a key, the cached object itself is updated in place.
             // Listeners that kept an earlier reference see the new values.
-            if (_marketDataDictionary.ContainsKey(_msgType))
-                priceUpdate = _marketDataDictionary[_msgType];
+            if (_marketDataDictionary.ContainsKey(key))
+                priceUpdate = _marketDataDictionary[key];
 
             // Only DT_LITE ticks refresh prices. Other tick types still pass through the contract
             // enrichment below and are re-announced with the cached values.
@@ -278,10 +278,10 @@ namespace M4.DataFeed
 
             // The first tick for a key is the one that enters the cache. Later ticks already hold
             // the cached object.
-            if (!_marketDataDictionary.ContainsKey(_msgType))
-                _marketDataDictionary[_msgType] = priceUpdate;
+            if (!_marketDataDictionary.ContainsKey(key))
+                _marketDataDictionary[key] = priceUpdate;
             string tradingSymbol = _main.ContractDictionary[priceUpdate.Exchange][priceUpdate.StrSymbol]?.StrTrdSymbol;
-            priceUpdate = _marketDataDictionary[_msgType];
+            priceUpdate = _marketDataDictionary[key];
             priceUpdate.TradingSymbol = tradingSymbol;
 
             // A null contract stops here, before the listeners are notified.
@@ -583,17 +583,17 @@ namespace M4.DataFeed
 
         public SnapQuote GetLatestSnapQuote(string exchange, string token)
         {
-            var _msgType = exchange + "_" + token;
+            var key = exchange + "_" + token;
 
             // Returns null until a snapshot has arrived for this exchange and token.
-            return !_snapQuoteDictionary.ContainsKey(_msgType) ? null : _snapQuoteDictionary[_msgType];
+            return !_snapQuoteDictionary.ContainsKey(key) ? null : _snapQuoteDictionary[key];
         }
         public DDFDataManager.PriceUpdate GetLatestMarketData(string exchange, string token)
         {
-            var _msgType = exchange + "_" + token;
+            var key = exchange + "_" + token;
 
             // Returns null until a tick has been cached for this exchange and token.
-            return !_marketDataDictionary.ContainsKey(_msgType) ? null : _marketDataDictionary[_msgType];
+            return !_marketDataDictionary.ContainsKey(key) ? null : _marketDataDictionary[key];
         }
         
         public void AddWatch(string Symbol, IDataSubscriber Subscriber, Periodicity BarType, int BarSize)

@@ -577,11 +577,11 @@ namespace M4.User_Controls
 
 
                 string trdSymbol = (string)row.Cells[tradingSymbolField].Value;
-                string excange = (string)row.Cells[exchangeField].Value;
+                string exchange = (string)row.Cells[exchangeField].Value;
                 // A row with no exchange cannot be resolved to a contract, so the shortcut does
                 // nothing.
-                if (string.IsNullOrEmpty(excange)) return;
-                Contract c = _ctlData.ReturnContractGivenExcgAndTrdSymbol(excange, trdSymbol);
+                if (string.IsNullOrEmpty(exchange)) return;
+                Contract c = _ctlData.ReturnContractGivenExcgAndTrdSymbol(exchange, trdSymbol);
 
                 // Spread contracts are excluded; other contracts open the order form with quantity
                 // 1 and product "CNC".
