@@ -342,7 +342,7 @@ namespace M4
 			// AddGridRecord sets one only for rows backed by a contract.
 			for (int i = 0; i <= this.dgvPrices.RowCount - 1; i++)
 			{
-				((DataGridViewTickChartCell)this.dgvPrices.Rows[i].Cells["Chart"]).DispalyStyle = (style == "DarkTheme" ? DataGridViewTickChartCell.DisplayStyles.DarkTheme : DataGridViewTickChartCell.DisplayStyles.Silver);
+				((DataGridViewTickChartCell)this.dgvPrices.Rows[i].Cells["Chart"]).DisplayStyle = (style == "DarkTheme" ? DataGridViewTickChartCell.DisplayStyles.DarkTheme : DataGridViewTickChartCell.DisplayStyles.Silver);
 			}
 		}
 

@@ -35,7 +35,7 @@ namespace M4
 
         public int MaxRecordsOnChart { get; set; } = 50;
 
-        public DisplayStyles DispalyStyle
+        public DisplayStyles DisplayStyle
         {
             get { return _style; }
             set

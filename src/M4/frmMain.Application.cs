@@ -218,7 +218,7 @@ namespace M4
         {
             // The access type is always set to FULLYAUTO here, whatever the saved PiBridgeMode is.
             AccessType = PiBridgeAccessType.FULLYAUTO;
-            OnRecievedPiBridgeStatusFromQ(AccessType);
+            OnReceivedPiBridgeStatusFromQ(AccessType);
         }
 
        

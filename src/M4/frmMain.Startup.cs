@@ -54,7 +54,7 @@ namespace M4
             m_DocMan.DocumentClosing += new DocumentCancelEventHandler(M_DocMan_OnDocumentClosing);
             m_DocMan.DocumentInserted += new DocumentEventHandler(M_DocMan_OnDocumentInserted);
 
-            RecievedPiBridgeStatus += new PiBridgeStatusComplete(StartPiBridge);
+            ReceivedPiBridgeStatus += new PiBridgeStatusComplete(StartPiBridge);
 
             // For getting Avg Prices of Instrument from API
             _SnapQuoteAvgPriceList = new List<DataFeed.SnapQuoteAvgPrice>();

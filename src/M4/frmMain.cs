@@ -680,16 +680,16 @@ namespace M4
         #region Event Handlers
 
         public event AlertGeneratedEventHandler AlertGenerated;
-        public event PiBridgeStatusComplete RecievedPiBridgeStatus;
+        public event PiBridgeStatusComplete ReceivedPiBridgeStatus;
         /// <summary>
-        /// Raises RecievedPiBridgeStatus with the given access type. When nothing is subscribed, it
+        /// Raises ReceivedPiBridgeStatus with the given access type. When nothing is subscribed, it
         /// does nothing.
         /// </summary>
-        protected virtual void OnRecievedPiBridgeStatusFromQ(PiBridgeAccessType piBridgeSts)
+        protected virtual void OnReceivedPiBridgeStatusFromQ(PiBridgeAccessType piBridgeSts)
         {
             // Copying the delegate to a local first means a handler removed between the null check
             // and the call cannot turn the invocation into a call on null.
-            PiBridgeStatusComplete handler = RecievedPiBridgeStatus;
+            PiBridgeStatusComplete handler = ReceivedPiBridgeStatus;
             if (handler != null)
             {
                 handler(piBridgeSts);

@@ -1,11 +1,11 @@
 namespace M4.AsyncOperations
 {
 	/// <summary>
-	/// Workers must poll CancelReqested, since nothing here pushes a cancellation to them.
+	/// Workers must poll CancelRequested, since nothing here pushes a cancellation to them.
 	/// </summary>
 	public interface IProgressVisualizer
 	{
-		bool CancelReqested
+		bool CancelRequested
 		{
 			get;
 		}

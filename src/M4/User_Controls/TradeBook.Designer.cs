@@ -173,8 +173,8 @@ namespace M4.User_Controls
             this.tradeBookDataGrid.ShowCellToolTips = false;
             this.tradeBookDataGrid.Size = new System.Drawing.Size(1261, 577);
             this.tradeBookDataGrid.TabIndex = 0;
-            this.tradeBookDataGrid.CellMouseDown += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.tradeBookGRV_CellMouseDown);
-            this.tradeBookDataGrid.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.tradeBookGRV_ColumnHeaderMouseClick);
+            this.tradeBookDataGrid.CellMouseDown += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.tradeBookDataGrid_CellMouseDown);
+            this.tradeBookDataGrid.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.tradeBookDataGrid_ColumnHeaderMouseClick);
             this.tradeBookDataGrid.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.tradeBookDataGrid_EditingControlShowing);
             this.tradeBookDataGrid.Leave += new System.EventHandler(this.tradeBookDataGrid_Leave);
             // 

@@ -404,7 +404,7 @@ namespace M4.User_Controls
             FetchTrades();
         }
 
-        private void tradeBookGRV_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+        private void tradeBookDataGrid_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
             var d = sender as DataGridView;
             if (d != null)
@@ -444,7 +444,7 @@ namespace M4.User_Controls
 
         }
 
-        private void tradeBookGRV_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
+        private void tradeBookDataGrid_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
             // Header clicks (row -1) and an empty grid open no menu.
             if (e.Button != MouseButtons.Right || tradeBookDataGrid.Rows.Count <= 0 || e.RowIndex == -1) return;
