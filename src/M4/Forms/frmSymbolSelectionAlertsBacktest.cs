@@ -474,15 +474,15 @@ namespace M4.Forms
                 // Expiry text must be at least 7 characters, or Substring throws. Characters 2–4
                 // and 5–6 are taken, so "28MAR24" gives "MAR" and "24". With symbol "ABC" the
                 // future name is built as "ABC24MARFUT".
-                string oldValue = this.cboExpiry.Text.Substring(2, 3);
-                string text = this.cboExpiry.Text.Substring(5, 2);
+                string month = this.cboExpiry.Text.Substring(2, 3);
+                string year = this.cboExpiry.Text.Substring(5, 2);
                 if (this.cboInstName.Text.Contains("FUT"))
                 {
-                    string text2 = this.cboSymbol.Text + text + oldValue + "FUT";
-                    text2 = text2.ToUpper();
-                    if (this.cboTrdSymbol.Items.Contains(text2))
+                    string futureSymbol = this.cboSymbol.Text + year + month + "FUT";
+                    futureSymbol = futureSymbol.ToUpper();
+                    if (this.cboTrdSymbol.Items.Contains(futureSymbol))
                     {
-                        this.cboTrdSymbol.Text = text2;
+                        this.cboTrdSymbol.Text = futureSymbol;
                     }
                 }
             }
@@ -584,15 +584,15 @@ namespace M4.Forms
         private void BankniftyWeeklynMonthlyContractFix()
         {
             // The last five characters of the expiry are read as month (3) then year (2).
-            // "28MAR24" gives text2 "24MAR". With strike 100 and type CE, the first item of at
+            // "28MAR24" gives yearMonth "24MAR". With strike 100 and type CE, the first item of at
             // most 21 characters that contains "24MAR100" and ends in "CE" gets selected.
-            string text = this.cboExpiry.Text.Substring(this.cboExpiry.Text.Length - 5, 3);
-            string text2 = this.cboExpiry.Text.Substring(this.cboExpiry.Text.Length - 2, 2) + text;
-            foreach (string text3 in this.cboTrdSymbol.Items)
+            string month = this.cboExpiry.Text.Substring(this.cboExpiry.Text.Length - 5, 3);
+            string yearMonth = this.cboExpiry.Text.Substring(this.cboExpiry.Text.Length - 2, 2) + month;
+            foreach (string item in this.cboTrdSymbol.Items)
             {
-                if (text3.Length <= 21 && text3.Contains((text2 + this.cboStrike.Text).ToUpper()) && text3.Substring(text3.Length - 2).Equals(this.cboType.Text.ToUpper()))
+                if (item.Length <= 21 && item.Contains((yearMonth + this.cboStrike.Text).ToUpper()) && item.Substring(item.Length - 2).Equals(this.cboType.Text.ToUpper()))
                 {
-                    this.cboTrdSymbol.SelectedItem = text3;
+                    this.cboTrdSymbol.SelectedItem = item;
                     break;
                 }
             }
@@ -618,16 +618,16 @@ namespace M4.Forms
             }
             else
             {
-                int num = 0;
+                int thursdayCount = 0;
                 for (int i = 0; i < day; i++)
                 {
                     DateTime dateTime2 = new DateTime(now.Year, now.Month, i + 1);
                     if (dateTime2.DayOfWeek == DayOfWeek.Thursday)
                     {
-                        num++;
+                        thursdayCount++;
                     }
                 }
-                result = num;
+                result = thursdayCount;
             }
             return result;
         }
@@ -866,7 +866,7 @@ namespace M4.Forms
                                     // Places the label at 90% of half the chart width, using
                                     // integer arithmetic. For a width of 1000 that is 500 - 50 =
                                     // 450.
-                                    int num = this.CtlChart.StockChartX1.Width / 2 - 10 * (this.CtlChart.StockChartX1.Width / 2) / 100;
+                                    int labelX = this.CtlChart.StockChartX1.Width / 2 - 10 * (this.CtlChart.StockChartX1.Width / 2) / 100;
                                     if (this.CtlChart.m_Periodicity == DataManager.Periodicity.Daily || this.CtlChart.m_Periodicity == DataManager.Periodicity.Monthly || this.CtlChart.m_Periodicity == DataManager.Periodicity.Weekly)
                                     {
                                         this.CtlChart.lblLoading.Text = "Requesting..." + this.CtlChart.m_Symbol + " " + intervalstr[intervalstr.Length - 1];
@@ -886,7 +886,7 @@ namespace M4.Forms
                                             " Days"
                                         });
                                     }
-                                    this.CtlChart.lblLoading.Location = new Point(num, 150);
+                                    this.CtlChart.lblLoading.Location = new Point(labelX, 150);
                                     this.CtlChart.lblLoading.Visible = true;
                                     this._main.ShowStatus(this.CtlChart.lblLoading.Text, Color.Black);
                                     this.CtlChart.InitRTChart();
@@ -1014,11 +1014,11 @@ namespace M4.Forms
         private void cboTrdSymbol_SelectedIndexChanged(object sender, EventArgs e)
         {
             string trdsymbol = this._main.TradingSymbolTokenMapDictionary[this.cboExng.Text][this.cboTrdSymbol.Text];
-            string text = this.cboExng.Text;
+            string exchange = this.cboExng.Text;
             Contract contract = null;
-            if (this._main.ContractDictionary.ContainsKey(text) && this._main.ContractDictionary[text].ContainsKey(trdsymbol))
+            if (this._main.ContractDictionary.ContainsKey(exchange) && this._main.ContractDictionary[exchange].ContainsKey(trdsymbol))
             {
-                contract = this._main.ContractDictionary[text][trdsymbol];
+                contract = this._main.ContractDictionary[exchange][trdsymbol];
             }
             if (contract != null)
             {
@@ -1033,10 +1033,10 @@ namespace M4.Forms
                     }
                     if (contract.StrInstType.Contains("OPT"))
                     {
-                        string text2 = contract.StrikePrice;
-                        if (this.cboStrike.Items.Contains(text2))
+                        string strike = contract.StrikePrice;
+                        if (this.cboStrike.Items.Contains(strike))
                         {
-                            this.cboStrike.Text = text2;
+                            this.cboStrike.Text = strike;
                         }
                         if (this.cboType.Items.Contains(contract.StrOptionType))
                         {
