@@ -257,29 +257,29 @@ namespace M4
 				else if (this.dgvPrices.Rows.Count >e.RowIndex)
 				{					
 					this.dgvPrices.Rows[e.RowIndex].Selected = true;
-					string item = (string)this.dgvPrices.SelectedRows[0].Cells["Exchange"].Value;
-					if (string.IsNullOrEmpty(item))
+					string exchange = (string)this.dgvPrices.SelectedRows[0].Cells["Exchange"].Value;
+					if (string.IsNullOrEmpty(exchange))
 					{
 						return;
 					}
-					string str = ((string)this.dgvPrices.SelectedRows[0].Cells["TradingSymbol"].Value);
-					if (string.IsNullOrEmpty(str))
+					string trdSymbol = ((string)this.dgvPrices.SelectedRows[0].Cells["TradingSymbol"].Value);
+					if (string.IsNullOrEmpty(trdSymbol))
 					{
 						return;
 					}
-					DataFeed.Contract tradingSymbol = this.ReturnContractGivenExcgAndTrdSymbol(item, str);
-					if (tradingSymbol == null)
+					DataFeed.Contract contract = this.ReturnContractGivenExcgAndTrdSymbol(exchange, trdSymbol);
+					if (contract == null)
 					{
 						return;
 					}
                  
-					if (tradingSymbol.StrSeries == "INDEX")
+					if (contract.StrSeries == "INDEX")
 					{
 						return;
 					}
 					// The snap-quote command reads the symbol from the shared Symbol setting, so
 					// the setting must be written before PerformClick.
-					M4.Properties.Settings.Default.Symbol = str;
+					M4.Properties.Settings.Default.Symbol = trdSymbol;
 					this.ctmSnapQuote.PerformClick();
 				}
 			}
@@ -401,13 +401,13 @@ namespace M4
 				}));
 				return;
 			}
-			string str = exchange + "_contract.bin";
+			string fileName = exchange + "_contract.bin";
 			// FileInfo captures the file's state before it is rewritten. Because Exists was read
 			// before the write, the read-back and the dictionary rebuild run only when no cache
 			// file existed until now.
-			FileInfo fileInfo = new FileInfo(str);
+			FileInfo fileInfo = new FileInfo(fileName);
 			DateTime lastWriteTime = fileInfo.LastWriteTime;
-			string path = Path.Combine(Directory.GetCurrentDirectory(), str);
+			string path = Path.Combine(Directory.GetCurrentDirectory(), fileName);
 
 			if (!m_frmMain.ContractDictionary.ContainsKey(exchange) || m_frmMain.ContractDictionary[exchange].Count==0) //can be a null value
 			{
@@ -434,7 +434,7 @@ namespace M4
 
 			if (!fileInfo.Exists)
 			{
-				this.ReadSavedContractAndUpdateUi(str, exchange, false);
+				this.ReadSavedContractAndUpdateUi(fileName, exchange, false);
 				this.PopulateDictionariesForExchange(exchange);
 			}
 		}

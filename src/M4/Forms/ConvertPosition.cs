@@ -171,8 +171,8 @@ namespace M4.Forms
                     }
                     // Integer division drops the remainder, e.g. 120 / 50 = 2, and 120 − 2×50 = 20
                     // > 0, so 120 is rejected.
-                    int qstatus = quantity / _contract.LLotSize;
-                    if ((quantity - qstatus * _contract.LLotSize) > 0)
+                    int lots = quantity / _contract.LLotSize;
+                    if ((quantity - lots * _contract.LLotSize) > 0)
                     {
                         MessageBox.Show("Quantity must be a multiple of Lot size, Lot size = "
                             + _contract.LLotSize.ToString(), Global.AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);

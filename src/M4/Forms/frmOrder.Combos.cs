@@ -998,10 +998,10 @@ namespace M4.Forms
 
                 decimal txtprice = Convert.ToDecimal(tb.Text.Trim());
                 double tickSize = Math.Round(ContractObj.LTickSize, ContractObj.LPrecision);
-                decimal temptext = (decimal)tickSize;
+                decimal tick = (decimal)tickSize;
                 // The remainder is taken before the switch so both arrow keys snap an off-tick
                 // price onto the tick grid. Example: tick 0.05, price 100.12, remainder 0.02.
-                decimal remain = txtprice % temptext;
+                decimal remain = txtprice % tick;
 
                 switch (e.KeyCode)
                 {
