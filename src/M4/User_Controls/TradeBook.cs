@@ -31,9 +31,9 @@ namespace M4.User_Controls
 
         /// <summary>
         /// Unix epoch shifted by 5 h 30 min. Adding server seconds to it gives a wall-clock time
-        /// with no ToLocalTime step. Fetched rows use this base, while live rows (347) use
-        /// Global.UnixBaseTimeOrders with ToLocalTime, so both must yield the same clock for the
-        /// tb_updateTime DESC sort to interleave them.
+        /// with no ToLocalTime step. Fetched rows use this base, while live rows
+        /// (MarketDataSource_TradeUpdateEvent) use Global.UnixBaseTimeOrders with ToLocalTime, so
+        /// both must yield the same clock for the tb_updateTime DESC sort to interleave them.
         /// </summary>
         private DateTime _baseTime = new DateTime(1970, 1, 1, 5, 30, 0);
         private Dictionary<string, bool> _columnVisibility = new Dictionary<string, bool>();
@@ -658,9 +658,9 @@ tradeBookDataGrid.SelectedRows.Cast<DataGridViewRow>().Select(row => Convert.ToS
                     {
                         cntObject = null;
 
-                        // Leave (847) sets PreviousControl when it has already closed the filter
-                        // row. A button click that caused that Leave then only clears the marker
-                        // instead of reopening the row.
+                        // tradeBookDataGrid_Leave sets PreviousControl when it has already closed
+                        // the filter row. A button click that caused that Leave then only clears
+                        // the marker instead of reopening the row.
                         if (tradeBookDataGrid == PreviousControl)
                         {
                             PreviousControl = null;
