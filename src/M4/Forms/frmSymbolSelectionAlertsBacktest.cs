@@ -795,122 +795,114 @@ namespace M4.Forms
                                 this.CtlChart.m_ctlData.RemoveSymbolWatch(clsKey, this.CtlChart);
                                 this.CtlChart.m_ctlData.RemoveAllsubscriptionsChart(clsKey);
                             }
-                            if (this.cboTrdSymbol.SelectedItem != null)
+                            this.CtlChart.exchange = this.cboExng.SelectedItem.ToString();
+                            this.CtlChart.m_Symbol = this.cboTrdSymbol.SelectedItem.ToString();
+                            // This is the LINQ array Contains, so a whole token must equal
+                            // "Min", "Hour", "Daily" and so on. A title that matches none of
+                            // them leaves the previous periodicity, bar size and ChartDays
+                            // unchanged.
+                            if (intervalstr.Contains("Min"))
                             {
-                                this.CtlChart.exchange = this.cboExng.SelectedItem.ToString();
-                                this.CtlChart.m_Symbol = this.cboTrdSymbol.SelectedItem.ToString();
-                                Contract contract3 = this.CtlChart.m_ctlData.ReturnContractGivenExcgAndTrdSymbol(this.CtlChart.exchange, this.CtlChart.m_Symbol);
-                                if (contract3 != null)
+                                this.CtlChart.m_Periodicity = DataManager.Periodicity.Minutely;
+                                // The token before the unit must be an integer;
+                                // Convert.ToInt32 throws FormatException otherwise.
+                                this.CtlChart.m_BarSize = Convert.ToInt32(intervalstr[intervalstr.Length - 2]);
+                                // Intraday intervals take their range from localvardays.
+                                // Daily, weekly and monthly intervals take it from
+                                // Localvarmonths.
+                                this.CtlChart.ChartDays = this.CtlChart.localvardays;
+                            }
+                            else
+                            {
+                                if (intervalstr.Contains("Hour"))
                                 {
-                                    this.CtlChart.m_Token = contract3.Token;
-                                }
-                                // This is the LINQ array Contains, so a whole token must equal
-                                // "Min", "Hour", "Daily" and so on. A title that matches none of
-                                // them leaves the previous periodicity, bar size and ChartDays
-                                // unchanged.
-                                if (intervalstr.Contains("Min"))
-                                {
-                                    this.CtlChart.m_Periodicity = DataManager.Periodicity.Minutely;
-                                    // The token before the unit must be an integer;
-                                    // Convert.ToInt32 throws FormatException otherwise.
+                                    this.CtlChart.m_Periodicity = DataManager.Periodicity.Hourly;
                                     this.CtlChart.m_BarSize = Convert.ToInt32(intervalstr[intervalstr.Length - 2]);
-                                    // Intraday intervals take their range from localvardays.
-                                    // Daily, weekly and monthly intervals take it from
-                                    // Localvarmonths.
                                     this.CtlChart.ChartDays = this.CtlChart.localvardays;
                                 }
                                 else
                                 {
-                                    if (intervalstr.Contains("Hour"))
+                                    if (intervalstr.Contains("Daily"))
                                     {
-                                        this.CtlChart.m_Periodicity = DataManager.Periodicity.Hourly;
-                                        this.CtlChart.m_BarSize = Convert.ToInt32(intervalstr[intervalstr.Length - 2]);
-                                        this.CtlChart.ChartDays = this.CtlChart.localvardays;
+                                        this.CtlChart.m_Periodicity = DataManager.Periodicity.Daily;
+                                        this.CtlChart.m_BarSize = 1;
+                                        this.CtlChart.ChartDays = this.CtlChart.Localvarmonths;
                                     }
                                     else
                                     {
-                                        if (intervalstr.Contains("Daily"))
+                                        if (intervalstr.Contains("Weekly"))
                                         {
-                                            this.CtlChart.m_Periodicity = DataManager.Periodicity.Daily;
+                                            this.CtlChart.m_Periodicity = DataManager.Periodicity.Weekly;
                                             this.CtlChart.m_BarSize = 1;
                                             this.CtlChart.ChartDays = this.CtlChart.Localvarmonths;
                                         }
                                         else
                                         {
-                                            if (intervalstr.Contains("Weekly"))
+                                            if (intervalstr.Contains("Monthly"))
                                             {
-                                                this.CtlChart.m_Periodicity = DataManager.Periodicity.Weekly;
+                                                this.CtlChart.m_Periodicity = DataManager.Periodicity.Monthly;
                                                 this.CtlChart.m_BarSize = 1;
                                                 this.CtlChart.ChartDays = this.CtlChart.Localvarmonths;
-                                            }
-                                            else
-                                            {
-                                                if (intervalstr.Contains("Monthly"))
-                                                {
-                                                    this.CtlChart.m_Periodicity = DataManager.Periodicity.Monthly;
-                                                    this.CtlChart.m_BarSize = 1;
-                                                    this.CtlChart.ChartDays = this.CtlChart.Localvarmonths;
-                                                }
                                             }
                                         }
                                     }
                                 }
-                                this.CtlChart.m_Bars = 0;
-                                this.CtlChart.InitChartForm();
-                                // The reload, loading label and template steps run only when
-                                // CAsync is false. The dialog closes either way once a trading
-                                // symbol is selected.
-                                if (!this.CtlChart.CAsync)
-                                {
-                                    this.CtlChart.RealTimeUpdates = false;
-                                    // Places the label at 90% of half the chart width, using
-                                    // integer arithmetic. For a width of 1000 that is 500 - 50 =
-                                    // 450.
-                                    int labelX = this.CtlChart.StockChartX1.Width / 2 - 10 * (this.CtlChart.StockChartX1.Width / 2) / 100;
-                                    if (this.CtlChart.m_Periodicity == DataManager.Periodicity.Daily || this.CtlChart.m_Periodicity == DataManager.Periodicity.Monthly || this.CtlChart.m_Periodicity == DataManager.Periodicity.Weekly)
-                                    {
-                                        this.CtlChart.lblLoading.Text = "Requesting..." + this.CtlChart.m_Symbol + " " + intervalstr[intervalstr.Length - 1];
-                                    }
-                                    else
-                                    {
-                                        this.CtlChart.lblLoading.Text = string.Concat(new object[]
-                                        {
-                                            "Requesting...",
-                                            this.CtlChart.m_Symbol,
-                                            " ",
-                                            this.CtlChart.m_BarSize,
-                                            " ",
-                                            intervalstr[intervalstr.Length - 1],
-                                            " ",
-                                            this.CtlChart.ChartDays,
-                                            " Days"
-                                        });
-                                    }
-                                    this.CtlChart.lblLoading.Location = new Point(labelX, 150);
-                                    this.CtlChart.lblLoading.Visible = true;
-                                    this._main.ShowStatus(this.CtlChart.lblLoading.Text, Color.Black);
-                                    this.CtlChart.InitRTChart();
-                                    // The label and the status text are shown only while
-                                    // InitRTChart runs.
-                                    this.CtlChart.lblLoading.Visible = false;
-                                    this._main.ShowStatus("");
-                                    this.RestoreChartSettings();
-                                    this.CtlChart.ChangeChartName();
-                                    if (this._main.AppSettings.ChartColorSettings.FloatingToolbar)
-                                    {
-                                        this.CtlChart.ToolbarChartMenu.Location = new Point(5, 20);
-                                        this.CtlChart.ToolbarMenuLocation();
-                                    }
-                                    this.CtlChart.TemplatePath();
-                                    if (Directory.Exists(this._main.Pathdrawing) || this.CtlChart.StockChartX1.GetObjectEndRecord(ObjectType.Trendline, "key") > 0)
-                                    {
-                                        this._main.ApplyTemplateMtFnViewScrip(contract);
-                                    }
-                                    this.CtlChart.ChartChange = false;
-                                    this.CtlChart.ChangeScripFlag = false;
-                                }
-                                base.Close();
                             }
+                            this.CtlChart.m_Bars = 0;
+                            this.CtlChart.InitChartForm();
+                            // The reload, loading label and template steps run only when
+                            // CAsync is false. The dialog closes either way once a trading
+                            // symbol is selected.
+                            if (!this.CtlChart.CAsync)
+                            {
+                                this.CtlChart.RealTimeUpdates = false;
+                                // Places the label at 90% of half the chart width, using
+                                // integer arithmetic. For a width of 1000 that is 500 - 50 =
+                                // 450.
+                                int labelX = this.CtlChart.StockChartX1.Width / 2 - 10 * (this.CtlChart.StockChartX1.Width / 2) / 100;
+                                if (this.CtlChart.m_Periodicity == DataManager.Periodicity.Daily || this.CtlChart.m_Periodicity == DataManager.Periodicity.Monthly || this.CtlChart.m_Periodicity == DataManager.Periodicity.Weekly)
+                                {
+                                    this.CtlChart.lblLoading.Text = "Requesting..." + this.CtlChart.m_Symbol + " " + intervalstr[intervalstr.Length - 1];
+                                }
+                                else
+                                {
+                                    this.CtlChart.lblLoading.Text = string.Concat(new object[]
+                                    {
+                                        "Requesting...",
+                                        this.CtlChart.m_Symbol,
+                                        " ",
+                                        this.CtlChart.m_BarSize,
+                                        " ",
+                                        intervalstr[intervalstr.Length - 1],
+                                        " ",
+                                        this.CtlChart.ChartDays,
+                                        " Days"
+                                    });
+                                }
+                                this.CtlChart.lblLoading.Location = new Point(labelX, 150);
+                                this.CtlChart.lblLoading.Visible = true;
+                                this._main.ShowStatus(this.CtlChart.lblLoading.Text, Color.Black);
+                                this.CtlChart.InitRTChart();
+                                // The label and the status text are shown only while
+                                // InitRTChart runs.
+                                this.CtlChart.lblLoading.Visible = false;
+                                this._main.ShowStatus("");
+                                this.RestoreChartSettings();
+                                this.CtlChart.ChangeChartName();
+                                if (this._main.AppSettings.ChartColorSettings.FloatingToolbar)
+                                {
+                                    this.CtlChart.ToolbarChartMenu.Location = new Point(5, 20);
+                                    this.CtlChart.ToolbarMenuLocation();
+                                }
+                                this.CtlChart.TemplatePath();
+                                if (Directory.Exists(this._main.Pathdrawing) || this.CtlChart.StockChartX1.GetObjectEndRecord(ObjectType.Trendline, "key") > 0)
+                                {
+                                    this._main.ApplyTemplateMtFnViewScrip(contract);
+                                }
+                                this.CtlChart.ChartChange = false;
+                                this.CtlChart.ChangeScripFlag = false;
+                            }
+                            base.Close();
                         }
                     }
                 }
