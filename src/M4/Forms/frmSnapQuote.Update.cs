@@ -59,19 +59,18 @@ namespace M4.Forms
             // Raw feed prices are integers scaled by 10^LPrecision * LMultiplier. For example,
             // LPrecision 2 and LMultiplier 1 give Divisor 100, so 12345 is shown as 123.45. CDS
             // contracts show four decimals and all others show two.
-            int divisor, precision;
+            // Divisor, Precision and DivFormat are set here and copied onto snap when there is one,
+            // so every formatting call below depends on this block running first.
+            int divisor = Convert.ToInt32(Math.Pow(10, currentCt.LPrecision)) * currentCt.LMultiplier;
+            int precision;
             string divFormat;
             if (String.Compare(exch, "CDS", StringComparison.OrdinalIgnoreCase) == 0)
             {
-                // Divisor, Precision and DivFormat are set here and copied onto snap when there is
-                // one, so every formatting call below depends on this block running first.
-                divisor = Convert.ToInt32(Math.Pow(10, currentCt.LPrecision)) * currentCt.LMultiplier;
                 precision = 4;
                 divFormat = "{0:0.0000}";
             }
             else
             {
-                divisor = Convert.ToInt32(Math.Pow(10, currentCt.LPrecision)) * currentCt.LMultiplier;
                 precision = 2;
                 divFormat = "{0:0.00}";
             }
@@ -81,8 +80,6 @@ namespace M4.Forms
                 snap.Precision = precision;
                 snap.DivFormat = divFormat;
             }
-            if (divFormat == null)
-                return;
 
 
 

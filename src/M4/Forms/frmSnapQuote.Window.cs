@@ -293,7 +293,7 @@ namespace M4.Forms {
             if (objContractData.StrSeries != "INDEX" && int.TryParse(objContractData.Token, out var intToken2))
             {
                 var optUnd = new List<Tuple<int, int>>();
-                optUnd.Add(Tuple.Create(Global.ExchangeCodeMap[objContractData.Exchange], Convert.ToInt32(objContractData.Token)));
+                optUnd.Add(Tuple.Create(Global.ExchangeCodeMap[objContractData.Exchange], intToken2));
                 api.Broadcaster.MarketDataSource.SubscribeSnapQuoteFeed(optUnd);
                 api.Broadcaster.MarketDataSource.SubscribeMktPriceFeed(optUnd, false);
             }
