@@ -208,11 +208,7 @@ namespace M4.DataFeed
             {
                 _snapQuote.StrExchTimeStamp = Global.ExchangeBaseTime[_snapQuote.StrExchange].AddSeconds(exchtimeStamp).ToLongTimeString();
             }
-            double lastTradeTime = 0;
-            if (Double.TryParse(quote.LastTradeTime.ToString(), out lastTradeTime))
-            {
-                _snapQuote.LastTradeTime = Global.ExchangeBaseTime[_snapQuote.StrExchange].AddSeconds(lastTradeTime).ToLongTimeString();
-            }
+            _snapQuote.LastTradeTime = Global.ExchangeBaseTime[_snapQuote.StrExchange].AddSeconds(quote.LastTradeTime).ToLongTimeString();
 
             OnSnapQuoteUpdate(_snapQuote);
         }
