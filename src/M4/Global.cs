@@ -847,7 +847,7 @@ namespace M4
         static private bool CheckUpdateIsavailable()
         {
             var currentVersion = "1.0.0.0-10092020".Split('-');
-            var request = (HttpWebRequest)WebRequest.Create("http://" + winser + "/zion/" + BrokerName + "/updatezionplus.txt");
+            var request = (HttpWebRequest)WebRequest.Create("https://" + winser + "/zion/" + BrokerName + "/updatezionplus.txt");
             request.Timeout = 5000;
             var updateInfo = new StreamReader(request.GetResponse().GetResponseStream()).ReadToEnd().Split((char[])null);
             var updateVersion = updateInfo[0].Split('-');
