@@ -289,6 +289,29 @@ namespace M4.Tests
             }, u => Has(u, "TCS-EQ", "SELL", "MODCONFIRMED"));
 
             Assert.Contains(updates, u => u.TradingSymbol == "TCS-EQ" && u.OrderStatus == "MODCONFIRMED" && u.Price == 3810.5 && u.Quantity == 3);
+
+            // a modify of an order cancelled meanwhile is refused: the trader is told and the window stays open
+            try
+            {
+                var id = Ui.Run(() => book.PendingOrders.Values.Last(o => o.TrdSymbol == "TCS-EQ" && o.LimitPrice == 3810.5).OmsOrderId);
+                Ui.Run(() =>
+                {
+                    var grid = F<DataGridView>(book, "dgvPending");
+                    grid.ClearSelection();
+                    grid.Rows.Cast<DataGridViewRow>().First(r => Convert.ToString(r.Cells["POmsOrderID"].Value) == id).Selected = true;
+                    F<Button>(book, "btnModify").PerformClick();
+                });
+                var again = Shown<frmOrder>();
+                Main.api1.CancelOrderAsync(id, "OPEN", "REGULAR").Wait();
+                Ui.ClearMessages();
+                Submit(again, "btnModify");
+                Assert.True(Ui.WaitForMessage("cannot be modified"));
+                Assert.True(Ui.Run(() => again.Visible));
+            }
+            finally
+            {
+                CloseAll();
+            }
         }
 
         [Fact]

@@ -240,12 +240,12 @@ namespace M4.Forms
                             {
                                 if ((AbsoluteSqOffRadioBtn.Checked))
                                 {
-                                    om2.SqrOffValue = Convert.ToDouble(SquareOffTextBox.Text);
+                                    om2.SqrOffValue = Math.Round(Convert.ToDouble(SquareOffTextBox.Text) / objContract.LTickSize);
                                     om2.SqrAbsoluteOrTicks = "Ticks";
                                 }
                                 if ((AbsoluteSLRadioBtn.Checked))
                                 {
-                                    om2.StopLossValue = Convert.ToDouble(StopLossTextBox.Text);
+                                    om2.StopLossValue = Math.Round(Convert.ToDouble(StopLossTextBox.Text) / objContract.LTickSize);
                                     om2.StopLossAbsOrTicks = "Ticks";
                                 }
                             }
@@ -462,10 +462,9 @@ namespace M4.Forms
                     // The broker identifies the order by OmsOrderId. Validity is taken from the
                     // existing order, not from the form.
                     var restOrder = api1.ModifyOrder(OrderObjModifyOnly.Exchange, UserProfile.LoginId, System.Convert.ToInt32(ContractObj.Token) , OrderObjModifyOnly.RemQuantity, OrderObjModifyOnly.DiscQuantity, Convert.ToDecimal(OrderObjModifyOnly.LimitPrice), System.Convert.ToDecimal(OrderObjModifyOnly.TriggerPrice), OrderObjModifyOnly.OmsOrderId, OrderObjModifyOnly.ProdTypeStr, OrderObjModifyOnly.Validity, OrderObjModifyOnly.OrdTypeStr, OrderObjModifyOnly.ExecType);
-                    var ordResponse = await restOrder;
-                    // The response is parsed but never checked, so an error reply still closes the
-                    // form as a success.
-                    var orderResponse = JsonConvert.DeserializeObject<Dictionary<string, object>>(ordResponse);
+                    // An error reply is shown and the form stays open.
+                    if (!await BrokerReply(restOrder))
+                        return;
 
                     (this as System.Windows.Forms.Form).DialogResult = (System.Windows.Forms.DialogResult.OK);
                     (this as System.Windows.Forms.Form).Close();
