@@ -773,7 +773,7 @@ namespace M4
                                     }//ThrottleBridge
                                 }//trader Mode
 
-                                if (_oMain.AppSettings.PiBridgeSetting.Mode == PiBridgeAccessType.SEMIAUTO || _oMain.AppSettings.PiBridgeSetting.Mode == PiBridgeAccessType.TWOWAYSEMI)
+                                if ((_oMain.AppSettings.PiBridgeSetting.Mode == PiBridgeAccessType.SEMIAUTO || _oMain.AppSettings.PiBridgeSetting.Mode == PiBridgeAccessType.TWOWAYSEMI) && validorder)
                                 {
                                     try
                                     {

@@ -177,6 +177,23 @@ namespace M4.Tests
                 var oms = Text(confirmed._PiOrderId);
                 Assert.True(Ui.WaitUntil(() => Book.dgvPending.Rows.Cast<DataGridViewRow>()
                     .Any(r => Convert.ToString(r.Cells["POmsOrderID"].Value) == oms && Convert.ToString(r.Cells["PTradingSymbol"].Value) == "TCS-EQ")));
+
+                // in semi-automatic mode an order is shown in the alerts log, one that fails the checks is not
+                var mode = Main.AppSettings.PiBridgeSetting.Mode;
+                var alerts = Ui.Run(() => Session.Field<DataGridView>(ctlAlertsLog.GetInstance(Main, Main.m_ctlData), "dgvAlerts"));
+                Func<string, bool> alerted = id => Ui.Run(() => alerts.Rows.Cast<DataGridViewRow>().Any(r => Convert.ToString(r.Cells[2].Value) == id));
+                try
+                {
+                    Ui.Run(() => Main.AppSettings.PiBridgeSetting.Mode = PiBridgeAccessType.SEMIAUTO);
+                    client.Send(Packet(NewOrder, Order("TCS-EQ", "ZZ", 3300, "18")));
+                    client.Send(Packet(NewOrder, Order("TCS-EQ", "L", 3300, "19")));
+                    Assert.True(Ui.WaitUntil(() => alerted("19")));
+                    Assert.False(alerted("18"));
+                }
+                finally
+                {
+                    Ui.Run(() => Main.AppSettings.PiBridgeSetting.Mode = mode);
+                }
             }
         }
 
