@@ -32,10 +32,6 @@ namespace M4
                 }
             }
 
-            // Events are deregistered before the chart save prompts, so they stay deregistered
-            // even if a chart later cancels the close.
-            DeregisterEvents();
-            exityesOrNo = true;
             // The window state is always recorded. Position and size are recorded only in the
             // Normal state, so a minimized or maximized close keeps the last normal bounds.
             Settings.Default.WindowState = WindowState;
@@ -61,6 +57,10 @@ namespace M4
                     }
                 }
             }
+
+            // Events are deregistered once no chart can cancel the close any more.
+            DeregisterEvents();
+            exityesOrNo = true;
 
             // With an invalid session, or with the MarketWatch font setting off, the workspace is
             // saved without asking. Otherwise the user decides.
@@ -422,19 +422,20 @@ namespace M4
             {
                 // The market watch feed is found by matching its key plus " MW" against the active
                 // document title. If no title matches, nothing is opened.
-                m_ctlData = null;
+                DDFDataManager marketWatchData = null;
 
                 foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
                 {
                     if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                     {
-                        m_ctlData = item.Value;
+                        marketWatchData = item.Value;
                         break;
                     }
                 }
 
-                if (m_ctlData == null)
+                if (marketWatchData == null)
                     return;
+                m_ctlData = marketWatchData;
 
                 string selectedTrdSymbol = m_ctlData.GetSelectedTrdSymbolFromGrid();
                 string selectedExchange = m_ctlData.GetSelectedExchangeFromGrid();
@@ -488,19 +489,20 @@ namespace M4
             }
             else
             {
-                m_ctlData = null;
+                DDFDataManager marketWatchData = null;
 
                 foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
                 {
                     if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                     {
-                        m_ctlData = item.Value;
+                        marketWatchData = item.Value;
                         break;
                     }
                 }
 
-                if (m_ctlData == null)
+                if (marketWatchData == null)
                     return;
+                m_ctlData = marketWatchData;
 
                 string selectedTrdSymbol = m_ctlData.GetSelectedTrdSymbolFromGrid();
                 string selectedExchange = m_ctlData.GetSelectedExchangeFromGrid();
@@ -547,7 +549,7 @@ namespace M4
                         return;
 
                     // A null order window means none could be created, and the handler stops.
-                    frmOrder orderWindow = m_ctlData.CreateOrderWindow(c, "BUY");
+                    frmOrder orderWindow = x.m_ctlData.CreateOrderWindow(c, "BUY");
                     if (orderWindow == null)
                         return;
                     if (x.PoppedOut)
@@ -561,19 +563,20 @@ namespace M4
             }
             else
             {
-                m_ctlData = null;
+                DDFDataManager marketWatchData = null;
 
                 foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
                 {
                     if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                     {
-                        m_ctlData = item.Value;
+                        marketWatchData = item.Value;
                         break;
                     }
                 }
 
-                if (m_ctlData == null)
+                if (marketWatchData == null)
                     return;
+                m_ctlData = marketWatchData;
 
                 string selectedExchange = m_ctlData.GetSelectedExchangeFromGrid();
                 if (selectedExchange == "")
@@ -619,7 +622,7 @@ namespace M4
                     if (c.StrSeries == "INDEX" || c.StrSeries == "FUTIRT" || c.StrSeries.Contains("UND"))
                         return;
 
-                    frmOrder orderWindow = m_ctlData.CreateOrderWindow(c, "SELL");
+                    frmOrder orderWindow = x.m_ctlData.CreateOrderWindow(c, "SELL");
                     if (orderWindow == null)
                         return;
                     if (x.PoppedOut)
@@ -633,19 +636,20 @@ namespace M4
             }
             else
             {
-                m_ctlData = null;
+                DDFDataManager marketWatchData = null;
 
                 foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
                 {
                     if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                     {
-                        m_ctlData = item.Value;
+                        marketWatchData = item.Value;
                         break;
                     }
                 }
 
-                if (m_ctlData == null)
+                if (marketWatchData == null)
                     return;
+                m_ctlData = marketWatchData;
 
                 var selectedExchange = m_ctlData.GetSelectedExchangeFromGrid();
                 if (string.IsNullOrEmpty(selectedExchange))
@@ -671,18 +675,19 @@ namespace M4
         /// </summary>
         private void mnuAfterMarketOrderBuy_Click(object sender, CommandEventArgs e)
         {
-            m_ctlData = null;
+            DDFDataManager marketWatchData = null;
             // This loop has no break, so if several keys match the title, the last one wins.
             foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
             {
                 if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                 {
-                    m_ctlData = item.Value;
+                    marketWatchData = item.Value;
                 }
             }
 
-            if (m_ctlData == null)
+            if (marketWatchData == null)
                 return;
+            m_ctlData = marketWatchData;
 
             var selectedExchange = m_ctlData.GetSelectedExchangeFromGrid();
             if (string.IsNullOrEmpty(selectedExchange))
@@ -708,19 +713,20 @@ namespace M4
         /// </summary>
         private void mnuAfterMarketOrderSell_Click(object sender, CommandEventArgs e)
         {
-            m_ctlData = null;
+            DDFDataManager marketWatchData = null;
 
             foreach (KeyValuePair<string, DDFDataManager> item in _ddfUserMktWtchDictionary)
             {
                 if (item.Key.Trim() + " MW" == m_ActiveDocument.Text)
                 {
-                    m_ctlData = item.Value;
+                    marketWatchData = item.Value;
                     break;
                 }
             }
 
-            if (m_ctlData == null)
+            if (marketWatchData == null)
                 return;
+            m_ctlData = marketWatchData;
 
             var selectedExchange = m_ctlData.GetSelectedExchangeFromGrid();
             if (string.IsNullOrEmpty(selectedExchange))

@@ -107,6 +107,12 @@ namespace M4.Tests
 
             Assert.Contains(updates, u => u.TradingSymbol == "RELIANCE-EQ" && u.Quantity == 2 && u.OrderType == "LIMIT");
             Assert.Contains(updates, u => u.TradingSymbol == "NIFTY26DECFUT" && u.Quantity == 100 && u.Product == "NRML");
+
+            // with a tab that is no market watch in front, the menu opens nothing and the main window keeps its market watch
+            Ui.Run(() => Main.mnuOrderbook.PerformClick());
+            Ui.Run(() => Main.mnuBuyorder.PerformClick());
+            Assert.Same(Watch, Ui.Run(() => Main.m_ctlData));
+            Assert.Null(Shown<frmOrder>());
         }
 
         [Fact]
