@@ -717,9 +717,9 @@ namespace M4
                     frmMarketIndices._indices.Clear();
                     indi.SubscribeIndex();
                     AppSettings.MarketIndicesSettings.MarketIndicesMap = applSetting.MarketIndicesSettings.MarketIndicesMap;
-                    // Unlike the document loop above, this builds the font without checking that
-                    // it is installed.
-                    indi.Font = new Font(new FontFamily(applSetting.GeneralSettings.Font), float.Parse(applSetting.GeneralSettings.Size, System.Globalization.CultureInfo.InvariantCulture), applSetting.GeneralSettings.FontStyle);
+                    // As in the document loop above, a font that is not installed is not applied.
+                    if (isInstalled)
+                        indi.Font = new Font(new FontFamily(applSetting.GeneralSettings.Font), float.Parse(applSetting.GeneralSettings.Size, System.Globalization.CultureInfo.InvariantCulture), applSetting.GeneralSettings.FontStyle);
 
                 }
                 else
@@ -839,9 +839,8 @@ namespace M4
         {
             var indi = frmMarketIndices.Instance(this, m_ctlData);
             var count = 0;
-            // This reads UserApplicationSettings before the null check further down, so that check
-            // does not protect this loop.
-            foreach (var i in UserApplicationSettings.MarketIndicesSettings.MarketIndicesMap)
+            // Without a user settings file no indices are counted.
+            foreach (var i in UserApplicationSettings?.MarketIndicesSettings.MarketIndicesMap ?? new Dictionary<string, List<string>>())
             {
                 if (i.Value.Count > 0)
                 {

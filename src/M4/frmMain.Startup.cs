@@ -301,7 +301,8 @@ namespace M4
 
                     Forms.frmMarketIndices indices = frmMarketIndices.Instance(this, m_ctlData);
                     int MarketIndicesCount = 0;
-                    foreach (var item in UserApplicationSettings.MarketIndicesSettings.MarketIndicesMap)
+                    // Without a user settings file no indices are counted.
+                    foreach (var item in UserApplicationSettings?.MarketIndicesSettings.MarketIndicesMap ?? new Dictionary<string, List<string>>())
                     {
                         if (item.Value.Count > 0)
                         {

@@ -618,6 +618,10 @@ namespace M4.Tests
             var indices = Ui.Run(() => frmMarketIndices.Instance(Main, Watch));
             try
             {
+                // with no user settings file the View menu has no indices to show
+                Ui.Run(() => { Main.UserApplicationSettings = null; Cmd("mnuViewIndices"); });
+                Assert.False(Ui.Run(() => indices.Visible));
+
                 Ui.OnDialog = Once<frmSettings>(f =>
                 {
                     Session.Field<NCheckBox>(f, "chkShowMarketIndices").Checked = true;
