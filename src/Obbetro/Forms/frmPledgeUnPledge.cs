@@ -25,6 +25,7 @@ namespace Obbetro.Forms
             // the handle first, so that a reply from the broker's thread is handed to this one
             CreateHandle();
             api1.MessageReply += Api1_MessageReply;
+            FormClosed += (sender, e) => api1.MessageReply -= Api1_MessageReply;
             _ctlDematHoldings = ctlDematHoldings;
             _main = frmMain;
             _pledge_unPledgeFlag = pledge_unPledgeFlag;
@@ -110,6 +111,8 @@ namespace Obbetro.Forms
             string exchange = txtBxExchng.Text.ToString();
             // The request always carries "Capital"; txtSeg is for display only.
             string segment = "Capital";
+            // Disabled while the request is out, so that a second click or Enter sends no second one.
+            btnSubmit.Enabled = false;
             string histTxnData = await api1.PledgeUnpledge(isin, transactionType, quantity, clientId, exchange, segment);
 
             dynamic dynamicObject = JsonConvert.DeserializeObject<dynamic>(histTxnData);
