@@ -36,10 +36,8 @@ namespace M4.User_Controls
                
                 string message = "Error occurred: ";
                 
-                    dynamic err = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(pendingresponse["errors"].ToString());
-                    dynamic cmp = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(completedresponse["errors"].ToString());
-
-                    err += cmp;
+                    // The errors of the reply that has them, the pending one's when both do.
+                    dynamic err = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>((pendingresponse.ContainsKey("errors") ? pendingresponse : completedresponse)["errors"].ToString());
                     if (err.ContainsKey("detail"))
                     {
                         message += err["detail"];
