@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using M4.Forms;
 using M4.User_Controls;
+using Nevron.UI.WinForm.Controls;
 using Xunit;
 
 namespace M4.Tests
@@ -84,6 +85,9 @@ namespace M4.Tests
                                           && Row(book.dgvCompleted, "TradingSymbol", "TCS-EQ", 6, "TotalQuantity") != null));
             Assert.Equal("CANCONFIRMED", Ui.Run(() => Row(book.dgvCompleted, "TradingSymbol", "TCS-EQ", 6, "TotalQuantity").Cells["Status"].Value));
             Assert.NotNull(Ui.Run(() => Row(book.dgvPending, "PTradingSymbol", "INFY-EQ", 7, "PTotalQuantity")));
+            // the headers count the orders of each book once the cancel has come back
+            Assert.Equal("Pending Orders [" + book.PendingOrders.Count + "] Completed Orders [" + book._completeOrders.Count + "]",
+                Ui.Run(() => Session.Field<NGrouper>(book, "gboxPendingOrders").HeaderItem.Text + " " + Session.Field<NGrouper>(book, "gboxCompleteOrders").HeaderItem.Text));
         }
 
         [Fact]

@@ -315,7 +315,7 @@ namespace M4.User_Controls
                     r["AveragePrice"] = orderupdate.AvgTradePrice;
                     r["DisclosedQuantity"] = orderupdate.DiscQuantity;
 
-                    if (r.ItemArray != null)
+                    if (completedFlag && r.ItemArray != null)
                     {
                         addCompletedRow(r.ItemArray);
                     }
@@ -533,9 +533,9 @@ namespace M4.User_Controls
                 {
                     continue;
                 }
-                // This lookup is outside the try block, so an OmsOrderId that is not in
-                // PendingOrders throws out of this async void handler.
-                var order = PendingOrders[omsId];
+                // A row whose OmsOrderId is not in PendingOrders (a row left blank) is skipped.
+                Order order;
+                if (!PendingOrders.TryGetValue(omsId, out order)) continue;
                 // Cover and bracket orders cannot be cancelled here; they are sent to Exit
                 // instead.
                 if (order.ProdTypeStr == "CO" || order.ProdTypeStr == "BO")
@@ -724,7 +724,7 @@ namespace M4.User_Controls
 
                 // The first selected order that is neither CO nor BO shows a message and ends the
                 // loop, so the remaining selected rows are not processed.
-                if (PendingOrders[omsId].ProdTypeStr != "CO" && PendingOrders[omsId].ProdTypeStr != "BO")
+                if (PendingOrders.ContainsKey(omsId) && PendingOrders[omsId].ProdTypeStr != "CO" && PendingOrders[omsId].ProdTypeStr != "BO")
                 {
                     MessageBox.Show("Exit Order is only applicable for Bracket and Cover orders");
                     ExitButton.Enabled = true;
