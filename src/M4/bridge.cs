@@ -288,6 +288,10 @@ namespace M4
             }
 
             Contract ct = _mCtlData.ReturnContractGivenExcgAndTrdSymbol(orderObjcopy.Exchange, orderObjcopy.TrdSymbol);
+            if (ct == null)
+            {
+                return;
+            }
 
             ct.LMultiplier = ct.LMultiplier > 0 ? ct.LMultiplier : 1;
             orderObjcopy.InitQuantity = orderObjcopy.InitQuantity / ct.LLotSize;
@@ -838,7 +842,7 @@ namespace M4
                         if (_oMain.AccessType == PiBridgeAccessType.NONE || _oMain.AccessType == PiBridgeAccessType.MOCK ||
                             _oMain.AccessType == PiBridgeAccessType.SEMIAUTO || _oMain.AccessType == PiBridgeAccessType.TWOWAYSEMI)
                         {
-                            _client.Close();
+                            _client?.Close();
                             break;
                         }
                         try
@@ -971,7 +975,7 @@ namespace M4
                         if (_oMain.AccessType == PiBridgeAccessType.NONE || _oMain.AccessType == PiBridgeAccessType.MOCK ||
                             _oMain.AccessType == PiBridgeAccessType.SEMIAUTO || _oMain.AccessType == PiBridgeAccessType.TWOWAYSEMI)
                         {
-                            _client.Close();
+                            _client?.Close();
                             break;
                         }
                         try
@@ -1012,7 +1016,7 @@ namespace M4
                         if (_oMain.AccessType == PiBridgeAccessType.NONE || _oMain.AccessType == PiBridgeAccessType.MOCK ||
                             _oMain.AccessType == PiBridgeAccessType.SEMIAUTO)
                         {
-                            _client.Close();
+                            _client?.Close();
                             break;
                         }
                         try
@@ -1153,7 +1157,7 @@ namespace M4
                         if (_oMain.AccessType == PiBridgeAccessType.NONE || _oMain.AccessType == PiBridgeAccessType.MOCK ||
                             _oMain.AccessType == PiBridgeAccessType.SEMIAUTO)
                         {
-                            _client.Close();
+                            _client?.Close();
                             break;
                         }
                         try
@@ -1307,7 +1311,7 @@ namespace M4
                         if (_oMain.AccessType == PiBridgeAccessType.NONE || _oMain.AccessType == PiBridgeAccessType.MOCK ||
                             _oMain.AccessType == PiBridgeAccessType.SEMIAUTO)
                         {
-                            _client.Close();
+                            _client?.Close();
                             break;
                         }
                         try
@@ -1473,7 +1477,7 @@ namespace M4
                         if (_oMain.AccessType == PiBridgeAccessType.NONE || _oMain.AccessType == PiBridgeAccessType.MOCK ||
                             _oMain.AccessType == PiBridgeAccessType.SEMIAUTO)
                         {
-                            _client.Close();
+                            _client?.Close();
                             break;
                         }
                         break;
