@@ -632,7 +632,7 @@ namespace M4
             { "VIDYA Moving Average", "indVIDYA"},
             { "Volume Oscillator", "indVolumeOscillator"},
             { "Volume ROC", "indVolumeROC"},
-            { "Volume Weighted Moving Average", "indHighLowBands"},
+            { "Volume Weighted Moving Average", "indVolumeWeightedMovingAverage"},
             { "Weighted Close", "indWeightedClose" },
             { "Weighted Moving Average", "indWeightedMovingAverage"},
             { "Welles Wilder Smoothing", "indWellesWilderSmoothing"},
